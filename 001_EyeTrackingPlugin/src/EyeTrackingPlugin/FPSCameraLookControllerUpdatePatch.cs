@@ -1,0 +1,66 @@
+using Harmony;
+using Tobii.Gaming;
+using UnityEngine;
+
+namespace EyeTrackingPlugin
+{
+    /*
+    Extends the ability to look around on first person view
+    */
+    [HarmonyPatch(typeof(FPSCameraLookController))]
+    [HarmonyPatch("Update")]
+    public class FPSCameraLookControllerUpdatePatch
+    {
+        static Quaternion _previousRotation;
+        static bool _hasRotated;
+        
+        /// <summary>
+        /// Adds the extended view component on first use and shifts its horizontal limits by the
+        /// last rotation, so the gaze range stays within the controller's own limits.
+        /// </summary>
+        public static bool Prefix(FPSCameraLookController __instance, ref Vector2 __state)
+        {
+
+            var script = __instance.gameObject.GetComponent<ExtendedViewFirstPerson>();
+            if (script == null)
+            {
+                script = __instance.gameObject.AddComponent<ExtendedViewFirstPerson>();
+            }
+            
+            if (!__instance.forceLook && !Utils.GetPrivateField<bool>(__instance, "forceLooking"))
+            {
+                script.MinimumRotationLocalAngles.y = __instance.minAngleH - _previousRotation.eulerAngles.y;
+                script.MaximumRotationLocalAngles.y = __instance.maxAngleH - _previousRotation.eulerAngles.y;
+                script.MinimumRotationWorldAnglesX = __instance.minAngleV;
+                script.MaximumRotationWorldAnglesX = __instance.maxAngleV;
+
+                // Puts back the rotation without the gaze offset before the original Update runs,
+                // so the gaze offset does not build up from frame to frame.
+                if (_hasRotated)
+                {
+                    __instance.targetCamera.transform.rotation = _previousRotation;
+                }
+            }
+            
+            return true;
+        }
+        
+        public static void Postfix(FPSCameraLookController __instance, Vector2 __state)
+        {
+            
+            var script = __instance.gameObject.GetComponent<ExtendedViewFirstPerson>();
+            
+            if (script == null) return;
+            
+            if (!__instance.forceLook && !Utils.GetPrivateField<bool>(__instance, "forceLooking")) {
+                
+                // The rotation before the gaze offset, saved for the next Prefix.
+                _previousRotation = __instance.targetCamera.transform.rotation;
+                
+                script.Rotate(__instance.targetCamera, 1f, default(Vector3), true);
+                
+                _hasRotated = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Tobii.GameHub.Domain.Hids
+{
+    public enum HidConfigureResult
+    {
+        /// <summary>
+        /// Result of configuring a device before use.
+        /// </summary>
+        Ok,
+        VCRedistMissing,
+        UnknownError,
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Linq;
+using Tobii.GameHub.Next.Core.Model;
+using UnityEngine;
+
+namespace Tobii.GameHub.Domain.UnityFeatures
+{
+    /// <summary>
+    /// Two-way mapping between mouse buttons and Unity's Mouse0 to Mouse4 key codes, built from one
+    /// table so both directions stay consistent.
+    /// </summary>
+    public class MouseButtonToKeyCodeConverter
+    {
+        /// <summary>
+        /// Each button and each key code must appear only once. A duplicate in either column makes
+        /// ToDictionary throw during static initialisation.
+        /// </summary>
+        private static readonly (MouseButton mouseButton, KeyCode unityKeyCode)[] Mappings = new[] 
+        {
+            (mouseButton: MouseButton.LeftButton, unityKeyCode: KeyCode.Mouse0),
+            (mouseButton: MouseButton.RightButton, unityKeyCode: KeyCode.Mouse1),
+            (mouseButton: MouseButton.MiddleButton, unityKeyCode: KeyCode.Mouse2),
+            (mouseButton: MouseButton.Button4, unityKeyCode: KeyCode.Mouse3),
+            (mouseButton: MouseButton.Button5, unityKeyCode: KeyCode.Mouse4),
+        };
+
+        private static readonly Dictionary<MouseButton, KeyCode> LookupA = Mappings.ToDictionary(t => t.mouseButton, t => t.unityKeyCode);
+        private static readonly Dictionary<KeyCode, MouseButton> LookupB = Mappings.ToDictionary(t => t.unityKeyCode, t => t.mouseButton);
+
+        /// <summary>
+        /// Returns KeyCode.None for any button not in the table.
+        /// </summary>
+        public static KeyCode GetKeyCode(MouseButton button)
+        {
+            if (LookupA.TryGetValue(button, out var key))
+            {
+                return key;
+            }
+
+            return KeyCode.None;
+        }
+
+        /// <summary>
+        /// Returns MouseButton.Unknown for any key code that is not one of the five mouse key
+        /// codes.
+        /// </summary>
+        public static MouseButton GetButton(KeyCode code)
+        {
+            if (LookupB.TryGetValue(code, out var button))
+            {
+                return button;
+            }
+
+            return MouseButton.Unknown;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Tobii.GameHub.Next.Core.Model
+{
+    /// <summary>
+    /// Style of a toast notification.
+    /// </summary>
+    public enum ToastType
+    {
+        Success,
+        Info,
+        Danger
+    }
+}

@@ -1,0 +1,28 @@
+using System.ComponentModel;
+using System.ComponentModel.Composition;
+
+namespace Tobii.GameHub.Experimental
+{
+	/// <summary>
+	/// MEF metadata, read by ExperimentsRepo through Lazy metadata to decide what gets loaded.
+	/// </summary>
+	[MetadataAttribute]
+	public class ExperimentalAttribute : System.Attribute
+	{
+		public ExperimentalAttribute() { }
+
+		public ExperimentalAttribute(ExperimentalPhase phase)
+		{
+			Phase = phase;
+		}
+
+		/// <summary>
+		/// The default value stands for the parameterless constructor when MEF builds the metadata.
+		/// </summary>
+		[DefaultValue(ExperimentalPhase.Experimental)]
+		public ExperimentalPhase Phase
+		{
+			get; set;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Tobii.GameHub.Messages
+{
+	/// <summary>
+	/// Carries no data; receiving it is the signal.
+	/// </summary>
+	public class FragmentChangedMessage
+	{
+
+	}
+}

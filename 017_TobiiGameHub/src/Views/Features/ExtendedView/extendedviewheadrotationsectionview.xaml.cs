@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+ 
+namespace Tobii.GameHub.Views.Features.ExtendedView
+{
+    /// <summary>
+    /// Interaction logic for ExtendedViewHeadRotationSectionView.xaml
+    /// </summary>
+    public partial class ExtendedViewHeadRotationSectionView : UserControl
+    {
+        public ExtendedViewHeadRotationSectionView()
+        {
+            // The yaw, pitch and roll slots are stacked in that order.
+            InitializeComponent();
+        }
+    }
+}

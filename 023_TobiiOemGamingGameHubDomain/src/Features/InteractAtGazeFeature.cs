@@ -1,0 +1,14 @@
+using Tobii.Oem.Gaming.InfiniteScreen.Core.UnityGamePlugins.Settings;
+
+namespace Tobii.Oem.Gaming.GameHub.Domain.Features
+{
+    /// <summary>
+    /// Toggles the interact-at-gaze section of the plugin settings, with no editable values.
+    /// </summary>
+    public class InteractAtGazeFeature : UnityFeatureWithoutSettings<InteractAtGazeSettings>
+    {
+        public InteractAtGazeFeature(GamePluginSettings settings) : base("Interact at gaze", settings)
+        {
+        }
+    }
+}

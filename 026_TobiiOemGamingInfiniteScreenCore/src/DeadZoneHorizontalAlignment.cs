@@ -1,0 +1,12 @@
+namespace Tobii.Oem.Gaming.InfiniteScreen.Core
+{
+	/// <summary>
+	/// Horizontal placement of a dead zone on the screen.
+	/// </summary>
+	public enum DeadZoneHorizontalAlignment
+	{
+		Left,
+		Center,
+		Right
+	}
+}

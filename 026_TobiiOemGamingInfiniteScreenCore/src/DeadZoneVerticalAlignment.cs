@@ -1,0 +1,12 @@
+namespace Tobii.Oem.Gaming.InfiniteScreen.Core
+{
+	/// <summary>
+	/// Vertical placement of a dead zone on the screen.
+	/// </summary>
+	public enum DeadZoneVerticalAlignment
+	{
+		Top,
+		Center,
+		Bottom
+	}
+}

@@ -1,0 +1,18 @@
+using System.ComponentModel;
+
+namespace Tobii.Oem.Gaming.InfiniteScreen.Core
+{
+	/// <summary>
+	/// The Description texts are what the type converter shows instead of the member names.
+	/// </summary>
+	[TypeConverter(typeof(EnumDescriptionTypeConverter))]
+	public enum EnableMode
+	{
+		[Description("Toggle")]
+		Toggle,
+		[Description("Hold to enable")]
+		HoldToEnable,
+		[Description("Hold to disable")]
+		HoldToDisable
+	}
+}
