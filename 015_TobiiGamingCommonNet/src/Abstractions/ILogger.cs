@@ -12,7 +12,10 @@ namespace Tobii.Gaming.Common.Net.Abstractions
         Information,
         Warning,
         Error,
-        Critical
+        Critical,
+        Verbose = Trace,
+        Info = Information,
+        Fatal = Critical
     }
 
     public interface ILogger

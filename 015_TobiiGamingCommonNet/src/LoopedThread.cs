@@ -1,8 +1,8 @@
 using System;
 using System.Threading;
-using Tobii.Oem.Gaming.Common.Extensions;
+using Tobii.Gaming.Common.Net.Extensions;
 
-namespace Tobii.Oem.Gaming.Common
+namespace Tobii.Gaming.Common.Net
 {
     /// <summary>
     /// Runs ThreadLoopProcedure over and over on its own thread and waits _loopInterval between

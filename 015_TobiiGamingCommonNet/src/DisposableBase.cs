@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-namespace Tobii.Oem.Gaming.Common
+namespace Tobii.Gaming.Common.Net
 {
     /// <summary>
     /// This class inherits from the IDisposable interface and is meant to be used as a base for classes that 
