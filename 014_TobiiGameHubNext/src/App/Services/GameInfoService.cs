@@ -231,7 +231,7 @@ public class GameInfoService : IGameInfoService
                         hits = h;
                         // The cache is only overwritten after the response parses and contains a
                         // "hits" array. An error body therefore never replaces a usable cache.
-                        await _cacheFile.WriteAllTextAsync(responseString);
+                        await _cacheFile.WriteAllTextAsync(responseString, System.Text.Encoding.UTF8);
                     }
                 }
             }
@@ -253,7 +253,7 @@ public class GameInfoService : IGameInfoService
         {
             try
             {
-                if (JToken.Parse(await file.ReadAllTextAsync()) is JObject obj
+                if (JToken.Parse(await file.ReadAllTextAsync(System.Text.Encoding.UTF8)) is JObject obj
                     && obj["hits"] is JArray h)
                 {
                     return h;
@@ -273,7 +273,7 @@ public class GameInfoService : IGameInfoService
         {
             try
             {
-                if (JToken.Parse(await defaultFile.ReadAllTextAsync()) is JObject obj
+                if (JToken.Parse(await defaultFile.ReadAllTextAsync(System.Text.Encoding.UTF8)) is JObject obj
                     && obj["hits"] is JArray h)
                 {
                     return h;

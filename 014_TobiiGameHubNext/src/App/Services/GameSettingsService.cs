@@ -69,7 +69,7 @@ namespace Tobii.GameHub.Next.App.Services
         {
             var gameSettingsDirectory = _gameSettingsDirectory.GetDirectory();
 
-            var settingsFiles = gameSettingsDirectory?.FindFiles("*.settings.json");
+            var settingsFiles = gameSettingsDirectory?.FindFiles("*.settings.json", false);
 
             var allSettings = new List<GameSettings>();
             var failedSettings = new List<GameId>();
@@ -119,7 +119,7 @@ namespace Tobii.GameHub.Next.App.Services
 
             // The pattern matches "{gameId}.{profileId}.profile.json", the same name
             // SaveProfileAsync and DeleteProfile build.
-            var profileFiles = gameSettingsDirectory?.FindFiles($"{gameId.Value}.*.profile.json");
+            var profileFiles = gameSettingsDirectory?.FindFiles($"{gameId.Value}.*.profile.json", false);
 
             var allProfiles = new List<GameSettingsProfile>();
             var failedProfilesCount = 0;

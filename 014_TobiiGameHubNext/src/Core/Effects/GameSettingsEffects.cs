@@ -13,13 +13,13 @@ public static class GameSettingsEffects
             onSuccess: () => new Message.OnRunMigrationsCompleted());
 
     /// <summary>
-    /// Legacy-store and profile-store settings are reported separately so the receiver can tell
-    /// their origin apart.
+    /// The loaded settings and the ids of the games that fell back to defaults are reported
+    /// separately.
     /// </summary>
     public static Task LoadAllGameSettingsAsync(EffectContext<IGameSettingsService, Message> context)
         => context.ExecuteAsync(
             service => service.LoadAllGameSettingsAsync(),
-            onSuccess: result => new Message.OnLoadAllGameSettingsCompleted(result.FromLegacyStore.ToImmutableArray(), result.FromProfileStore.ToImmutableArray()));
+            onSuccess: result => new Message.OnLoadAllGameSettingsCompleted(result.Loaded.ToImmutableArray(), result.Defaulted.ToImmutableArray()));
 
     /// <summary>
     /// Success and failure both carry the settings id so the result can be matched to the save that
@@ -37,7 +37,7 @@ public static class GameSettingsEffects
         return context.ExecuteAsync(service => service.LoadProfilesAsync(id),
             onSuccess: result => new Message.OnLoadAllProfilesCompleted(id,
                 result.Profiles.ToImmutableArray(),
-                result.ActiveProfileIndex));
+                result.InvalidCount));
     }
 
     /// <summary>
@@ -106,7 +106,7 @@ public static class GameSettingsEffects
         GameSettingsProfileId newId)
     {
         return context.ExecuteAsync(service => service.LoadProfileForImportAsync(filePath),
-            onSuccess: result => new Message.OnLoadProfileForImportSucceeded(gameId, result.Profile, result.InitialName, newId),
+            onSuccess: result => new Message.OnLoadProfileForImportSucceeded(gameId, result.Profile, result.SuggestedName, newId),
             onError: exception => new Message.OnLoadProfileForImportFailed(gameId, exception));
     }
 

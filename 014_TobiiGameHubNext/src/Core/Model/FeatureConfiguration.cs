@@ -44,6 +44,9 @@ public abstract partial record FeatureConfiguration
         // Corresponds to the default value of the feature's settings
         public FeatureSettings.ExtendedView DefaultSettings { get; init; } = DefaultSettings;
 
+        public bool SupportsHeadX => HeadXLimitRange != null;
+        public bool SupportsHeadY => HeadYLimitRange != null;
+        public bool SupportsHeadZ => HeadZLimitRange != null;
         public bool SupportsHeadPosition => SupportsHeadX || SupportsHeadY || SupportsHeadZ;
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System.Extensions;
 
 namespace Tobii.GameHub.Next.Core.Model;
 

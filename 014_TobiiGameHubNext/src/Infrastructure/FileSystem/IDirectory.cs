@@ -6,7 +6,7 @@ namespace Tobii.GameHub.Next.Infrastructure.FileSystem
     /// Writable directory. It returns writable files and subdirectories in place of the read-only
     /// types.
     /// </summary>
-    public interface IDirectory : IReadOnlyDirectory, IDirectoryInfo, IWritableDirectory
+    public interface IDirectory : IReadOnlyDirectory, IDirectoryAccessor
     {
         IEnumerable<IFile> FindFiles(string pattern, bool recursive);
         IEnumerable<IFile> GetContainedFiles();

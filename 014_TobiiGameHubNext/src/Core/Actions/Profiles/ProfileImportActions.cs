@@ -53,11 +53,11 @@ namespace Tobii.GameHub.Next.Core.Actions.Profiles
       var existingNames = gameSettings.ProfileIds.Select(id => state.GameSettingsProfiles[id].Name).ToList();
 
       var profile = new GameSettingsProfile(
-        id: profileId,
-        gameId: gameId,
-        name: GameSettingsProfile.MakeUniqueName(suggestedName, existingNames),
-        hotkey: null,
-        featureSettings: featureSettings);
+        Id: profileId,
+        GameId: gameId,
+        Name: GameSettingsProfile.MakeUniqueName(suggestedName, existingNames),
+        Hotkey: null,
+        FeatureSettings: featureSettings);
 
       // A mismatch means the game has features the file did not set; for example, 5 game features
       // and 3 shared ones keep the game's current values for the other 2.

@@ -8,7 +8,7 @@ namespace Tobii.GameHub.Next.Infrastructure.FileSystem.EmbeddedResource
     /// <summary>
     /// Directory implementation for directories in an embedded resource file system.
     /// </summary>
-    internal class EmbeddedResourceDirectory : IReadOnlyDirectory
+    internal class EmbeddedResourceDirectory : IReadOnlyDirectory, IReadOnlyDirectoryAccessor
     {
         private readonly Assembly _assembly;
         private readonly string[] _resourceNames;

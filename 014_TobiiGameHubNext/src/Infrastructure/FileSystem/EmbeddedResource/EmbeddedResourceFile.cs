@@ -8,7 +8,7 @@ namespace Tobii.GameHub.Next.Infrastructure.FileSystem.EmbeddedResource
     /// <summary>
     /// File implementation for embedded resource files.
     /// </summary>
-    internal class EmbeddedResourceFile : IReadOnlyFile
+    internal class EmbeddedResourceFile : IReadOnlyFile, IReadOnlyFileAccessor
     {
         /// <summary>
         /// Files carry no resource list, so their existence is fixed when they are constructed and

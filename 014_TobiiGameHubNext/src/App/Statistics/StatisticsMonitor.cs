@@ -7,11 +7,11 @@ using System.Reactive.Linq;
 using AbreVinci.Embryo.App;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Tobii.IxviTra.Next.Core;
-using Tobii.IxviTra.Next.Core.Model;
-using Tobii.IxviTra.Next.Infrastructure.Statistics;
+using Tobii.GameHub.Next.Core;
+using Tobii.GameHub.Next.Core.Model;
+using Tobii.GameHub.Next.Infrastructure.Statistics;
 
-namespace Tobii.IxviTra.Next.App.Statistics;
+namespace Tobii.GameHub.Next.App.Statistics;
 
 public class StatisticsMonitor : IDisposable
 {
