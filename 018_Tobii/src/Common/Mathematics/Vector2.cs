@@ -32,9 +32,34 @@ namespace Tobii.Common.Mathematics
 			return new Vector2(value.X / length, value.Y / length);
 		}
 
+		public static Vector2 operator -(Vector2 value1, Vector2 value2)
+		{
+			return new Vector2(value1.X - value2.X, value1.Y - value2.Y);
+		}
+
 		public static Vector2 operator *(Vector2 value, double scaleFactor)
 		{
 			return new Vector2(value.X * scaleFactor, value.Y * scaleFactor);
+		}
+
+		public static bool operator ==(Vector2 value1, Vector2 value2)
+		{
+			return value1.X == value2.X && value1.Y == value2.Y;
+		}
+
+		public static bool operator !=(Vector2 value1, Vector2 value2)
+		{
+			return !(value1 == value2);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is Vector2 && this == (Vector2)obj;
+		}
+
+		public override int GetHashCode()
+		{
+			return X.GetHashCode() ^ Y.GetHashCode();
 		}
 	}
 }

@@ -1,0 +1,7 @@
+namespace Tobii.Oem.Gaming.Common.Statistics
+{
+    public interface IUsageStatisticsRecorder
+    {
+        void Record(string id, params object[] arguments);
+    }
+}

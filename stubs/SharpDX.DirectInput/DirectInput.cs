@@ -1,0 +1,161 @@
+// Stands in for SharpDX.DirectInput (DirectInput devices). Plain stand-in: no game controller is
+// attached, and the keyboard, mouse and joysticks always read at rest.
+using System;
+using System.Collections.Generic;
+
+namespace SharpDX.DirectInput
+{
+    public enum DeviceClass
+    {
+        All,
+        GameControl
+    }
+
+    public enum DeviceEnumerationFlags
+    {
+        AllDevices,
+        AttachedOnly
+    }
+
+    public enum DeviceType
+    {
+        Joystick,
+        Gamepad,
+        FirstPerson
+    }
+
+    [Flags]
+    public enum CooperativeLevel
+    {
+        Exclusive = 1,
+        NonExclusive = 2,
+        Foreground = 4,
+        Background = 8
+    }
+
+    public class DeviceInstance
+    {
+        public Guid InstanceGuid { get; set; }
+
+        public Guid ProductGuid { get; set; }
+
+        public string InstanceName { get; set; }
+
+        public DeviceType Type { get; set; }
+
+        public SharpDX.Multimedia.UsageId Usage { get; set; }
+    }
+
+    public class DirectInput : IDisposable
+    {
+        public IList<DeviceInstance> GetDevices()
+        {
+            return new List<DeviceInstance>();
+        }
+
+        public IList<DeviceInstance> GetDevices(DeviceClass deviceClass, DeviceEnumerationFlags flags)
+        {
+            return new List<DeviceInstance>();
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public abstract class Device<TState> : IDisposable where TState : class, new()
+    {
+        public void Acquire()
+        {
+        }
+
+        public void Unacquire()
+        {
+        }
+
+        public void SetCooperativeLevel(IntPtr windowHandle, CooperativeLevel level)
+        {
+        }
+
+        public void GetCurrentState(ref TState state)
+        {
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class Keyboard : Device<KeyboardState>
+    {
+        public Keyboard(DirectInput directInput)
+        {
+        }
+    }
+
+    public class Mouse : Device<MouseState>
+    {
+        public Mouse(DirectInput directInput)
+        {
+        }
+    }
+
+    public class Joystick : Device<JoystickState>
+    {
+        public Joystick(DirectInput directInput, Guid deviceGuid)
+        {
+        }
+    }
+
+    public class KeyboardState
+    {
+        public List<Key> PressedKeys { get; } = new List<Key>();
+
+        public bool IsPressed(Key key)
+        {
+            return PressedKeys.Contains(key);
+        }
+    }
+
+    public class MouseState
+    {
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int Z { get; set; }
+        public bool[] Buttons { get; } = new bool[8];
+    }
+
+    public class JoystickState
+    {
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int Z { get; set; }
+        public int RotationX { get; set; }
+        public int RotationY { get; set; }
+        public int RotationZ { get; set; }
+        public int VelocityX { get; set; }
+        public int VelocityY { get; set; }
+        public int VelocityZ { get; set; }
+        public int AngularVelocityX { get; set; }
+        public int AngularVelocityY { get; set; }
+        public int AngularVelocityZ { get; set; }
+        public int AccelerationX { get; set; }
+        public int AccelerationY { get; set; }
+        public int AccelerationZ { get; set; }
+        public int AngularAccelerationX { get; set; }
+        public int AngularAccelerationY { get; set; }
+        public int AngularAccelerationZ { get; set; }
+        public int ForceX { get; set; }
+        public int ForceY { get; set; }
+        public int ForceZ { get; set; }
+        public int TorqueX { get; set; }
+        public int TorqueY { get; set; }
+        public int TorqueZ { get; set; }
+        public int[] PointOfViewControllers { get; } = { -1, -1, -1, -1 };
+        public int[] Sliders { get; } = new int[2];
+        public int[] VelocitySliders { get; } = new int[2];
+        public int[] AccelerationSliders { get; } = new int[2];
+        public int[] ForceSliders { get; } = new int[2];
+        public bool[] Buttons { get; } = new bool[128];
+    }
+}
