@@ -14,10 +14,10 @@ namespace Tobii.GameHub.Next.Core.Actions.Toasts {
             // manually and then by timer, is harmless.
             if (state.ToastState.Toasts.TryGetValue(toastId, out var toast) &&
                 state.ToastState.ToastIdsByGameId.TryGetValue(toast.GameId, out var toastIds)) {
-                // Rebuilding by pushing while iterating reverses the order of the remaining ids.
-                // For example, the stack 3,2,1 with 2 removed becomes 1,3.
+                // The ids are pushed back oldest first, so the remaining ids keep their order.
+                // For example, the stack 3,2,1 with 2 removed becomes 3,1.
                 var newToastIds = ImmutableStack<ToastId>.Empty;
-                foreach (var id in toastIds) {
+                foreach (var id in toastIds.Reverse()) {
                     if (id != toastId) {
                         newToastIds = newToastIds.Push(id);
                     }
@@ -47,9 +47,9 @@ namespace Tobii.GameHub.Next.Core.Actions.Toasts {
             // Matching toasts are removed. Ids without a toast entry are kept in the stack.
             if (state.ToastState.ToastIdsByGameId.TryGetValue(gameId, out var toastIds)) {
                 var newToasts = state.ToastState.Toasts;
-                // As in DismissToast, the rebuilt stack comes out in reverse order.
+                // As in DismissToast, the rebuilt stack keeps its order.
                 var newToastIds = ImmutableStack<ToastId>.Empty;
-                foreach (var toastId in toastIds) {
+                foreach (var toastId in toastIds.Reverse()) {
                     if (state.ToastState.Toasts.TryGetValue(toastId, out var toast) &&
                         predicate(toast.Info)) {
                         newToasts = newToasts.Remove(toastId);
