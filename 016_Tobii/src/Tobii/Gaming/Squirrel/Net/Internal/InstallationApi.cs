@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using NuGet;
 using Tobii.Gaming.Common.Net.Abstractions;
 using Squirrel;
+using ILogger = Tobii.Gaming.Common.Net.Abstractions.ILogger;
 
 namespace Tobii.Gaming.Squirrel.Net.Internal
 {

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using NUnit.Framework;
+using Tobii.Gaming.Squirrel.Net;
+using Tobii.Gaming.Squirrel.Net.Internal;
+
+namespace Tobii.GameHub.Tests.Infrastructure
+{
+    /// <summary>
+    /// The updater (016) over the Squirrel working replacement, with its install root and feed in a temp folder.
+    /// </summary>
+    [TestFixture, NonParallelizable]
+    public class InstallationTests
+    {
+        private string _root;
+
+        [SetUp]
+        public void SetUp()
+        {
+            _root = Path.Combine(Path.GetTempPath(), "infra-install-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(_root, "app-1.0.0"));
+            Environment.SetEnvironmentVariable("SQUIRREL_STANDIN_ROOT", _root);
+        }
+
+        [TearDown]
+        public void TearDown()
+        {
+            Environment.SetEnvironmentVariable("SQUIRREL_STANDIN_ROOT", null);
+            Directory.Delete(_root, true);
+        }
+
+        [Test]
+        public void UpdateIsCheckedAndAppliedFromALocalFolderFeed()
+        {
+            var feed = Directory.CreateDirectory(Path.Combine(_root, "feed")).FullName;
+            var package = Path.Combine(feed, "GameHub-1.1.0-full.nupkg");
+            var content = Directory.CreateDirectory(Path.Combine(_root, "package", "lib", "net48")).FullName;
+            File.WriteAllText(Path.Combine(content, "GameHub.exe"), "new build");
+            System.Reflection.Assembly.Load("System.IO.Compression.FileSystem, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089")
+                .GetType("System.IO.Compression.ZipFile").GetMethod("CreateFromDirectory", new[] { typeof(string), typeof(string) })
+                .Invoke(null, new object[] { Path.Combine(_root, "package"), package });
+            string sha1;
+            using (var stream = File.OpenRead(package))
+            using (var hash = SHA1.Create())
+                sha1 = string.Concat(hash.ComputeHash(stream).Select(b => b.ToString("X2")));
+            File.WriteAllText(Path.Combine(feed, "RELEASES"), $"{sha1} GameHub-1.1.0-full.nupkg {new FileInfo(package).Length}\n");
+
+            // as InstallationApiBootstrapper.Create wires it (the test host has no entry assembly to name the exe)
+            var api = Create(feed, new string[0], null);
+
+            Assert.That(api.CurrentlyInstalledVersion.ToString(), Is.EqualTo("1.0.0"));
+            Assert.That(api.CheckForAndApplyUpdatesAsync().Result.ToString(), Is.EqualTo("1.1.0"));
+            Assert.That(File.ReadAllText(Path.Combine(_root, "app-1.1.0", "GameHub.exe")), Is.EqualTo("new build"));
+            Assert.That(api.CurrentlyInstalledVersion.ToString(), Is.EqualTo("1.1.0"));
+            Assert.That(api.CheckForAndApplyUpdatesAsync().Result, Is.Null, "nothing newer in the feed");
+            Assert.That(() => Create("https://updates.example/GameHub/updatesV2/", new string[0], null).CheckForAndApplyUpdatesAsync().Wait(),
+                Throws.Exception, "a server feed is not reached");
+        }
+
+        [Test]
+        public void UninstallHookRemovesTheShortcutsAndEndsTheProcess()
+        {
+            var exitCodes = new System.Collections.Generic.List<int>();
+            var setup = Create("", new string[0], exitCodes.Add);
+            setup.CreateShortcuts();
+            var shortcuts = new[] { Path.Combine(_root, "Desktop", "GameHub.url"), Path.Combine(_root, "Start Menu", "GameHub.url") };
+            Assert.That(shortcuts.All(File.Exists), Is.True);
+
+            var installed = false;
+            var uninstall = Create("", new[] { "--squirrel-uninstall", "1.0.0" }, exitCodes.Add);
+            // the chain EntryPoint registers
+            uninstall.OnInitialInstall(_ => installed = true).OnUninstall(_ => uninstall.RemoveAllShortcuts());
+
+            Assert.That(installed, Is.False);
+            Assert.That(shortcuts.Any(File.Exists), Is.False);
+            Assert.That(exitCodes, Is.EqualTo(new[] { 0 }));
+
+            uninstall.OnUninstall(_ => throw new IOException());
+            Assert.That(exitCodes, Is.EqualTo(new[] { 0, -1 }), "a failing hook exits with -1");
+        }
+
+        private static InstallationApi Create(string feed, string[] arguments, Action<int> exit) =>
+            new InstallationApi(() => new Squirrel.UpdateManager(feed), null, "GameHub.exe", arguments, exit, _ => null);
+    }
+}
