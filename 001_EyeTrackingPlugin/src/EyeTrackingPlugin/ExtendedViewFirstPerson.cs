@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace EyeTrackingPlugin
@@ -8,6 +9,25 @@ namespace EyeTrackingPlugin
     public class ExtendedViewFirstPerson : ExtendedView
     {
         private CameraControl _cameraControl;
+
+        /// <summary>The active first-person view, for the patches that project markers and the crosshair.</summary>
+        public static ExtendedViewFirstPerson Instance { get; private set; }
+
+        /// <summary>Where the game's aim (the un-turned camera's centre) shows on the turned view.</summary>
+        public Vector2 crosshairScreenPosition;
+
+        /// <summary>Canvases that draw through the turned view (the game's reticle).</summary>
+        public List<Canvas> Canvases = new List<Canvas>();
+
+        private void Awake()
+        {
+            Instance = this;
+        }
+
+        public void PublicRotate(Transform target)
+        {
+            Rotate(target, 1f, default(Vector3), true);
+        }
 
         /// <summary>
         /// Cached after the first lookup; looked up again while it is null.
@@ -35,6 +55,12 @@ namespace EyeTrackingPlugin
             eulerAnglesFpCamera.y -= Yaw;
             CameraWithoutExtendedView.transform.rotation = Quaternion.Euler(eulerAnglesFpCamera);
             UpdateCameraWithExtendedView(cam);
+            crosshairScreenPosition = cam.WorldToScreenPoint(
+                CameraWithoutExtendedView.transform.position + CameraWithoutExtendedView.transform.forward);
+            foreach (var canvas in Canvases)
+            {
+                canvas.worldCamera = CameraWithExtendedView;
+            }
         }
     }
 }

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+namespace EyeTrackingPlugin
+{
+    /// <summary>
+    /// The features of the games built in this project, attached to each game's objects once they exist.
+    /// </summary>
+    public partial class EyeTrackingPluginManager
+    {
+        partial void AttachFeatures()
+        {
+            // Third-person adventure: the view turns its GameCamera; its HUD panels fade.
+            if (ExtendedView == null && GameCamera.Instance != null)
+            {
+                ExtendedView = GameCamera.Instance.gameObject.AddComponent<ExtendedViewThirdPerson>();
+                foreach (var panel in FindObjectsOfType<UIPanel>())
+                {
+                    panel.gameObject.AddComponent<CleanUIForNGuiPanel>();
+                }
+            }
+
+            // First-person game driven by CameraControl: the view sits on its camera.
+            if (ExtendedViewFirstPerson == null && FindObjectOfType<CameraControl>() is CameraControl control &&
+                control.GetComponentInChildren<Camera>() is Camera camera)
+            {
+                ExtendedViewFirstPerson = camera.gameObject.AddComponent<ExtendedViewFirstPerson>();
+            }
+
+            // Head look: the character looks back at the player.
+            if (GetComponent<GazeAwareManager>() == null && FindObjectOfType<MotherHeadLook>() != null)
+            {
+                gameObject.AddComponent<GazeAwareManager>();
+            }
+
+            // Strategy map: center at gaze.
+            if (GetComponent<MapNavigation>() == null && Realmforge.Client.GlobalsGame.GodsCamera != null)
+            {
+                gameObject.AddComponent<MapNavigation>();
+            }
+
+            // Power wheel: select by gaze.
+            if (GetComponent<RadialMenu>() == null && MonoSingleton<GameManager>.instance?.uiPowerWheel != null)
+            {
+                gameObject.AddComponent<RadialMenu>();
+            }
+        }
+    }
+}
