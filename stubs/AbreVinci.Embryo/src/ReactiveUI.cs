@@ -59,15 +59,15 @@ namespace AbreVinci.Embryo.ReactiveUI
     {
         [ThreadStatic] private static IScheduler _current;
 
-        public ReactiveViewModelHost(IScheduler scheduler, bool isDebug)
+        /// <summary>
+        /// The flag's meaning is not known from the callers; it changes nothing here.
+        /// </summary>
+        public ReactiveViewModelHost(IScheduler scheduler, bool flag)
         {
             Scheduler = scheduler;
-            IsDebug = isDebug;
         }
 
-        public IScheduler Scheduler { get; }
-
-        public bool IsDebug { get; }
+        internal IScheduler Scheduler { get; }
 
         internal static IScheduler Current => _current ?? ImmediateScheduler.Instance;
 
@@ -93,7 +93,7 @@ namespace AbreVinci.Embryo.ReactiveUI
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        protected void RaisePropertyChanged(string propertyName)
+        private void RaisePropertyChanged(string propertyName)
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
         protected IReactiveOneWayBinding<T> CreateOneWayBinding<T>(IObservable<T> observable, string propertyName)
@@ -302,12 +302,10 @@ namespace AbreVinci.Embryo.ReactiveUI
     /// Opens a window while isOpen is true and closes it when it turns false; a window the user closes
     /// reports through onClosed.
     /// </summary>
-    public abstract class ReactiveUserInterface : IDisposable
+    public abstract class ReactiveUserInterface
     {
         private readonly IReactiveViewModelHost _viewModelHost;
         private readonly IReactiveWindowFactory _windowFactory;
-        private readonly CompositeDisposable _disposables = new();
-
         protected ReactiveUserInterface(IReactiveViewModelHost viewModelHost, IReactiveWindowFactory windowFactory)
         {
             _viewModelHost = viewModelHost;
@@ -321,11 +319,9 @@ namespace AbreVinci.Embryo.ReactiveUI
                 () => _windowFactory.CreateWindow(windowName, () => _viewModelHost.HostViewModel(createViewModel)),
                 onClosed);
             var scheduler = (_viewModelHost as ReactiveViewModelHost)?.Scheduler ?? ImmediateScheduler.Instance;
-            _disposables.Add(isOpen.DistinctUntilChanged().ObserveOn(scheduler).Subscribe(controller.SetOpen));
+            isOpen.DistinctUntilChanged().ObserveOn(scheduler).Subscribe(controller.SetOpen);
             return controller;
         }
-
-        public void Dispose() => _disposables.Dispose();
 
         private sealed class WindowController<TViewModel> : IReactiveWindowController<TViewModel>
         {
