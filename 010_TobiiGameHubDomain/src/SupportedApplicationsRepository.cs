@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using AbreVinci.Embryo.App;
 using Tobii.GameHub.Core;
 using Tobii.GameHub.Domain.Exceptions;
-using Tobii.GameHub.Domain.GameActivate;
 using Tobii.GameHub.Domain.GameInstallDetection;
 using Tobii.GameHub.Domain.Interfaces;
 using Tobii.GameHub.Domain.NextAdapters;
@@ -15,7 +14,6 @@ using Tobii.GameHub.Domain.SupportedUnity;
 using Tobii.GameHub.Next.Core;
 using Tobii.GameHub.Next.Core.Model;
 using Tobii.GameHub.Next.Infrastructure.FileSystem;
-using Tobii.GameHub.Next.Infrastructure.Registry;
 
 namespace Tobii.GameHub.Domain
 {

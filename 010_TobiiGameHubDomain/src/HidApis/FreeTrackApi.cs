@@ -34,7 +34,7 @@ namespace Tobii.GameHub.Domain.HidApis
         public FreeTrackApi(IGameHubPaths gameHubPaths, ILogger logger)
         {
             _logger = logger;
-            _registryKeyName = Path.Combine(Registry.CurrentUser.ToString(), _registryLocalKeyName);
+            _registryKeyName = Registry.CurrentUser.Name + @"\" + _registryLocalKeyName;
             _registryValueName = "Path";
             // Read before overwriting so DisposeManagedResources can restore it; null when the
             // value or key does not exist yet.

@@ -92,16 +92,16 @@ namespace Tobii.GameHub.Domain.Hids
 
         /// <summary>
         /// Deploys the libraries, then rechecks; an elevated copy runs in the background, so this
-        /// can report UnknownError even though the copy later succeeds.
+        /// can report Failed even though the copy later succeeds.
         /// </summary>
         public HidConfigureResult Configure()
         {
             if (!_prerequisite.IsCorrectVcRedistInstalled())
             {
-                return HidConfigureResult.VCRedistMissing;
+                return HidConfigureResult.VcRedistMissing;
             }
             CopyFreeTrackLibraryToTemporaryDirectory();
-            return CheckAvailability() ? HidConfigureResult.Ok : HidConfigureResult.UnknownError;
+            return CheckAvailability() ? HidConfigureResult.Success : HidConfigureResult.Failed;
         }
 
         public void Activate(IProcessInfo processInfo)

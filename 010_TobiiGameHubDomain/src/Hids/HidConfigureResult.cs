@@ -5,8 +5,9 @@ namespace Tobii.GameHub.Domain.Hids
         /// <summary>
         /// Result of configuring a device before use.
         /// </summary>
-        Ok,
-        VCRedistMissing,
-        UnknownError,
+        Success,
+        VcRedistMissing,
+        Failed,
+        ConfigurationNotRequired,
     }
 }

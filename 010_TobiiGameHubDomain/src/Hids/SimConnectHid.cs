@@ -241,7 +241,7 @@ namespace Tobii.GameHub.Domain.Hids
 
         public HidConfigureResult Configure()
         {
-            return HidConfigureResult.Ok;
+            return HidConfigureResult.Success;
         }
     }
 }

@@ -80,7 +80,7 @@ namespace Tobii.GameHub.Domain.Hids
                 CopyFile(sourcePath, destinationPath);
             }
 
-            return CheckAvailability() ? HidConfigureResult.Ok : HidConfigureResult.UnknownError;
+            return CheckAvailability() ? HidConfigureResult.Success : HidConfigureResult.Failed;
         }
 
         public bool CheckAvailability()

@@ -1,6 +1,6 @@
 using Tobii.GameHub.Domain.Hids;
 using Tobii.GameHub.Next.Core.Model;
-using Tobii.GameHub.Next.Core.Model.FeatureConfiguration;
+using static Tobii.GameHub.Next.Core.Model.FeatureConfiguration;
 
 namespace Tobii.GameHub.Domain.Interfaces
 {

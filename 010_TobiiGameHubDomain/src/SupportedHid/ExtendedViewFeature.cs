@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using Autofac.Features.Indexed;
 using Tobii.GameHub.Core.FeatureToggles.Toggles;
-using Tobii.GameHub.Core.FileSystem;
 using Tobii.GameHub.Core.Process;
 using Tobii.GameHub.Domain.Hids;
 using Tobii.GameHub.Domain.Interfaces;
@@ -80,14 +79,14 @@ namespace Tobii.GameHub.Domain.SupportedHid
             {
                 if (newSettings.EnableDisableHotkey != null)
                 {
-                    // Press mode only needs the press edge; both hold modes also need the release
+                    // Toggle mode only needs the press edge; both hold modes also need the release
                     // edge to know when the hold ends.
                     newSettings = newSettings with
                     {
                         EnableDisableHotkey = newSettings.EnableDisableHotkey with
                         {
                             TriggerOnPress = true,
-                            TriggerOnRelease = newSettings.EnableDisableHotkeyMode != Next.Core.Model.EnableDisableHotkeyMode.Press
+                            TriggerOnRelease = newSettings.EnableDisableHotkeyMode != Next.Core.Model.EnableDisableHotkeyMode.Toggle
                         }
                     };
                 }
@@ -324,7 +323,7 @@ namespace Tobii.GameHub.Domain.SupportedHid
         }
 
         /// <summary>
-        /// Press toggles the mapping on, depending on whether the view is currently paused.
+        /// Toggle toggles the mapping on, depending on whether the view is currently paused.
         /// HoldToDisable turns it on only on release. HoldToEnable turns it on only on release as
         /// well.
         /// </summary>
@@ -333,7 +332,7 @@ namespace Tobii.GameHub.Domain.SupportedHid
             var enable = false;
             switch (Settings.EnableDisableHotkeyMode)
             {
-                case Next.Core.Model.EnableDisableHotkeyMode.Press:
+                case Next.Core.Model.EnableDisableHotkeyMode.Toggle:
                     enable = _tobiiTrackerExtendedViewHid.ExtendedViewIsPaused();
                     break;
                 case Next.Core.Model.EnableDisableHotkeyMode.HoldToDisable:

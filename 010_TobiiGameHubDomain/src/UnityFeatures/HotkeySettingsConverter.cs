@@ -27,7 +27,7 @@ namespace Tobii.GameHub.Domain.UnityFeatures
 
             if (value > 0)
             {
-                return HotkeySettings.CreateWithKeyboardActivator(UnityKeyCodeConverter.ToDirectInputKey((KeyCode)value));
+                return HotkeySettings.CreateWithKeyboardActivator((KeyboardKey)UnityKeyCodeConverter.ToDirectInputKey((KeyCode)value));
             }
 
             // Zero or negative codes mean no key, so no hotkey is returned.

@@ -1,4 +1,3 @@
-using Tobii.GameHub.Domain.IntegrationOverride;
 using Tobii.GameHub.Domain.SupportedUnity;
 using Tobii.GameHub.Next.Core.Model;
 using UnityEngine;
@@ -34,14 +33,14 @@ namespace Tobii.GameHub.Domain.UnityFeatures
                 case var _ when value.Activator is HotkeyComponent.Keyboard keyboard:
                     {
                         keyboard.Deconstruct(out var key);
-                        return (int)UnityKeyCodeConverter.FromDirectInputKey(key);
+                        return (int)UnityKeyCodeConverter.FromDirectInputKey((SharpDX.DirectInput.Key)key);
                     }
                 case var _ when value.Activator is HotkeyComponent.Mouse mouse:
                     {
                         mouse.Deconstruct(out var button);
-                        // Only buttons after Unknown up to Button5 go to the converter. Anything
+                        // Only buttons after None up to XButton2 go to the converter. Anything
                         // else yields -1 rather than the converter's KeyCode.None.
-                        if (button > MouseButton.Unknown && button <= MouseButton.Button5)
+                        if (button > MouseButton.None && button <= MouseButton.XButton2)
                         {
                             return (int)MouseButtonToKeyCodeConverter.GetKeyCode(button);
                         }

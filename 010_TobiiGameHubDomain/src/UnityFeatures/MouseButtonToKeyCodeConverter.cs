@@ -17,11 +17,11 @@ namespace Tobii.GameHub.Domain.UnityFeatures
         /// </summary>
         private static readonly (MouseButton mouseButton, KeyCode unityKeyCode)[] Mappings = new[] 
         {
-            (mouseButton: MouseButton.LeftButton, unityKeyCode: KeyCode.Mouse0),
-            (mouseButton: MouseButton.RightButton, unityKeyCode: KeyCode.Mouse1),
-            (mouseButton: MouseButton.MiddleButton, unityKeyCode: KeyCode.Mouse2),
-            (mouseButton: MouseButton.Button4, unityKeyCode: KeyCode.Mouse3),
-            (mouseButton: MouseButton.Button5, unityKeyCode: KeyCode.Mouse4),
+            (mouseButton: MouseButton.Left, unityKeyCode: KeyCode.Mouse0),
+            (mouseButton: MouseButton.Right, unityKeyCode: KeyCode.Mouse1),
+            (mouseButton: MouseButton.Middle, unityKeyCode: KeyCode.Mouse2),
+            (mouseButton: MouseButton.XButton1, unityKeyCode: KeyCode.Mouse3),
+            (mouseButton: MouseButton.XButton2, unityKeyCode: KeyCode.Mouse4),
         };
 
         private static readonly Dictionary<MouseButton, KeyCode> LookupA = Mappings.ToDictionary(t => t.mouseButton, t => t.unityKeyCode);
@@ -41,7 +41,7 @@ namespace Tobii.GameHub.Domain.UnityFeatures
         }
 
         /// <summary>
-        /// Returns MouseButton.Unknown for any key code that is not one of the five mouse key
+        /// Returns MouseButton.None for any key code that is not one of the five mouse key
         /// codes.
         /// </summary>
         public static MouseButton GetButton(KeyCode code)
@@ -51,7 +51,7 @@ namespace Tobii.GameHub.Domain.UnityFeatures
                 return button;
             }
 
-            return MouseButton.Unknown;
+            return MouseButton.None;
         }
     }
 }

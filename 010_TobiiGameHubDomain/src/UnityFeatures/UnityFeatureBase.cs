@@ -1,4 +1,3 @@
-using EyeTrackingPlugin;
 using Tobii.Gaming.Common.Net.Abstractions;
 using Tobii.GameHub.Core.Process;
 using Tobii.GameHub.Domain.Interfaces;

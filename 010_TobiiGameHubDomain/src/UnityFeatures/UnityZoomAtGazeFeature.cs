@@ -1,4 +1,3 @@
-using EyeTrackingPlugin;
 using Tobii.GameHub.Next.Core.Model;
 using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Tobii.GameHub.Core.Process;
 using Tobii.GameHub.Core.Registry;
-using Tobii.GameHub.Next.Core.Model.FeatureConfiguration;
+using static Tobii.GameHub.Next.Core.Model.FeatureConfiguration;
 using Tobii.GameHub.Next.Infrastructure.Statistics;
 using Tobii.Gaming.Common.Net.Extensions;
 using Tobii.Gaming.Common.Net.Abstractions;
