@@ -147,6 +147,7 @@ public partial class EyeTrackingPluginManager : MonoBehaviour
 
         var manager = new GameObject("EyeTrackingPluginManager").AddComponent<EyeTrackingPluginManager>();
         manager.gameObject.AddComponent<TobiiPopup>();
+        manager.AttachFeatures();
         Tobii.GameInspector.GameInspector.InitInspectorInRelease();
         return manager;
     }
