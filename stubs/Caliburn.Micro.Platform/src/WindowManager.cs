@@ -1,0 +1,236 @@
+// Stand-in for Caliburn.Micro.Platform 3.x: IWindowManager and WindowManager (windows are created
+// only when asked to show one).
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+
+namespace Caliburn.Micro
+{
+    public interface IWindowManager
+    {
+        bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null);
+
+        void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null);
+
+        void ShowPopup(object rootModel, object context = null, IDictionary<string, object> settings = null);
+    }
+
+    /// <summary>
+    /// Shows a view model in a window: its located view, or a window around it; each settings entry
+    /// sets the window property of that name.
+    /// </summary>
+    public class WindowManager : IWindowManager
+    {
+        public virtual bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null)
+        {
+            return CreateWindow(rootModel, true, context, settings).ShowDialog();
+        }
+
+        public virtual void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null)
+        {
+            CreateWindow(rootModel, false, context, settings).Show();
+        }
+
+        public virtual void ShowPopup(object rootModel, object context = null, IDictionary<string, object> settings = null)
+        {
+            var popup = new Popup();
+            var view = ViewLocator.LocateForModel(rootModel, popup, context);
+            popup.Child = view;
+            popup.SetValue(View.IsGeneratedProperty, true);
+            ViewModelBinder.Bind(rootModel, popup, null);
+            ApplySettings(popup, settings);
+            ScreenExtensions.TryActivate(rootModel);
+            popup.IsOpen = true;
+        }
+
+        protected virtual Window CreateWindow(object rootModel, bool isDialog, object context, IDictionary<string, object> settings)
+        {
+            var view = EnsureWindow(rootModel, ViewLocator.LocateForModel(rootModel, null, context), isDialog);
+            ViewModelBinder.Bind(rootModel, view, context);
+
+            if (string.IsNullOrEmpty(view.Title) && rootModel is IHaveDisplayName
+                && BindingOperations.GetBindingBase(view, Window.TitleProperty) == null)
+            {
+                view.SetBinding(Window.TitleProperty, new Binding("DisplayName") { Mode = BindingMode.TwoWay });
+            }
+
+            ApplySettings(view, settings);
+            new WindowConductor(rootModel, view);
+            return view;
+        }
+
+        protected virtual Window EnsureWindow(object model, object view, bool isDialog)
+        {
+            if (view is Window window)
+            {
+                var owner = InferOwnerOf(window);
+                if (owner != null && isDialog)
+                {
+                    window.Owner = owner;
+                }
+
+                return window;
+            }
+
+            window = new Window
+            {
+                Content = view,
+                SizeToContent = SizeToContent.WidthAndHeight
+            };
+            window.SetValue(View.IsGeneratedProperty, true);
+
+            var inferredOwner = InferOwnerOf(window);
+            if (inferredOwner != null)
+            {
+                window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                window.Owner = inferredOwner;
+            }
+            else
+            {
+                window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            }
+
+            return window;
+        }
+
+        protected virtual Window InferOwnerOf(Window window)
+        {
+            var application = Application.Current;
+            if (application == null)
+            {
+                return null;
+            }
+
+            var active = application.Windows.OfType<Window>().FirstOrDefault(x => x.IsActive);
+            active = active ?? (PresentationSource.FromVisual(application.MainWindow) == null ? null : application.MainWindow);
+            return active == window ? null : active;
+        }
+
+        private static void ApplySettings(object target, IEnumerable<KeyValuePair<string, object>> settings)
+        {
+            if (settings == null)
+            {
+                return;
+            }
+
+            var type = target.GetType();
+            foreach (var pair in settings)
+            {
+                type.GetProperty(pair.Key)?.SetValue(target, pair.Value, null);
+            }
+        }
+
+        /// <summary>
+        /// Activates the model with its window and keeps the two closing together: closing the
+        /// window closes the model (if it agrees), closing the model closes the window.
+        /// </summary>
+        private sealed class WindowConductor
+        {
+            private readonly object _model;
+            private readonly Window _view;
+            private bool _deactivatingFromView;
+            private bool _deactivateFromViewModel;
+            private bool _actuallyClosing;
+
+            public WindowConductor(object model, Window view)
+            {
+                _model = model;
+                _view = view;
+
+                ScreenExtensions.TryActivate(model);
+
+                if (model is IDeactivate deactivatable)
+                {
+                    view.Closed += Closed;
+                    deactivatable.Deactivated += Deactivated;
+                }
+
+                if (model is IGuardClose)
+                {
+                    view.Closing += Closing;
+                }
+            }
+
+            private void Closed(object sender, System.EventArgs e)
+            {
+                _view.Closed -= Closed;
+                _view.Closing -= Closing;
+
+                if (_deactivateFromViewModel)
+                {
+                    return;
+                }
+
+                var deactivatable = (IDeactivate)_model;
+                _deactivatingFromView = true;
+                deactivatable.Deactivate(true);
+                _deactivatingFromView = false;
+            }
+
+            private void Deactivated(object sender, DeactivationEventArgs e)
+            {
+                if (!e.WasClosed)
+                {
+                    return;
+                }
+
+                ((IDeactivate)_model).Deactivated -= Deactivated;
+
+                if (_deactivatingFromView)
+                {
+                    return;
+                }
+
+                _deactivateFromViewModel = true;
+                _actuallyClosing = true;
+                _view.Close();
+                _actuallyClosing = false;
+                _deactivateFromViewModel = false;
+            }
+
+            private void Closing(object sender, CancelEventArgs e)
+            {
+                if (e.Cancel)
+                {
+                    return;
+                }
+
+                if (_actuallyClosing)
+                {
+                    _actuallyClosing = false;
+                    return;
+                }
+
+                var runningAsync = false;
+                var shouldEnd = false;
+                ((IGuardClose)_model).CanClose(canClose =>
+                {
+                    Execute.OnUIThread(() =>
+                    {
+                        if (runningAsync && canClose)
+                        {
+                            _actuallyClosing = true;
+                            _view.Close();
+                        }
+                        else
+                        {
+                            e.Cancel = !canClose;
+                        }
+
+                        shouldEnd = true;
+                    });
+                });
+
+                if (shouldEnd)
+                {
+                    return;
+                }
+
+                runningAsync = e.Cancel = true;
+            }
+        }
+    }
+}

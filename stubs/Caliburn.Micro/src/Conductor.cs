@@ -1,0 +1,489 @@
+// Stand-in for Caliburn.Micro 3.x: conductor interfaces, close strategy, ConductorBase,
+// ConductorBaseWithActiveItem and Conductor<T>.Collection.OneActive / AllActive.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+
+namespace Caliburn.Micro
+{
+    public class ActivationProcessedEventArgs : EventArgs
+    {
+        public object Item;
+
+        public bool Success;
+    }
+
+    public interface IParent
+    {
+        IEnumerable GetChildren();
+    }
+
+    public interface IConductor : IParent, INotifyPropertyChangedEx
+    {
+        void ActivateItem(object item);
+
+        void DeactivateItem(object item, bool close);
+
+        event EventHandler<ActivationProcessedEventArgs> ActivationProcessed;
+    }
+
+    public interface IHaveActiveItem
+    {
+        object ActiveItem { get; set; }
+    }
+
+    public interface IConductActiveItem : IConductor, IHaveActiveItem
+    {
+    }
+
+    public interface ICloseStrategy<T>
+    {
+        void Execute(IEnumerable<T> toClose, Action<bool, IEnumerable<T>> callback);
+    }
+
+    /// <summary>
+    /// Asks each guarded item whether it may close; reports the items that may.
+    /// </summary>
+    public class DefaultCloseStrategy<T> : ICloseStrategy<T>
+    {
+        public void Execute(IEnumerable<T> toClose, Action<bool, IEnumerable<T>> callback)
+        {
+            var finalResult = true;
+            var closable = new List<T>();
+            foreach (var item in toClose)
+            {
+                var canClose = true;
+                if (item is IGuardClose guard)
+                {
+                    guard.CanClose(result => canClose = result);
+                }
+
+                if (canClose)
+                {
+                    closable.Add(item);
+                }
+
+                finalResult = finalResult && canClose;
+            }
+
+            callback(finalResult, closable);
+        }
+    }
+
+    public static class ScreenExtensions
+    {
+        public static void TryActivate(object potentialActivatable)
+        {
+            (potentialActivatable as IActivate)?.Activate();
+        }
+
+        public static void TryDeactivate(object potentialDeactivatable, bool close)
+        {
+            (potentialDeactivatable as IDeactivate)?.Deactivate(close);
+        }
+
+        public static void CloseItem(this IConductor conductor, object item)
+        {
+            conductor.DeactivateItem(item, true);
+        }
+    }
+
+    public abstract class ConductorBase<T> : Screen, IConductor, IParent where T : class
+    {
+        private ICloseStrategy<T> _closeStrategy;
+
+        public ICloseStrategy<T> CloseStrategy
+        {
+            get => _closeStrategy ?? (_closeStrategy = new DefaultCloseStrategy<T>());
+            set => _closeStrategy = value;
+        }
+
+        void IConductor.ActivateItem(object item)
+        {
+            ActivateItem((T)item);
+        }
+
+        void IConductor.DeactivateItem(object item, bool close)
+        {
+            DeactivateItem((T)item, close);
+        }
+
+        IEnumerable IParent.GetChildren()
+        {
+            return GetChildren();
+        }
+
+        public event EventHandler<ActivationProcessedEventArgs> ActivationProcessed;
+
+        public abstract IEnumerable<T> GetChildren();
+
+        public abstract void ActivateItem(T item);
+
+        public abstract void DeactivateItem(T item, bool close);
+
+        protected virtual void OnActivationProcessed(T item, bool success)
+        {
+            if (item == null)
+            {
+                return;
+            }
+
+            ActivationProcessed?.Invoke(this, new ActivationProcessedEventArgs { Item = item, Success = success });
+        }
+
+        /// <summary>
+        /// Makes this conductor the item's parent.
+        /// </summary>
+        protected virtual T EnsureItem(T newItem)
+        {
+            if (newItem is IChild node && node.Parent != this)
+            {
+                node.Parent = this;
+            }
+
+            return newItem;
+        }
+    }
+
+    public abstract class ConductorBaseWithActiveItem<T> : ConductorBase<T>, IConductActiveItem where T : class
+    {
+        private T _activeItem;
+
+        public T ActiveItem
+        {
+            get => _activeItem;
+            set => ActivateItem(value);
+        }
+
+        object IHaveActiveItem.ActiveItem
+        {
+            get => ActiveItem;
+            set => ActiveItem = (T)value;
+        }
+
+        /// <summary>
+        /// Deactivates (or closes) the previous item, then activates the new one if this conductor
+        /// is active.
+        /// </summary>
+        protected virtual void ChangeActiveItem(T newItem, bool closePrevious)
+        {
+            ScreenExtensions.TryDeactivate(_activeItem, closePrevious);
+
+            newItem = EnsureItem(newItem);
+
+            if (IsActive)
+            {
+                ScreenExtensions.TryActivate(newItem);
+            }
+
+            _activeItem = newItem;
+            NotifyOfPropertyChange(nameof(ActiveItem));
+            OnActivationProcessed(_activeItem, true);
+        }
+    }
+
+    public class Conductor<T> where T : class
+    {
+        public class Collection
+        {
+            /// <summary>
+            /// Holds many items, one of them active.
+            /// </summary>
+            public class OneActive : ConductorBaseWithActiveItem<T>
+            {
+                private readonly BindableCollection<T> _items = new BindableCollection<T>();
+
+                public OneActive()
+                {
+                    _items.CollectionChanged += (s, e) => SetParents(this, _items, e);
+                }
+
+                public IObservableCollection<T> Items => _items;
+
+                public override IEnumerable<T> GetChildren()
+                {
+                    return _items;
+                }
+
+                public override void ActivateItem(T item)
+                {
+                    if (item != null && item.Equals(ActiveItem))
+                    {
+                        if (IsActive)
+                        {
+                            ScreenExtensions.TryActivate(item);
+                            OnActivationProcessed(item, true);
+                        }
+
+                        return;
+                    }
+
+                    ChangeActiveItem(item, false);
+                }
+
+                public override void DeactivateItem(T item, bool close)
+                {
+                    if (item == null)
+                    {
+                        return;
+                    }
+
+                    if (!close)
+                    {
+                        ScreenExtensions.TryDeactivate(item, false);
+                    }
+                    else
+                    {
+                        CloseStrategy.Execute(new[] { item }, (canClose, closable) =>
+                        {
+                            if (canClose)
+                            {
+                                CloseItemCore(item);
+                            }
+                        });
+                    }
+                }
+
+                private void CloseItemCore(T item)
+                {
+                    if (item.Equals(ActiveItem))
+                    {
+                        var index = _items.IndexOf(item);
+                        var next = DetermineNextItemToActivate(_items, index);
+                        ChangeActiveItem(next, true);
+                    }
+                    else
+                    {
+                        ScreenExtensions.TryDeactivate(item, true);
+                    }
+
+                    _items.Remove(item);
+                }
+
+                /// <summary>
+                /// The item before the closed one, or the next one when the first is closed.
+                /// </summary>
+                protected virtual T DetermineNextItemToActivate(IList<T> list, int lastIndex)
+                {
+                    var toRemoveAt = lastIndex - 1;
+
+                    if (toRemoveAt == -1 && list.Count > 1)
+                    {
+                        return list[1];
+                    }
+
+                    if (toRemoveAt > -1 && toRemoveAt < list.Count - 1)
+                    {
+                        return list[toRemoveAt];
+                    }
+
+                    return default(T);
+                }
+
+                public override void CanClose(Action<bool> callback)
+                {
+                    CloseStrategy.Execute(_items.ToList(), (canClose, closable) =>
+                    {
+                        if (!canClose && closable.Any())
+                        {
+                            var closing = closable.ToList();
+                            if (closing.Contains(ActiveItem))
+                            {
+                                var list = _items.ToList();
+                                var next = ActiveItem;
+                                do
+                                {
+                                    var previous = next;
+                                    next = DetermineNextItemToActivate(list, list.IndexOf(previous));
+                                    list.Remove(previous);
+                                } while (closing.Contains(next));
+
+                                var previousActive = ActiveItem;
+                                ChangeActiveItem(next, true);
+                                _items.Remove(previousActive);
+                                closing.Remove(previousActive);
+                            }
+
+                            closing.OfType<IDeactivate>().Apply(x => x.Deactivate(true));
+                            _items.RemoveRange(closing);
+                        }
+
+                        callback(canClose);
+                    });
+                }
+
+                protected override void OnActivate()
+                {
+                    ScreenExtensions.TryActivate(ActiveItem);
+                }
+
+                protected override void OnDeactivate(bool close)
+                {
+                    if (close)
+                    {
+                        _items.OfType<IDeactivate>().ToList().Apply(x => x.Deactivate(true));
+                        _items.Clear();
+                    }
+                    else
+                    {
+                        ScreenExtensions.TryDeactivate(ActiveItem, false);
+                    }
+                }
+
+                protected override T EnsureItem(T newItem)
+                {
+                    if (newItem == null)
+                    {
+                        newItem = DetermineNextItemToActivate(_items, ActiveItem != null ? _items.IndexOf(ActiveItem) : 0);
+                    }
+                    else
+                    {
+                        var index = _items.IndexOf(newItem);
+
+                        if (index == -1)
+                        {
+                            _items.Add(newItem);
+                        }
+                        else
+                        {
+                            newItem = _items[index];
+                        }
+                    }
+
+                    return base.EnsureItem(newItem);
+                }
+            }
+
+            /// <summary>
+            /// Holds many items, all active while the conductor is.
+            /// </summary>
+            public class AllActive : ConductorBase<T>
+            {
+                private readonly BindableCollection<T> _items = new BindableCollection<T>();
+
+                public AllActive()
+                {
+                    _items.CollectionChanged += (s, e) => SetParents(this, _items, e);
+                }
+
+                public IObservableCollection<T> Items => _items;
+
+                public override IEnumerable<T> GetChildren()
+                {
+                    return _items;
+                }
+
+                protected override void OnActivate()
+                {
+                    _items.OfType<IActivate>().ToList().Apply(x => x.Activate());
+                }
+
+                protected override void OnDeactivate(bool close)
+                {
+                    _items.OfType<IDeactivate>().ToList().Apply(x => x.Deactivate(close));
+                    if (close)
+                    {
+                        _items.Clear();
+                    }
+                }
+
+                public override void CanClose(Action<bool> callback)
+                {
+                    CloseStrategy.Execute(_items.ToList(), (canClose, closable) =>
+                    {
+                        if (!canClose && closable.Any())
+                        {
+                            var closing = closable.ToList();
+                            closing.OfType<IDeactivate>().Apply(x => x.Deactivate(true));
+                            _items.RemoveRange(closing);
+                        }
+
+                        callback(canClose);
+                    });
+                }
+
+                public override void ActivateItem(T item)
+                {
+                    if (item == null)
+                    {
+                        return;
+                    }
+
+                    item = EnsureItem(item);
+
+                    if (IsActive)
+                    {
+                        ScreenExtensions.TryActivate(item);
+                    }
+
+                    OnActivationProcessed(item, true);
+                }
+
+                public override void DeactivateItem(T item, bool close)
+                {
+                    if (item == null)
+                    {
+                        return;
+                    }
+
+                    if (close)
+                    {
+                        CloseStrategy.Execute(new[] { item }, (canClose, closable) =>
+                        {
+                            if (canClose)
+                            {
+                                ScreenExtensions.TryDeactivate(item, true);
+                                _items.Remove(item);
+                            }
+                        });
+                    }
+                    else
+                    {
+                        ScreenExtensions.TryDeactivate(item, false);
+                    }
+                }
+
+                protected override T EnsureItem(T newItem)
+                {
+                    var index = _items.IndexOf(newItem);
+
+                    if (index == -1)
+                    {
+                        _items.Add(newItem);
+                    }
+                    else
+                    {
+                        newItem = _items[index];
+                    }
+
+                    return base.EnsureItem(newItem);
+                }
+            }
+
+            /// <summary>
+            /// Items added to a conductor get it as parent; removed ones lose it.
+            /// </summary>
+            private static void SetParents(object conductor, IEnumerable<T> items, NotifyCollectionChangedEventArgs e)
+            {
+                switch (e.Action)
+                {
+                    case NotifyCollectionChangedAction.Add:
+                        e.NewItems.OfType<IChild>().Apply(x => x.Parent = conductor);
+                        break;
+                    case NotifyCollectionChangedAction.Remove:
+                        e.OldItems.OfType<IChild>().Apply(x => x.Parent = null);
+                        break;
+                    case NotifyCollectionChangedAction.Replace:
+                        e.NewItems.OfType<IChild>().Apply(x => x.Parent = conductor);
+                        e.OldItems.OfType<IChild>().Apply(x => x.Parent = null);
+                        break;
+                    case NotifyCollectionChangedAction.Reset:
+                        items.OfType<IChild>().Apply(x => x.Parent = conductor);
+                        break;
+                }
+            }
+        }
+    }
+}
