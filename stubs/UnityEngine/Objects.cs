@@ -12,7 +12,7 @@ namespace UnityEngine
         internal bool destroyed;
         private static int _nextId;
         private readonly int _id = ++_nextId;
-        public string name { get; set; }
+        public virtual string name { get; set; }
         public int GetInstanceID() => _id;
 
         public static bool operator ==(Object a, Object b)
@@ -93,7 +93,6 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type);
             c.gameObjectField = this;
-            c.name = name;
             components.Add(c);
             (c as MonoBehaviour)?.Send("Awake");
             return c;
@@ -113,6 +112,7 @@ namespace UnityEngine
     {
         internal GameObject gameObjectField;
         public GameObject gameObject => gameObjectField;
+        public override string name { get => gameObjectField?.name; set => gameObjectField.name = value; }
         public Transform transform => gameObjectField.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.CompareTag(t);
