@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reactive.Concurrency;
+using System.Threading;
+using AbreVinci.Embryo.App;
+using Autofac;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using Tobii.GameHub.Core;
+using Tobii.GameHub.Core.FeatureToggles;
+using Tobii.GameHub.Core.Process;
+using Tobii.GameHub.Core.Registry;
+using Tobii.GameHub.Domain.Hids;
+using Tobii.GameHub.Domain.Interfaces;
+using Tobii.GameHub.Domain.NextAdapters;
+using Tobii.GameHub.Next.App.Migration;
+using Tobii.GameHub.Next.App.Services;
+using Tobii.GameHub.Next.Core;
+using Tobii.GameHub.Next.Core.Model;
+using Tobii.GameHub.Next.Infrastructure.FileSystem;
+using Tobii.GameHub.Next.Infrastructure.FileSystem.Disk;
+using Tobii.GameHub.Next.Infrastructure.FileSystem.EmbeddedResource;
+using Tobii.GameHub.Next.Infrastructure.Input;
+using Tobii.GameHub.Next.Infrastructure.Statistics;
+using Tobii.GameHub.Tests.Next;
+using Tobii.Gaming.Common.Net.Abstractions;
+
+namespace Tobii.GameHub.Tests.Domain
+{
+    /// <summary>
+    /// The game domain wired as the app's entry point wires it: the domain and games modules, with
+    /// test registrations for what the infrastructure and app modules provide (processes, tracker,
+    /// paths, the state store with its command handler over a temp folder). Registry values go to a
+    /// temp store and are removed again.
+    /// </summary>
+    internal sealed class DomainHarness : IDisposable
+    {
+        public static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "domain-" + Path.GetRandomFileName());
+        public readonly FakeLogger Log = new();
+        public readonly FakeProcesses Processes = new();
+        public readonly FakeTrackerController TrackerController = new();
+        public readonly FakeConfigurationTool ConfigurationTool = new();
+        public readonly IProgram<State, Message, Command> Program;
+        private readonly List<string> _registryKeys = new();
+        private readonly EventLoopScheduler _scheduler = new();
+        private readonly string _homeMono = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono");
+        private readonly bool _homeMonoExisted;
+        private readonly bool _freeTrackKeyExisted;
+        private IContainer _container;
+        private CommandHandler _commandHandler;
+
+        static DomainHarness()
+        {
+            // Mono keeps HKEY_LOCAL_MACHINE where this names, read once per process.
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "gamehub-tests-registry"));
+        }
+
+        public DomainHarness()
+        {
+            // The FreeTrack output writes its client path under HKEY_CURRENT_USER, which Mono keeps
+            // in the home folder; what the test adds there is removed on dispose.
+            _homeMonoExisted = Directory.Exists(_homeMono);
+            using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Freetrack"))
+                _freeTrackKeyExisted = key != null;
+            Directory.CreateDirectory(ModsPath);
+            Directory.CreateDirectory(FreeTrackPath);
+            Program = AbreVinci.Embryo.App.Program
+                .Create(Reducer.Init, Reducer.Update, _scheduler)
+                .ApplyFilters(PassAll.Instance, PassAll.Instance);
+        }
+
+        public string ModsPath => Path.Combine(Root, "mods");
+        public string FreeTrackPath => Path.Combine(Root, "freetrack");
+        public string CachePath => Path.Combine(Root, "cache");
+
+        public IContainer Container => _container ??= Build();
+
+        public ISupportedApplicationRepository Games => Container.Resolve<ISupportedApplicationRepository>();
+
+        public T Game<T>() => Games.GetAll().OfType<T>().Single();
+
+        public void Refresh() => Assert(Games.RefreshAsync().Wait(Wait), "refresh");
+
+        private IContainer Build()
+        {
+            var fileSystem = new DiskFileSystem();
+            var cache = fileSystem.AccessDirectory(CachePath);
+            var settings = fileSystem.AccessDirectory(Path.Combine(Root, "Settings"));
+            var appVersion = new Version(3, 0, 0, 0);
+            _commandHandler = new CommandHandler(Program.Commands, Program.DispatchMessage,
+                new GameInfoService(new FakeEndpoint(),
+                    new EmbeddedResourceFileSystem(typeof(IFileSystem).Assembly, "Tobii.GameHub.Next").AccessDirectory("Content").AccessContainedFile("defaultGamesList.json"),
+                    cache.AccessContainedFile("cachedGamesList.json"), CultureInfo.InvariantCulture),
+                new GameSettingsService(settings, appVersion, fileSystem, new Version2810Migrator(settings.Path, Guid.NewGuid)),
+                new LastTrackerCapabilityService(cache.AccessContainedFile("lastKnownTrackerCapability.json"), appVersion, Formatting.Indented),
+                _scheduler);
+
+            var builder = new ContainerBuilder();
+            builder.RegisterInstance(Log).As<ILogger>();
+            // What the infrastructure module provides.
+            builder.RegisterInstance(Processes).As<IProcessEventSource>().As<IGetRunningProcess>();
+            builder.RegisterInstance(new FakeUninstallRegistry()).As<IApplicationUninstallRegistry>();
+            builder.RegisterInstance(new FakeStatisticsRecorder()).As<IStatisticsRecorder>();
+            builder.RegisterInstance(TrackerController).As<ITrackerController>();
+            builder.RegisterInstance(new FakeTrackerHid()).As<ITobiiTrackerExtendedViewHid>();
+            builder.RegisterInstance(new FakeHotkeyFactory()).As<IHotkeyFactory>();
+            builder.RegisterInstance(ConfigurationTool).As<ITobiiConfigurationToolRegistryKey>();
+            builder.RegisterModule<Tobii.GameHub.Domain.AutofacModule>();
+            builder.RegisterModule<Tobii.GameHub.Games.AutofacModule>();
+            // What the app module provides.
+            builder.RegisterInstance(new Paths(this, cache, settings)).As<IGameHubPaths>();
+            builder.RegisterInstance(fileSystem).AsImplementedInterfaces();
+            builder.RegisterInstance(new NoToggles()).As<IFeatureToggleDictionary>();
+            builder.RegisterAssemblyTypes(typeof(FeatureToggle).Assembly).Where(t => t.IsSubclassOf(typeof(FeatureToggle))).AsSelf().As<IFeatureToggle>();
+            builder.RegisterInstance(Program).AsImplementedInterfaces();
+            builder.RegisterType<GameInfosAdapter>().As<IGameInfosAdapter>().SingleInstance();
+            builder.RegisterType<GameSettingsAdapter>().As<IGameSettingsAdapter>().SingleInstance();
+            builder.RegisterType<TrackerStatusAdapter>().As<ITrackerStatusAdapter>().SingleInstance();
+            return builder.Build();
+        }
+
+        /// <summary>Sets HKEY_LOCAL_MACHINE values under a key that is deleted on dispose.</summary>
+        public void Registry(string key, params (string Name, object Value)[] values)
+        {
+            using (var created = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
+                foreach (var (name, value) in values)
+                    created.SetValue(name, value);
+            _registryKeys.Add(key);
+        }
+
+        public string Dir(params string[] parts)
+        {
+            var path = Path.Combine(new[] { Root }.Concat(parts).ToArray());
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public string File(string content, params string[] parts)
+        {
+            var path = Path.Combine(new[] { Root }.Concat(parts).ToArray());
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            System.IO.File.WriteAllText(path, content);
+            return path;
+        }
+
+        public static void Eventually(Func<bool> condition, string what)
+        {
+            var deadline = DateTime.UtcNow + Wait;
+            while (!condition())
+            {
+                Assert(DateTime.UtcNow < deadline, what);
+                Thread.Sleep(20);
+            }
+        }
+
+        private static void Assert(bool condition, string what)
+        {
+            if (!condition) throw new TimeoutException(what);
+        }
+
+        public void Dispose()
+        {
+            _container?.Dispose();
+            _commandHandler?.Dispose();
+            _scheduler.Dispose();
+            foreach (var key in _registryKeys)
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
+            if (!_freeTrackKeyExisted)
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Freetrack", false);
+            if (!_homeMonoExisted && Directory.Exists(_homeMono))
+                Directory.Delete(_homeMono, true);
+            Directory.Delete(Root, true);
+        }
+
+        private sealed class Paths : IGameHubPaths
+        {
+            private readonly DomainHarness _harness;
+
+            public Paths(DomainHarness harness, IDirectoryAccessor cache, IDirectoryAccessor settings)
+            {
+                _harness = harness;
+                CacheDirectory = cache;
+                SettingsDirectory = settings;
+            }
+
+            public IDirectoryAccessor CacheDirectory { get; }
+            public IDirectoryAccessor SettingsDirectory { get; }
+            public IReadOnlyDirectoryAccessor EmbeddedContentDirectory => null;
+            public string UnityGameModsDirectoryPath => _harness.ModsPath;
+            public string FreeTrackDirectoryPath => _harness.FreeTrackPath;
+        }
+
+        private sealed class NoToggles : IFeatureToggleDictionary
+        {
+            public string GetValueForKey(string key) => null;
+        }
+    }
+
+    internal sealed class FakeLogger : ILogger
+    {
+        public readonly List<(LogEntrySeverity Severity, string Message)> Entries = new();
+
+        public void Write(LogEntrySeverity logEntrySeverity, string message)
+        {
+            lock (Entries) Entries.Add((logEntrySeverity, message));
+        }
+
+        public void Write(LogEntrySeverity logEntrySeverity, Exception exception, string message) => Write(logEntrySeverity, message);
+
+        public bool Has(LogEntrySeverity severity, string part)
+        {
+            lock (Entries) return Entries.Any(e => e.Severity == severity && e.Message.Contains(part));
+        }
+    }
+
+    internal sealed class FakeProcess : IProcessInfo
+    {
+        public FakeProcess(string fullPath, ProcessBitness bitness = ProcessBitness.X64, int id = 0)
+        {
+            FullPath = fullPath;
+            Name = Path.GetFileNameWithoutExtension(fullPath);
+            Bitness = bitness;
+            Id = id;
+        }
+
+        public int Id { get; }
+        public string Name { get; }
+        public string FullPath { get; }
+        public ProcessBitness Bitness { get; }
+        public void Refresh() { }
+    }
+
+    /// <summary>The process monitor: the test says which processes start and stop.</summary>
+    internal sealed class FakeProcesses : IProcessEventSource, IGetRunningProcess
+    {
+        private readonly List<IProcessInfo> _running = new();
+
+        public event EventHandler<ProcessStartedEventArgs> ProcessStarted;
+        public event EventHandler<ProcessStoppedEventArgs> ProcessStopped;
+
+        public void Start(IProcessInfo process)
+        {
+            _running.Add(process);
+            ProcessStarted?.Invoke(this, new ProcessStartedEventArgs(process));
+        }
+
+        public void Stop(IProcessInfo process)
+        {
+            _running.Remove(process);
+            ProcessStopped?.Invoke(this, new ProcessStoppedEventArgs(process));
+        }
+
+        public bool IsProcessRunning(string processName, string installDir) =>
+            GetProcessesByName(processName).Any(p => p.FullPath.StartsWith(installDir));
+
+        public bool IsProcessRunning(string processName) => GetProcessesByName(processName).Any();
+
+        public IProcessInfo GetProcessInfo(string processName) => GetProcessesByName(processName).FirstOrDefault();
+
+        public IEnumerable<IProcessInfo> GetProcesses() => _running.ToList();
+
+        public IEnumerable<IProcessInfo> GetProcessesByName(string processName) =>
+            _running.Where(p => p.Name.Equals(processName, StringComparison.OrdinalIgnoreCase)).ToList();
+    }
+
+    internal sealed class FakeUninstallRegistry : IApplicationUninstallRegistry, IApplicationUninstallRegistryKey
+    {
+        public IApplicationUninstallRegistryKey GetKeyForDisplayName(string uninstallDisplayName) => this;
+        public string InstallLocation => null;
+    }
+
+    internal sealed class FakeTrackerController : ITrackerController
+    {
+        public IProcessInfo TrackedWindow;
+        public void TrackWindowFor(IProcessInfo process) => TrackedWindow = process;
+        public void StopTrackingWindow() => TrackedWindow = null;
+    }
+
+    internal sealed class FakeConfigurationTool : ITobiiConfigurationToolRegistryKey
+    {
+        public bool IsInstalled => Path != null;
+        public string Path { get; set; }
+    }
+
+    /// <summary>A connected tracker that reports the head at rest.</summary>
+    internal sealed class FakeTrackerHid : ITobiiTrackerExtendedViewHid
+    {
+        private static readonly FloatRange Range = new(-1, 1);
+
+        public FeatureConfiguration.ExtendedView DefaultConfiguration { get; } = new(Range, Range, Range, Range, Range, Range, Range, Range,
+            new FeatureSettings.ExtendedView(true, true, 1, 1, 1, 1, false, true, false, true, true, false, false,
+                null, null, null, null, null, null, null, EnableDisableHotkeyMode.Toggle, false, null));
+
+        public string Name => "Tracker";
+        public bool RequiresConfiguration => false;
+        public HidConfigureResult Configure() => HidConfigureResult.Success;
+        public bool CheckAvailability() => true;
+        public void Activate(IProcessInfo processInfo = null) { }
+        public void Deactivate() { }
+        public float YawDegrees => 0;
+        public float PitchDegrees => 0;
+        public float RollDegrees => 0;
+        public float XMillimeters => 0;
+        public float YMillimeters => 0;
+        public float ZMillimeters => 0;
+        public void Read() { }
+        public bool ExtendedViewIsPaused() => false;
+        public void SetExtendedViewPausedAfterRecentering() { }
+        public void SetExtendedViewEnabled(bool isEnabled) { }
+        public void UpdateExtendedViewSettings(FeatureSettings.ExtendedView settings) { }
+        public void ResetExtendedViewTransform() { }
+    }
+}
