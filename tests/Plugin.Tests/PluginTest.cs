@@ -24,6 +24,9 @@ namespace EyeTrackingPlugin.Tests
         {
             StandIn.Reset();
             GameGUI.SceneInteractables.Clear();
+            GameManager.Instance = MonoSingleton<GameManager>.instance = null;
+            Realmforge.Client.GlobalsGame.GodsCamera = null;
+            AssetManager.MainCamera = null;
             _folder = Path.Combine(Path.GetTempPath(), "PluginTests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_folder);
             Gaze(0.5f, 0.5f);

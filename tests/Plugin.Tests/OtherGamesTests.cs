@@ -1,0 +1,139 @@
+using NUnit.Framework;
+using PluginHost;
+using Realmforge.Client;
+using Realmforge.Client.GodsCamera;
+using UnityEngine;
+
+namespace EyeTrackingPlugin.Tests
+{
+    /// <summary>Jobs of the other games the plug-in project holds, each in a scene of that game's stand-in.</summary>
+    public class OtherGamesTests : PluginTest
+    {
+        private static Camera NewCamera(string name, Vector3 position, Quaternion rotation)
+        {
+            var go = new GameObject(name) { tag = "MainCamera" };
+            go.transform.position = position;
+            go.transform.rotation = rotation;
+            return go.AddComponent<Camera>();
+        }
+
+        /// <summary>The first-person game: CameraControl on the player, its camera a child, the game manager.</summary>
+        private static Player FirstPersonScene(out MarkerPanel markers)
+        {
+            var player = new GameObject("Player");
+            player.AddComponent<CameraControl>();
+            var camera = NewCamera("PlayerCamera", new Vector3(0, 1.7f, 0), Quaternion.identity);
+            camera.transform.parent = player.transform;
+            GameManager.Instance = new GameObject("GameManager").AddComponent<GameManager>();
+            GameManager.Instance.playerCamera = camera;
+            markers = new GameObject("Markers").AddComponent<MarkerPanel>();
+            return player.AddComponent<Player>();
+        }
+
+        [Test]
+        public void ExtendedView_markers_and_crosshair_follow_the_turned_view()
+        {
+            FirstPersonScene(out var markers);
+            Start(Program.AllOn());
+            Gaze(0.5f, 0.5f, yaw: 20);
+
+            Frames(90);
+
+            // The view turns 30 degrees right: the markers are placed through it, the aim shows left of centre.
+            Assert.That(Vector3.Angle(markers.LastCameraForward, Quaternion.Euler(0, 30, 0) * Vector3.forward), Is.LessThan(1));
+            var crosshair = EyeTrackingPlugin.ExtendedViewFirstPerson.Instance.crosshairScreenPosition;
+            var expected = Camera.main.WorldToScreenPoint(Camera.main.transform.position + Quaternion.Euler(0, -30, 0) * Vector3.forward);
+            Assert.That(crosshair.x, Is.EqualTo(expected.x).Within(5));
+            Assert.That(crosshair.x, Is.LessThan(Screen.width / 2 - 300));
+        }
+
+        [Test]
+        public void FireAtGaze_shoots_toward_the_gaze()
+        {
+            var player = FirstPersonScene(out _);
+            Start(Program.AllOn());
+            Gaze(0.9f, 0.5f);
+            Frames(5);
+
+            player.Fire(Vector3.forward);
+
+            var expected = Camera.main.ScreenPointToRay(new Vector3(0.9f * Screen.width, 0.5f * Screen.height)).direction;
+            Assert.That(Vector3.Angle(player.LastShot, expected), Is.LessThan(0.5f));
+        }
+
+        [Test]
+        public void FireAtGaze_switched_off_shoots_straight()
+        {
+            var player = FirstPersonScene(out _);
+            var settings = Program.AllOn();
+            settings.FireAtGaze = default;
+            Start(settings);
+            Gaze(0.9f, 0.5f);
+            Frames(5);
+
+            player.Fire(Vector3.forward);
+
+            Assert.That(player.LastShot, Is.EqualTo(Vector3.forward));
+        }
+
+        [Test]
+        public void RadialMenus_point_the_power_wheel_at_the_gaze()
+        {
+            var manager = new GameObject("GameManager").AddComponent<GameManager>();
+            MonoSingleton<GameManager>.instance = manager;
+            manager.uiPowerWheel = new GameObject("PowerWheel").AddComponent<UI_PowerWheel>();
+            Start(Program.AllOn());
+            Gaze(0.6f, 0.525f);
+
+            Frames(3);
+
+            // 0.1 of the width right of the wheel's centre, in screen heights, times 100.
+            var direction = Private<Vector2>(manager.uiPowerWheel, "powerWheelDirection");
+            Assert.That(direction.x, Is.EqualTo(0.1f * Screen.width / Screen.height * 100).Within(0.1));
+            Assert.That(direction.y, Is.EqualTo(0).Within(0.1));
+
+            Gaze(0.9f, 0.525f);
+            Frames(1);
+            Assert.That(Private<Vector2>(manager.uiPowerWheel, "powerWheelDirection"), Is.EqualTo(Vector2.zero));
+        }
+
+        [Test]
+        public void MapNavigation_zooms_out_while_the_key_is_held_then_centres_at_the_gaze()
+        {
+            var camera = NewCamera("GodsCamera", new Vector3(0, 30, -30), Quaternion.Euler(45, 0, 0));
+            var gods = GlobalsGame.GodsCamera = new GodsCamera { Camera = camera, ZoomPercentage = 0.5f };
+            Start(Program.AllOn());
+            Gaze(0.7f, 0.4f);
+            Frames(2);
+
+            StandIn.SetKey(KeyCode.Space, true);
+            Frames(30);
+            Assert.That(gods.ZoomPercentage, Is.EqualTo(1));
+            StandIn.SetKey(KeyCode.Space, false);
+            Frames(120);
+
+            Picking.PickDungeon(camera.ScreenPointToRay(new Vector3(0.7f * Screen.width, 0.4f * Screen.height)), Picking.PickMode.Floors, out var ground);
+            Assert.That(Vector3.Distance(gods.LookAtPosition.ToVector3(0), ground), Is.LessThan(0.5f));
+            Assert.That(gods.ZoomPercentage, Is.EqualTo(0.5f).Within(0.01));
+        }
+
+        [Test]
+        public void GazeAware_character_looks_back_while_looked_at_then_lets_go()
+        {
+            AssetManager.MainCamera = NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            var mother = new GameObject("Mother").AddComponent<BoxCollider>();
+            mother.transform.position = new Vector3(0, 0, 5);
+            var look = mother.gameObject.AddComponent<MotherHeadLook>();
+            Start(Program.AllOn());
+
+            Frames(2);
+            Assert.That(look.target, Is.SameAs(AssetManager.MainCamera.transform));
+            Assert.That(look.HeadWeight, Is.EqualTo(1));
+
+            Gaze(0.1f, 0.1f);
+            Frames(6 * 60 + 2);
+            Assert.That(look.target, Is.Null);
+            Assert.That(look.HeadWeight, Is.EqualTo(0));
+        }
+    }
+}
