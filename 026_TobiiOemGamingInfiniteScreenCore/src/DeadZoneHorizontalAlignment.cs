@@ -7,6 +7,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core
 	{
 		Left,
 		Center,
-		Right
+		Right,
+		CenterAligned
 	}
 }

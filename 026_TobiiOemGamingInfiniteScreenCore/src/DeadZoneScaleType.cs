@@ -7,6 +7,8 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core
 	{
 		None,
 		ScaleByHorizontal,
-		ScaleByVertical
+		ScaleByVertical,
+		Pixels,
+		ScreenProportional
 	}
 }

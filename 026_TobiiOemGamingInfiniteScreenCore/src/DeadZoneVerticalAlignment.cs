@@ -7,6 +7,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core
 	{
 		Top,
 		Center,
-		Bottom
+		Bottom,
+		CenterAligned
 	}
 }

@@ -13,6 +13,11 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core
 		[Description("Hold to enable")]
 		HoldToEnable,
 		[Description("Hold to disable")]
-		HoldToDisable
+		HoldToDisable,
+		HoldAndRelease,
+		// The hotkey handler reads the modes under these names.
+		ToggleHotkeyToEnable = Toggle,
+		HoldHotkeyToEnable = HoldToEnable,
+		HoldHotkeyToDisable = HoldToDisable
 	}
 }

@@ -105,6 +105,16 @@ namespace SharpDX.DirectInput
         public Joystick(DirectInput directInput, Guid deviceGuid)
         {
         }
+
+        public Capabilities Capabilities { get; } = new Capabilities();
+    }
+
+    public class Capabilities
+    {
+        public int AxeCount { get; set; }
+        public int ButtonCount { get; set; }
+        public int PovCount { get; set; }
+        public int Subtype { get; set; }
     }
 
     public class KeyboardState

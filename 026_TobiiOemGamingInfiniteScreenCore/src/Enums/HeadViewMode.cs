@@ -7,6 +7,24 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.Enums
 	{
 		None,
 		Direct,
-		Dynamic
+		Dynamic,
+		Absolute,
+		AbsoluteMirrored,
+		CameraAngleOffset,
+		Disabled,
+		HeadRotation,
+		HeadRotationAndPosition,
+		HeropilotYaw,
+		HeropilotYawAndPitch,
+		NormalView,
+		Off,
+		RotateAndMove,
+		RotateOnly,
+		Track3DoFLockGaze,
+		Track6DoF,
+		WithHead,
+		WithoutHead,
+		YawAndPitch,
+		YawOnly
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using Tobii.Common.Mathematics;
-using Tobii.Oem.Gaming.Common.DataStructures;
 
 namespace Tobii.Oem.Gaming.InfiniteScreen.Core.HidAxes {
 	public class ClampedHidAxis : HidAxis {

@@ -1,6 +1,5 @@
 using System;
 using Tobii.Common.Mathematics;
-using Tobii.Oem.Gaming.Common.DataStructures;
 
 namespace Tobii.Oem.Gaming.InfiniteScreen.Core.HidAxes {
     public class ClampedTheGarnevikGradientFilteredHidAxis : TheGarnevikGradientFilteredHidAxis {

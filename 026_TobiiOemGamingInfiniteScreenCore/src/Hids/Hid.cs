@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Tobii.Oem.Gaming.Common;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.Gaze;
 
 namespace Tobii.Oem.Gaming.InfiniteScreen.Core.Hids
 {
