@@ -7,6 +7,17 @@ namespace EyeTrackingPlugin
     /// </summary>
     public partial class EyeTrackingPluginManager
     {
+        /// <summary>The third-person view the camera patches read.</summary>
+        public static ExtendedViewThirdPerson ExtendedView { get; private set; }
+
+        /// <summary>The first-person view the camera patches read.</summary>
+        public static ExtendedViewFirstPerson ExtendedViewFirstPerson { get; private set; }
+
+        /// <summary>Called by the transpiled camera code (found by name).</summary>
+        public static float extendedViewYaw() => ExtendedViewFirstPerson != null ? ExtendedViewFirstPerson.Yaw : 0f;
+
+        public static float extendedViewPitch() => ExtendedViewFirstPerson != null ? ExtendedViewFirstPerson.Pitch : 0f;
+
         partial void AttachFeatures()
         {
             // Third-person adventure: the view turns its GameCamera; its HUD panels fade.
