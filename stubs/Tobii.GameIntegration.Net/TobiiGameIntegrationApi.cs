@@ -16,7 +16,7 @@ using System.Numerics;
 
 namespace Tobii.GameIntegration.Net
 {
-    public struct FloatRange
+    public struct FloatMinMax
     {
         public float Min;
         public float Max;
@@ -24,7 +24,7 @@ namespace Tobii.GameIntegration.Net
 
     public struct SettingMetadata
     {
-        public FloatRange MinMaxRange;
+        public FloatMinMax MinMaxRange;
     }
 
     public struct FloatSetting
@@ -35,7 +35,7 @@ namespace Tobii.GameIntegration.Net
         public FloatSetting(float value, float min, float max)
         {
             Value = value;
-            Metadata = new SettingMetadata { MinMaxRange = new FloatRange { Min = min, Max = max } };
+            Metadata = new SettingMetadata { MinMaxRange = new FloatMinMax { Min = min, Max = max } };
         }
     }
 

@@ -21,8 +21,8 @@ namespace Tobii.GameHub.Infrastructure.Input
                 { 0, MouseButton.Left },
                 { 1, MouseButton.Right },
                 { 2, MouseButton.Middle },
-                { 3, MouseButton.Mouse4 },
-                { 4, MouseButton.Mouse5 }
+                { 3, MouseButton.XButton1 },
+                { 4, MouseButton.XButton2 }
             };
 
             // The reverse map is built from the forward one, so the two cannot drift apart; a
@@ -55,8 +55,8 @@ namespace Tobii.GameHub.Infrastructure.Input
             }
 
             // Indices 5 and above, for example the extra buttons on an 8-button mouse, map to
-            // NoButton.
-            return MouseButton.NoButton;
+            // None.
+            return MouseButton.None;
         }
     }
 }

@@ -228,31 +228,23 @@ namespace Tobii.GameHub.Infrastructure.Input
                     return gamepadButtonFlags.HasFlag(SharpDXGamepadButtonFlags.X);
                 case XInputControllerButton.Y:
                     return gamepadButtonFlags.HasFlag(SharpDXGamepadButtonFlags.Y);
-                case XInputControllerButton.Guide:
-                    return false;
-                case XInputControllerButton.BigButton:
-                    return false;
-                case XInputControllerButton.Unknown1:
-                    return false;
-                case XInputControllerButton.Unknown2:
-                    return false;
                 case XInputControllerButton.DPadLeft:
                     return gamepadButtonFlags.HasFlag(SharpDXGamepadButtonFlags.DPadLeft);
                 case XInputControllerButton.DPadRight:
                     return gamepadButtonFlags.HasFlag(SharpDXGamepadButtonFlags.DPadRight);
                 // A trigger counts as pressed once it leaves its 1% dead zone, that is at raw 3 or
                 // more out of 255.
-                case XInputControllerButton.TriggerRight:
+                case XInputControllerButton.RightTrigger:
                     return GetRightTriggerPositionNormalized(state) > 0;
-                case XInputControllerButton.TriggerLeft:
+                case XInputControllerButton.LeftTrigger:
                     return GetLeftTriggerPositionNormalized(state) > 0;
-                case XInputControllerButton.RightAnalogStickIn:
+                case XInputControllerButton.RightStickButton:
                     return gamepadButtonFlags.HasFlag(SharpDXGamepadButtonFlags.RightThumb);
-                case XInputControllerButton.LeftAnalogStickIn:
+                case XInputControllerButton.LeftStickButton:
                     return gamepadButtonFlags.HasFlag(SharpDXGamepadButtonFlags.LeftThumb);
-                case XInputControllerButton.ButtonLeft:
+                case XInputControllerButton.LeftBumper:
                     return gamepadButtonFlags.HasFlag(SharpDXGamepadButtonFlags.LeftShoulder);
-                case XInputControllerButton.ButtonRight:
+                case XInputControllerButton.RightBumper:
                     return gamepadButtonFlags.HasFlag(SharpDXGamepadButtonFlags.RightShoulder);
                 case XInputControllerButton.DPadUp:
                     return gamepadButtonFlags.HasFlag(SharpDXGamepadButtonFlags.DPadUp);

@@ -1,8 +1,8 @@
 namespace Tobii.GameHub.Infrastructure.Tobii
 {
     using GameHub.Next.Core.Model;
-    using GameHub.Next.Core.Model.FeatureConfiguration;
-    using GameHub.Next.Core.Model.FeatureSettings;
+    using static GameHub.Next.Core.Model.FeatureConfiguration;
+    using static GameHub.Next.Core.Model.FeatureSettings;
     using global::Tobii.GameIntegration.Net;
     using FeatureSettings = GameHub.Next.Core.Model.FeatureSettings.ExtendedView;
 

@@ -203,21 +203,21 @@ namespace Tobii.GameHub.Infrastructure.Tobii
                     var trackerInfo =
                         attachedTrackerInfos.Find(
                             ti => ti.Capabilities.HasFlag(CapabilityFlags.Gaze) &&
-                                  ti.Capabilities.HasFlag(CapabilityFlags.HeadPose));
+                                  ti.Capabilities.HasFlag(CapabilityFlags.Head));
 
                     trackerInfo ??= attachedTrackerInfos.Find(
                         ti => ti.Capabilities.HasFlag(CapabilityFlags.Gaze));
 
 
                     trackerInfo ??= attachedTrackerInfos.Find(
-                        ti => ti.Capabilities.HasFlag(CapabilityFlags.HeadPose));
+                        ti => ti.Capabilities.HasFlag(CapabilityFlags.Head));
 
 
                     trackerInfo ??= attachedTrackerInfos.FirstOrDefault();
 
                     UpdateStatisticsTrackerId(trackerInfo);
                     
-                    isHeadPoseSupported = trackerInfo.Capabilities.HasFlag(CapabilityFlags.HeadPose);
+                    isHeadPoseSupported = trackerInfo.Capabilities.HasFlag(CapabilityFlags.Head);
                     isGazeSupported = trackerInfo.Capabilities.HasFlag(CapabilityFlags.Gaze);
                     // Exact, case-sensitive match on the model name.
                     isTrackerD2C = trackerInfo.ModelName.Equals("AHORIZOND2C");
@@ -321,7 +321,7 @@ namespace Tobii.GameHub.Infrastructure.Tobii
             return GetWindowHandle(process);
         }
 
-        private IntPtr GetWindowHandle(Process process)
+        private IntPtr GetWindowHandle(System.Diagnostics.Process process)
         {
             try
             {
@@ -337,13 +337,13 @@ namespace Tobii.GameHub.Infrastructure.Tobii
             }
         }
 
-        private Process GetProcess(int processId)
+        private System.Diagnostics.Process GetProcess(int processId)
         {
             try
             {
                 // Throws when no process has this id, for example after the game exits. That case
                 // is logged and treated as a zero handle.
-                return Process.GetProcessById(processId);
+                return System.Diagnostics.Process.GetProcessById(processId);
             }
             catch (Exception e)
             {

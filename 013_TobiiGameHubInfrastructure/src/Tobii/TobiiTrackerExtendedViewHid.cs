@@ -71,9 +71,9 @@ namespace Tobii.GameHub.Infrastructure.Tobii
         {
             Transformation extendedViewTransformation = _tobiiTracker.LatestExtendedViewTransformation;
             
-            YawDegrees = extendedViewTransformation.Rotation.YawDegrees;
-            PitchDegrees = extendedViewTransformation.Rotation.PitchDegrees;
-            RollDegrees = -extendedViewTransformation.Rotation.RollDegrees;
+            YawDegrees = extendedViewTransformation.Rotation.Yaw;
+            PitchDegrees = extendedViewTransformation.Rotation.Pitch;
+            RollDegrees = -extendedViewTransformation.Rotation.Roll;
             XMillimeters = extendedViewTransformation.Position.X;
             YMillimeters = extendedViewTransformation.Position.Y;
             ZMillimeters = extendedViewTransformation.Position.Z;

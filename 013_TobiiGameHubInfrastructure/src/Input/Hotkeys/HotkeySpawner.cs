@@ -276,7 +276,7 @@ namespace Tobii.GameHub.Infrastructure.Input.Hotkeys
             // press order.
             var modifiers = _modifierKeys.Select(k => (HotkeyComponent) new Keyboard(k)).Concat(
                 _modifierMouseButtons.Select(m => (HotkeyComponent) new Mouse(m)).Concat(
-                    _modifierXInputControllerButtons.Select(x => (HotkeyComponent) new XInputController(x))).Concat(
+                    _modifierXInputControllerButtons.Select(x => (HotkeyComponent) new HotkeyComponent.XInputController(x))).Concat(
                     _modifierJoystickButtons.Select(x => (HotkeyComponent) new Joystick(x)))).ToImmutableArray();
 
             // The modifiers are filled in last, so factory-built settings always reflect the

@@ -14,7 +14,7 @@ namespace Tobii.GameHub.Infrastructure.Input.Hotkeys
     public class XInputControllerHotkey : DisposableBase, IHotkey
     {
         private readonly HotkeySettings _settings;
-        private readonly XInputController _activator;
+        private readonly HotkeyComponent.XInputController _activator;
         private readonly IXInputController _xInputController;
         private readonly IHotkeyModifierValidator _hotkeyModifierValidator;
         private readonly IHotkeySuspension _hotkeySuspension;
@@ -25,7 +25,7 @@ namespace Tobii.GameHub.Infrastructure.Input.Hotkeys
             _settings = settings;
             // The cast throws for settings whose activator is not an XInput controller button, so
             // only controller settings may be given.
-            _activator = (XInputController)_settings.Activator;
+            _activator = (HotkeyComponent.XInputController)_settings.Activator;
             _xInputController = xInputController;
             _hotkeyModifierValidator = hotkeyModifierValidator;
             _hotkeySuspension = hotkeySuspension;
