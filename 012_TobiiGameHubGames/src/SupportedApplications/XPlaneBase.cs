@@ -87,9 +87,9 @@ namespace Tobii.GameHub.Games.SupportedApplications
 
         public virtual string GetPluginSourcePath()
         {
-            // The plugin source sits beside the entry assembly, under
-            // xplane\TobiiPlugin\64\win.xpl.
-            var directoryName = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+            // The plugin source sits beside the application, under xplane\TobiiPlugin\64\win.xpl,
+            // found like the other shipped files (there is no entry assembly under a host).
+            var directoryName = AppDomain.CurrentDomain.BaseDirectory;
 
             var pluginSourcePath = Path.Combine(directoryName, "xplane", "TobiiPlugin", "64", "win.xpl");
             return pluginSourcePath;

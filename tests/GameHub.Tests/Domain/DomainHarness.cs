@@ -47,6 +47,7 @@ namespace Tobii.GameHub.Tests.Domain
         public readonly FakeConfigurationTool ConfigurationTool = new();
         public readonly IProgram<State, Message, Command> Program;
         private readonly List<string> _registryKeys = new();
+        private readonly List<string> _shipped = new();
         private readonly EventLoopScheduler _scheduler = new();
         private readonly string _homeMono = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono");
         private readonly bool _homeMonoExisted;
@@ -62,20 +63,20 @@ namespace Tobii.GameHub.Tests.Domain
 
         public DomainHarness()
         {
+            FreeTrackPath = Path.Combine(Root, "freetrack");
             // The FreeTrack output writes its client path under HKEY_CURRENT_USER, which Mono keeps
             // in the home folder; what the test adds there is removed on dispose.
             _homeMonoExisted = Directory.Exists(_homeMono);
             using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Freetrack"))
                 _freeTrackKeyExisted = key != null;
             Directory.CreateDirectory(ModsPath);
-            Directory.CreateDirectory(FreeTrackPath);
             Program = AbreVinci.Embryo.App.Program
                 .Create(Reducer.Init, Reducer.Update, _scheduler)
                 .ApplyFilters(PassAll.Instance, PassAll.Instance);
         }
 
         public string ModsPath => Path.Combine(Root, "mods");
-        public string FreeTrackPath => Path.Combine(Root, "freetrack");
+        public string FreeTrackPath { get; set; }
         public string CachePath => Path.Combine(Root, "cache");
 
         public IContainer Container => _container ??= Build();
@@ -148,6 +149,24 @@ namespace Tobii.GameHub.Tests.Domain
             return path;
         }
 
+        /// <summary>
+        /// Writes a file the app ships beside its executable; it (or the first folder made for it)
+        /// is deleted on dispose.
+        /// </summary>
+        public string Shipped(string directory, string content, params string[] parts)
+        {
+            var path = directory;
+            foreach (var part in parts)
+            {
+                path = Path.Combine(path, part);
+                if (!System.IO.File.Exists(path) && !Directory.Exists(path) && !_shipped.Any(p => path.StartsWith(p + Path.DirectorySeparatorChar)))
+                    _shipped.Add(path);
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            System.IO.File.WriteAllText(path, content);
+            return path;
+        }
+
         public static void Eventually(Func<bool> condition, string what)
         {
             var deadline = DateTime.UtcNow + Wait;
@@ -170,6 +189,8 @@ namespace Tobii.GameHub.Tests.Domain
             _scheduler.Dispose();
             foreach (var key in _registryKeys)
                 Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
+            foreach (var path in _shipped)
+                if (Directory.Exists(path)) Directory.Delete(path, true); else System.IO.File.Delete(path);
             if (!_freeTrackKeyExisted)
                 Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Freetrack", false);
             if (!_homeMonoExisted && Directory.Exists(_homeMono))

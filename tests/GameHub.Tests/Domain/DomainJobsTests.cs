@@ -78,6 +78,93 @@ namespace Tobii.GameHub.Tests.Domain
             Assert.That(InstalledTitles(), Is.EqualTo(new[] { "Arma 3", "DCS World", "Take On Helicopters" }));
         }
 
+        private string Installed(string displayName, params string[] exe)
+        {
+            var dir = Path.GetDirectoryName(_h.File("", new[] { "games", displayName }.Concat(exe).ToArray()));
+            _h.Registry(Uninstall + displayName, ("DisplayName", displayName), ("InstallLocation", displayName == "DCS World" ? Path.GetDirectoryName(dir) : dir));
+            return displayName == "DCS World" ? Path.GetDirectoryName(dir) : dir;
+        }
+
+        private static string AppDirectory => AppDomain.CurrentDomain.BaseDirectory;
+
+        [Test]
+        public void StartingAnArmaGameTurnsOnFreeTrackInItsProfilesAndTheFreeTrackOutputIsConfigured()
+        {
+            var documents = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            if (Directory.Exists(Path.Combine(documents, "Arma 3")) || Directory.Exists(Path.Combine(documents, "Arma 3 - Other Profiles")))
+                Assert.Ignore("Arma 3 profiles of this user are not touched");
+            var profile = _h.Shipped(documents, "class freeTrackClass\n{\n\tenabled=0;\n\townSettings=0;\n};\n", "Arma 3", "player.Arma3Profile");
+            var vars = _h.Shipped(documents, "x=1;\n", "Arma 3", "player.vars.Arma3Profile");
+            var other = _h.Shipped(documents, "", "Arma 3 - Other Profiles", "Other", "other.Arma3Profile");
+            _h.Shipped(AppDirectory, "client", "FreeTrackClient.dll");
+            _h.Shipped(AppDirectory, "client64", "FreeTrackClient64.dll");
+            _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0", ("", ""));
+            _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x64", ("Installed", 1));
+            _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x86", ("Installed", 1));
+            var arma = Installed("Arma 3", "arma3.exe");
+            _h.Refresh();
+            var game = _h.Game<Arma3>();
+
+            Assert.That(Registry.GetValue(@"HKEY_CURRENT_USER\Software\Freetrack\FreetrackClient", "Path", null), Is.EqualTo(_h.FreeTrackPath));
+
+            _h.Processes.Start(new FakeProcess(Path.Combine(arma, "arma3.exe")));
+
+            Assert.That(game.IsActivated, Is.True);
+            Assert.That(game.ExtendedViewFeature.IsRunning, Is.True);
+            Assert.That(File.ReadAllText(profile), Does.Match(@"class freeTrackClass\s*{\s*enabled=1;\s*ownSettings=1;\s*};").And.Not.Contain("enabled=0"));
+            Assert.That(File.ReadAllText(other), Does.Contain("enabled=1;"));
+            Assert.That(File.ReadAllText(vars), Is.EqualTo("x=1;\n"));
+
+            // The status screen configures the output that blocks the feature.
+            var output = game.ExtendedViewFeature.BlockingHid;
+            Assert.That(output, Is.InstanceOf<FreeTrackHid>());
+            Assert.That(output.Configure(), Is.EqualTo(HidConfigureResult.Success));
+            Assert.That(File.ReadAllText(Path.Combine(_h.FreeTrackPath, "FreeTrackClient64.dll")), Is.EqualTo("client64"));
+            Assert.That(game.ExtendedViewFeature.BlockingHid, Is.Null);
+
+            _h.Processes.Stop(_h.Processes.GetProcessInfo("arma3"));
+            Assert.That(game.IsActivated, Is.False);
+            Assert.That(game.ExtendedViewFeature.IsRunning, Is.False);
+        }
+
+        [Test]
+        public void DcsGetsItsHeadTrackerAndXPlaneItsPluginCopiedIntoTheGame()
+        {
+            _h.Shipped(AppDirectory, "head tracker", "HeadTracker.dll");
+            _h.Shipped(AppDirectory, "plugin", "xplane", "TobiiPlugin", "64", "win.xpl");
+            var dcs = Installed("DCS World", "bin", "DCS.exe");
+            var xplane = Installed("X-Plane 12", "X-Plane.exe");
+
+            _h.Refresh();
+
+            Assert.That(File.ReadAllText(Path.Combine(dcs, "bin", "HeadTracker.dll")), Is.EqualTo("head tracker"));
+            var plugin = _h.Game<XPlane12>().ExtendedViewFeature.BlockingHid;
+            Assert.That(plugin, Is.InstanceOf<XPlaneHid>());
+            Assert.That(plugin.Configure(), Is.EqualTo(HidConfigureResult.Success));
+            Assert.That(File.ReadAllText(Path.Combine(xplane, "Resources", "plugins", "TobiiPlugin", "64", "win.xpl")), Is.EqualTo("plugin"));
+        }
+
+        [Test]
+        public void WhereTheFreeTrackFolderDeniesWritingTheCopyIsHandedToTheElevatedRunner()
+        {
+            // Root may write anywhere but in /sys, so there the copy is denied to this process and
+            // to the runner alike; the runner's failure is what the app logs.
+            if (!Directory.Exists("/sys"))
+                Assert.Ignore("needs a folder that denies writing");
+            _h.FreeTrackPath = "/sys";
+            var client = _h.Shipped(AppDirectory, "client", "FreeTrackClient.dll");
+            _h.Shipped(AppDirectory, "client64", "FreeTrackClient64.dll");
+            _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0", ("", ""));
+            _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x64", ("Installed", 1));
+            _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x86", ("Installed", 1));
+
+            var output = _h.Game<Arma3>().ExtendedViewFeature.BlockingHid;
+
+            Assert.That(output.Configure(), Is.EqualTo(HidConfigureResult.Failed));
+            DomainHarness.Eventually(() => _h.Log.Has(LogEntrySeverity.Error,
+                $"Could not copy files through elevated execution: {client} -> /sys/FreeTrackClient.dll"), "the elevated copy's outcome");
+        }
+
         internal static string JsonString(object value) => Newtonsoft.Json.JsonConvert.SerializeObject(value);
     }
 }
