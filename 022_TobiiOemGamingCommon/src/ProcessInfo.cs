@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
 
 namespace Tobii.Oem.Gaming.Common
 {
@@ -18,6 +20,71 @@ namespace Tobii.Oem.Gaming.Common
 
         public string Name { get; private set; }
 
+        /// <summary>
+        /// The process's executable path, read once and again after Refresh; null when it cannot
+        /// be read (the process has exited, or access is denied).
+        /// </summary>
+        public string FullPath
+        {
+            get
+            {
+                if (_fullPath == null)
+                {
+                    try
+                    {
+                        using (var process = Process.GetProcessById(Id))
+                        {
+                            _fullPath = process.MainModule?.FileName;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        _fullPath = null;
+                    }
+                }
+
+                return _fullPath;
+            }
+        }
+
+        public ProcessBitness Bitness
+        {
+            get
+            {
+                if (!Environment.Is64BitOperatingSystem)
+                {
+                    return ProcessBitness._32Bit;
+                }
+
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                {
+                    return ProcessBitness._64Bit;
+                }
+
+                try
+                {
+                    using (var process = Process.GetProcessById(Id))
+                    {
+                        return IsWow64Process(process.Handle, out var isWow64) ? (isWow64 ? ProcessBitness._32Bit : ProcessBitness._64Bit) : ProcessBitness.Unknown;
+                    }
+                }
+                catch (Exception)
+                {
+                    return ProcessBitness.Unknown;
+                }
+            }
+        }
+
+        public void Refresh()
+        {
+            _fullPath = null;
+        }
+
+        private string _fullPath;
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool IsWow64Process(IntPtr processHandle, out bool isWow64Process);
+
         public bool Equals(ProcessInfo other)
         {
             return other != null && Id == other.Id && string.Equals(Name, other.Name);
@@ -32,6 +99,13 @@ namespace Tobii.Oem.Gaming.Common
         {
             return Id ^ (Name ?? string.Empty).GetHashCode();
         }
+    }
+
+    public enum ProcessBitness
+    {
+        Unknown,
+        _32Bit,
+        _64Bit
     }
 
     public class ProcessStartedEventArgs : EventArgs

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Tobii.Oem.Gaming.Common;
 using Tobii.Oem.Gaming.Common.Extensions;
@@ -598,6 +599,36 @@ namespace Tobii.Oem.Gaming.GameHub.Domain
                 {nameof(IsCenterViewOnDisableEnabled), IsCenterViewOnDisableEnabled},
                 {nameof(CenterViewHotkeySettings), CenterViewHotkeySettings}
             };
+        }
+
+        /// <summary>
+        /// Applies saved values by property name. Values read back from JSON come as JSON tokens
+        /// or plain numbers and strings and are converted to the property's type; objects already
+        /// held (ranges, gradients) take the saved values in place. Read-only entries are skipped.
+        /// </summary>
+        public void UpdateFeatureSettings(Dictionary<string, object> settings)
+        {
+            var serializer = new JsonSerializer();
+            foreach (var setting in settings)
+            {
+                var property = GetType().GetProperty(setting.Key);
+                if (property == null || !property.CanWrite || setting.Value == null)
+                {
+                    continue;
+                }
+
+                var token = setting.Value as JToken ?? JToken.FromObject(setting.Value);
+                var currentValue = property.GetValue(this);
+                if (token is JObject && currentValue != null && !property.PropertyType.IsAbstract && !property.PropertyType.IsValueType)
+                {
+                    serializer.Populate(token.CreateReader(), currentValue);
+                    property.SetValue(this, currentValue);
+                }
+                else
+                {
+                    property.SetValue(this, token.ToObject(property.PropertyType, serializer));
+                }
+            }
         }
 
         private T GetFeatureSavedSettingValueByName<T>(KeyValuePair<string, object> o, string name)

@@ -1,4 +1,4 @@
-using Tobii.Oem.Gaming.InfiniteScreen.Core.UnityGamePlugins.Settings;
+using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
 
 namespace Tobii.Oem.Gaming.GameHub.Domain.Features
 {

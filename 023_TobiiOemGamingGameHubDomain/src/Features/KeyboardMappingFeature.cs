@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using SharpDX.DirectInput;
 using Tobii.Oem.Gaming.Common.Input;
 using Tobii.Oem.Gaming.Common.Input.Hotkeys;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.UnityGamePlugins.Settings;
+using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity;
 using UnityEngine;
 
@@ -161,7 +161,7 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Features
                 return (int) SupportedUnity.UnityKeyCodeConverter.FromDirectInputKey(keyboardHotkeySettings.ActivatorKey);
             }
             var mouseHotkeySettings = value as MouseHotkeySettings;
-            if (mouseHotkeySettings != null && mouseHotkeySettings.ActivatorButton > 0 && mouseHotkeySettings.ActivatorButton <= MouseButton.X2)
+            if (mouseHotkeySettings != null && mouseHotkeySettings.ActivatorButton > 0 && mouseHotkeySettings.ActivatorButton <= MouseButton.XButton2)
             {
                 return (int) MouseButtonToKeyCodeConverter.GetKeyCode(mouseHotkeySettings.ActivatorButton);
             }

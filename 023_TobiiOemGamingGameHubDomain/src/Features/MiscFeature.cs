@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.UnityGamePlugins.Settings;
+using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
 
 namespace Tobii.Oem.Gaming.GameHub.Domain.Features
 {

@@ -17,8 +17,8 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Features
             Tuple.Create(MouseButton.Left, KeyCode.Mouse0),
             Tuple.Create(MouseButton.Right, KeyCode.Mouse1),
             Tuple.Create(MouseButton.Middle, KeyCode.Mouse2),
-            Tuple.Create(MouseButton.X1, KeyCode.Mouse3),
-            Tuple.Create(MouseButton.X2, KeyCode.Mouse4),
+            Tuple.Create(MouseButton.XButton1, KeyCode.Mouse3),
+            Tuple.Create(MouseButton.XButton2, KeyCode.Mouse4),
         };
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.UnityGamePlugins.Settings;
+using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
 
 namespace Tobii.Oem.Gaming.GameHub.Domain.Features
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.UnityGamePlugins.Settings;
+using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
 
 namespace Tobii.Oem.Gaming.GameHub.Domain.Features
 {

@@ -202,14 +202,14 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedHid
 
         public DoubleValueRange GazeViewYawRangeLimits
         {
-            get { return Settings.GazeViewYawRange; }
-            set { Settings.GazeViewYawRange = value; }
+            get { return Settings.GazeViewYawRangeLimits; }
+            set { Settings.GazeViewYawRangeLimits = value; }
         }
 
         public DoubleValueRange GazeViewPitchRangeLimits
         {
-            get { return Settings.GazeViewYawRange; }
-            set { Settings.GazeViewYawRange = value; }
+            get { return Settings.GazeViewPitchRangeLimits; }
+            set { Settings.GazeViewPitchRangeLimits = value; }
         }
 
         public bool? GazeViewYawMirrorLock

@@ -1,12 +1,9 @@
 using Tobii.Oem.Gaming.Common;
 using Tobii.Oem.Gaming.Common.Statistics;
-using Tobii.Oem.Gaming.GameHub.Domain.Devices;
-using Tobii.Oem.Gaming.GameHub.Domain.Devices.Hid;
 using Tobii.Oem.Gaming.GameHub.Domain.GameInstallDetection;
 using Tobii.Oem.Gaming.GameHub.Domain.Prerequisites;
 using Tobii.Oem.Gaming.GameHub.Domain.Persistence;
 using Tobii.Oem.Gaming.InfiniteScreen.Core;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.Features;
 using Tobii.Oem.Gaming.VJoyAdapter;
 
 namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedHid

@@ -12,7 +12,7 @@ using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
 using Tobii.Oem.Gaming.GameHub.Domain.Prerequisites;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity.Settings;
 using Tobii.Oem.Gaming.GameHub.Domain.Persistence;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.UnityGamePlugins.Settings;
+using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
 
 namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity
 {

@@ -104,7 +104,7 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity
 
             public string Version { get; set; }
             public string GameExecutablePath { get; set; }
-            public InfiniteScreen.Core.UnityGamePlugins.Settings.GamePluginSettings Settings { get; set; }
+            public Core.UnityGamePlugins.Settings.GamePluginSettings Settings { get; set; }
         }
 
         private class OldSettingsFile
@@ -112,7 +112,7 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity
             public static readonly Version LowestCompatibleVersion = Version.Parse("0.0");
 
             public string GameExecutablePath { get; set; }
-            public InfiniteScreen.Core.UnityGamePlugins.Settings.GamePluginSettings Settings { get; set; }
+            public Core.UnityGamePlugins.Settings.GamePluginSettings Settings { get; set; }
         }
 
         private class JustVersionSettingsFile

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace Tobii.Oem.Gaming.GameHub.Domain.Persistence
+{
+    public interface ISettingsPersistence
+    {
+        Task SaveAsync(string gameName, SupportedApplicationSettings gameSettings);
+
+        Task<SupportedApplicationSettings> LoadAsync(string gameName);
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Tobii.Oem.Gaming.GameHub.Domain
+{
+    public class SupportedApplicationConfigurationException : Exception
+    {
+        public SupportedApplicationConfigurationException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}
