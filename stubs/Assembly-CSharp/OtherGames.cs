@@ -306,10 +306,24 @@ public static class LDK
 
 // ---- Transpiled camera, Pandora game ----------------------------------------------------------------------------
 
+/// <summary>Looks at yaw and pitch plus the camera stick ("cam_x", "cam_y") times its speed.</summary>
 public class CharacterFollowCam : MonoBehaviour
 {
+    public float yaw, pitch;
+    private readonly CameraInput input = new CameraInput();
+
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void Update() { }
+    private void Update()
+    {
+        var x = yaw + input.GetAxis("cam_x", 0) * 2f;
+        var y = pitch + -input.GetAxis("cam_y", 0) * 2f;
+        transform.rotation = Quaternion.Euler(y, x, 0);
+    }
+}
+
+public class CameraInput
+{
+    public float GetAxis(string name, int player) => 0;
 }
 
 public interface ICheapState

@@ -48,6 +48,21 @@ namespace EyeTrackingPlugin.Tests
         }
 
         [Test]
+        public void ExtendedView_is_added_to_the_follow_camera_angles_by_the_transpiled_code()
+        {
+            FirstPersonScene(out _);
+            var follow = new GameObject("FollowCam").AddComponent<CharacterFollowCam>();
+            follow.yaw = 10;
+            Start(Program.AllOn());
+            Gaze(0.5f, 0.5f, yaw: 20, pitch: 10);
+
+            Frames(90);
+
+            Assert.That(Yaw(follow.transform), Is.EqualTo(10 + 30).Within(1));
+            Assert.That(Mathf.DeltaAngle(0, follow.transform.eulerAngles.x), Is.EqualTo(15).Within(1));
+        }
+
+        [Test]
         public void FireAtGaze_shoots_toward_the_gaze()
         {
             var player = FirstPersonScene(out _);
