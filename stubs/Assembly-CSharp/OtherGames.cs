@@ -130,7 +130,7 @@ public class Player : MonoBehaviour
 public class FPSCameraLookController : MonoBehaviour
 {
     public bool forceLook;
-    public Transform targetCamera;
+    public Camera targetCamera;
     public float minAngleH = -180, maxAngleH = 180, minAngleV = -80, maxAngleV = 80;
     private bool forceLooking;
 
