@@ -48,17 +48,12 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Tobiiengine.InfiniteYawLimit = 45
-        ///Tobiiengine.InfiniteYawLookGain = 1.0
-        ///Tobiiengine.InfiniteYawLookFilterType = Filtered_Moving_Average
-        ///Tobiiengine.InfiniteYawLookFilterValue = 5
-        ///
-        ///Tobiiengine.InfiniteUpLimit = 20
-        ///Tobiiengine.InfiniteDownLimit = 20
-        ///
-        ///Tobiiengine.InfinitePitchLookGain = 1.0
-        ///Tobiiengine.InfinitePitchLookFilterType = Filtered_Moving_Average
-        ///Tobiiengine.InfinitePitchLookFilterValue = 5.
+        ///   Looks up a localized string similar to &lt;?xml version="1.0" encoding="utf-8" standalone="no" ?&gt;
+        ///&lt;game&gt;
+        ///    &lt;input&gt;
+        ///        &lt;joystick enable="true" vibration="false" deadzone="0.140000" /&gt;
+        ///    &lt;/input&gt;
+        ///&lt;/game&gt;.
         /// </summary>
         internal static string FarmingSimulator15DefaultGameConfig {
             get {

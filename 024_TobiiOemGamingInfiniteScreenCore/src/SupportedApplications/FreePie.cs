@@ -10,7 +10,6 @@ using Tobii.Oem.Gaming.Common;
 using Tobii.Oem.Gaming.Common.Statistics;
 using Tobii.Oem.Gaming.GameHub.Domain;
 using Tobii.Oem.Gaming.GameHub.Domain.GameInstallDetection;
-using Tobii.Oem.Gaming.GameHub.Domain.GameInstallDetection.Registry;
 using Tobii.Oem.Gaming.GameHub.Domain.Persistence;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedHid;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedHid.HidMappers;

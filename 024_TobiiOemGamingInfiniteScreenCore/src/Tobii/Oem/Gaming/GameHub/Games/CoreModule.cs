@@ -88,6 +88,7 @@ namespace Tobii.Oem.Gaming.GameHub.Games
             builder.RegisterType<UninstallRegistryDetector>().AsSelf().InstancePerLifetimeScope();
             builder.RegisterType<InstalledGamesRepository>().AsImplementedInterfaces().InstancePerLifetimeScope();
             builder.RegisterType<KeepAlphaNumericCharactersEqualizer>().AsImplementedInterfaces().InstancePerLifetimeScope();
+            builder.RegisterType<VJoyDriverInstallationDetector>().AsImplementedInterfaces().SingleInstance();
             // SingleInstance, unlike the other game hub parts, so every lifetime scope shares one
             // plugin invoker.
             builder.RegisterType<UnityGamePluginInvoker>().AsSelf().SingleInstance();

@@ -2,15 +2,8 @@ using System;
 using System.Threading;
 using Tobii.Oem.Gaming.VJoyAdapter;
 
-namespace Tobii.Oem.Gaming.GameHub.Domain.Prerequisites
+namespace Tobii.Oem.Gaming.GameHub.Domain.GameInstallDetection
 {
-    public enum PrerequisiteStatus
-    {
-        Ok,
-        VJoyNotInstalled,
-        MissingPrerequisites
-    }
-
     public class VJoyDriverInstallationDetectionEventArgs : EventArgs
     {
         public VJoyDriverInstallationDetectionEventArgs(bool isInstalled)
