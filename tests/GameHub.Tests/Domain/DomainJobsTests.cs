@@ -165,6 +165,44 @@ namespace Tobii.GameHub.Tests.Domain
                 $"Could not copy files through elevated execution: {client} -> /sys/FreeTrackClient.dll"), "the elevated copy's outcome");
         }
 
+        [Test]
+        public void ListsUnityGamesFromTheModsFolderWritesTheirSettingsToSharedMemoryAndStartsTheLauncher()
+        {
+            var launched = Path.Combine(_h.Root, "launched.txt");
+            var launcher = _h.File($"#!/bin/sh\necho \"$1\" > \"{launched}\"\n", "mods", "LauncherX64.exe");
+            Process.Start("chmod", $"+x \"{launcher}\"").WaitForExit();
+            _h.File(JsonString(new { ProcessName = "UnityGame", IsX64 = true }), "mods", "UnityGame", "plugin.json");
+            _h.File(JsonString(new { Identifier = "UnityGame", DisplayName = "Unity Game", Id = 424242, Settings = new object[] { "AimAtGaze", new { CenterAtGaze = 50 }, "Unknown" } }),
+                "mods", "UnityGame", "gamehub.json");
+            _h.File("", "mods", "NoGame", "plugin.json");
+            var exe = _h.File("", "games", "UnityGame", "UnityGame.exe");
+            _h.File("", "games", "UnityGame", "UnityGame_Data", "Managed", "UnityEngine.dll");
+            _h.Refresh();
+
+            var game = _h.Games.GetAll().OfType<SupportedUnityApplication>().Single();
+            Assert.That(game.GameInfo.Title, Is.EqualTo("Unity Game"));
+            Assert.That(game.SupportedFeatures.Select(f => f.Id), Is.EqualTo(new[] { "UnityAimAtGaze", "UnityCenterAtGaze" }));
+            Assert.That(game.TrySetInstallLocation(new DirectoryInfo(Path.GetDirectoryName(exe))), Is.True);
+            game.IsEnabled = true;
+
+            var process = new FakeProcess(exe, id: Process.GetCurrentProcess().Id);
+            _h.Processes.Start(process);
+
+            DomainHarness.Eventually(() => File.Exists(launched) && File.ReadAllText(launched).Trim() == process.Id.ToString(), "the launcher run with the game's pid");
+            Assert.That(_h.TrackerController.TrackedWindow, Is.SameAs(process));
+            using var memory = new SharedMemory<GamePluginSettings>("UnityGame");
+            Assert.That(memory.Read().CenterAtGaze.CenterKey, Is.EqualTo(50));
+            Assert.That(memory.Read().AimAtGaze.Enabled, Is.False);
+
+            // Settings changed in the store for the running game reach the plug-in.
+            var settings = game.GetGameSettings();
+            _h.Program.DispatchMessage(new Tobii.GameHub.Next.Core.Message.UpdateSettingsFromLegacy(settings with
+            {
+                FeatureSettings = settings.FeatureSettings.SetItem(FeatureId.UnityAimAtGaze, new FeatureSettings.UnityAimAtGaze(true))
+            }));
+            DomainHarness.Eventually(() => memory.Read().AimAtGaze.Enabled, "the new settings in shared memory");
+        }
+
         internal static string JsonString(object value) => Newtonsoft.Json.JsonConvert.SerializeObject(value);
     }
 }
