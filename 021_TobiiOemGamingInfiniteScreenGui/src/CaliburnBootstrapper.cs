@@ -14,6 +14,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui
     using Tobii.Oem.Gaming.Common.Input;
     using Tobii.Oem.Gaming.GameHub.Games;
     using Tobii.Oem.Gaming.InfiniteScreen.Core;
+    using Tobii.Oem.Gaming.InfiniteScreen.Gui.ApplicationStatusCheck;
     using Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels;
 
     /// <summary>
@@ -58,6 +59,9 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui
             builder.RegisterType<InfiniteScreenRegistryKey>().AsSelf().SingleInstance();
             builder.RegisterType<ShowWindowIpcEvent>().AsSelf();
             builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
+            builder.RegisterType<FeatureViewModelFactory>().As<IFeatureViewModelFactory>().SingleInstance();
+            builder.RegisterType<ApplicationStatusReporterFactory>().As<IApplicationStatusReporterFactory>().SingleInstance();
+            builder.RegisterType<LoadWebContentService>().As<ILoadWebContentService>().SingleInstance();
         }
 
         /// <summary>

@@ -5,8 +5,8 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
     /// </summary>
     public enum DisplayableContent
     {
-        SupportedInstalled,
-        SupportedNotInstalled,
+        Supported,
+        NotInstalled,
         Unsupported,
     }
 }

@@ -2,7 +2,6 @@ using System.Windows;
 using Caliburn.Micro;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.Properties;
-using Tobii.Oem.Gaming.InfiniteScreen.Gui.Views;
 
 namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
 {

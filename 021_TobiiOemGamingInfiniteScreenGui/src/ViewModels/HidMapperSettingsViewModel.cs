@@ -11,7 +11,7 @@ using Tobii.Oem.Gaming.Common.Input.Hotkeys;
 using Tobii.Oem.Gaming.InfiniteScreen.Core;
 using Tobii.Oem.Gaming.InfiniteScreen.Core.Enums;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.Properties;
-using Tobii.Oem.Gaming.InfiniteScreen.Gui.Repositories;
+using HidMapperSettings = Tobii.Oem.Gaming.GameHub.Domain.InfiniteScreenHidSettings;
 
 namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
 {

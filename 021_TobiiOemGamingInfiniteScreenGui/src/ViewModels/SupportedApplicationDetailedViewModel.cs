@@ -19,23 +19,14 @@ using Tobii.Oem.Gaming.GameHub.Domain;
 using Tobii.Oem.Gaming.GameHub.Domain.GameInstallDetection;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
 using Tobii.Oem.Gaming.GameHub.Domain.Prerequisites;
-using Tobii.Oem.Gaming.GameHub.Domain.SupportedXample;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.Roaming.HIDMapping;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.ApplicationStatusCheck;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.Messages;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels.Features;
-using Tobii.Oem.Gaming.InfiniteScreen.Gui.DIContainerProvider;
 using System.Windows.Interop;
 using Autofac;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.Properties;
-using Tobii.Oem.Gaming.InfiniteScreen.Gui.Utilities;
 using Tobii.Oem.Gaming.Common.Extensions;
-using Tobii.Oem.Gaming.Enarium.Gui.Windows.Dialogs;
-using Tobii.Oem.Gaming.GameHub.Domain.Activation;
-using Tobii.Oem.Gaming.GameHub.Domain.Instruction;
-using Tobii.Oem.Gaming.Games;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity;
-using Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels.Parts;
 
 #endregion
 
@@ -58,6 +49,36 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
         private DisplayableContent _contentState;
 
         public IEnumerable<Features.FeatureBaseViewModel> FeatureViewModels { get; private set; }
+
+        public SupportedApplicationDetailedViewModel(
+            ISupportedApplication supportedApplication,
+            IEventAggregator eventAggregator,
+            IProcessEventSource processEventSource,
+            IApplicationStatusReporterFactory statusReporterFactory,
+            IFeatureViewModelFactory featureViewModelFactory)
+        {
+            _supportedApplication = supportedApplication;
+            _eventAggregator = eventAggregator;
+            _processEventSource = processEventSource;
+            _statusReporterFactory = statusReporterFactory;
+
+            DisplayName = _supportedApplication.Title;
+            GameDescription = _supportedApplication.Description;
+
+            // A change in any feature's settings marks the screen dirty, so it is saved on leaving.
+            FeatureViewModels = (_supportedApplication.SupportedFeatures ?? Enumerable.Empty<IFeature>()).Select(featureViewModelFactory.Create).ToList();
+            foreach (var featureViewModel in FeatureViewModels)
+            {
+                featureViewModel.PropertyChanged += HidMapperSettingsViewModelPropertyChanged;
+            }
+
+            _processEventSource.ProcessClosed += HandleProcessClosed;
+            _supportedApplication.UserDataChanged += SupportedApplicationOnUserDataChanged;
+            _supportedApplication.PrerequisiteStatusChanged += SupportedApplicationOnPrerequisiteStatusChanged;
+
+            UpdateContentState();
+        }
+
 
         public bool HasFeatures
         {
