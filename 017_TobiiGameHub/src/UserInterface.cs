@@ -10,19 +10,15 @@ using Caliburn.Micro;
 using Tobii.GameHub.Core;
 using Tobii.GameHub.Domain.Utils;
 using Tobii.GameHub.Domain.Interfaces;
-using Tobii.GameHub.Infrastructure.Oobe;
 using Tobii.GameHub.Infrastructure.Registry;
 using Tobii.GameHub.Infrastructure.Input.Hotkeys;
 using Tobii.GameHub.Infrastructure.Input.Notification;
 using Tobii.GameHub.Messages;
-using Tobii.GameHub.SystemTray;
 using Tobii.GameHub.ViewModels;
-using Tobii.GameHub.ViewModels.Dialog;
 using Tobii.Gaming.Common.Net.Abstractions;
 using Tobii.Gaming.Common.Net.Extensions;
 using Tobii.GameHub.Next.Core.Model;
 using Tobii.GameHub.Next.Infrastructure.Statistics;
-using Tobii.GameHub.Next.Infrastructure.Evergo;
 
 namespace Tobii.GameHub
 {

@@ -7,6 +7,10 @@ namespace Tobii.GameHub.Messages
 	/// </summary>
 	public class SelectGameMessage
 	{
+		public SelectGameMessage() : this(null)
+		{
+		}
+
 		public SelectGameMessage(GameId? gameId)
 		{
 			GameId = gameId;

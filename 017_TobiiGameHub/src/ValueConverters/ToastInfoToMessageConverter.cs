@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-using Tobii.GameHub.Next.Core.Model.ToastInfo;
+using static Tobii.GameHub.Next.Core.Model.ToastInfo;
 using Tobii.GameHub.Properties;
 
 namespace Tobii.GameHub.ValueConverters

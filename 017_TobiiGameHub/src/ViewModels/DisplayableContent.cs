@@ -7,6 +7,9 @@ namespace Tobii.GameHub.ViewModels
     {
         SupportedInstalled,
         SupportedNotInstalled,
-        Unsupported
+        Unsupported,
+        // The names the game page sets: a game still to install, or one whose settings show.
+        Install = SupportedNotInstalled,
+        Configurations = SupportedInstalled
     }
 }

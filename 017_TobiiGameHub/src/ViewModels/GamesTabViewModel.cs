@@ -12,6 +12,7 @@ namespace Tobii.GameHub.ViewModels
     using Tobii.GameHub.Domain.Interfaces;
     using Tobii.GameHub.Messages;
     using Tobii.GameHub.Next.Core;
+    using Message = Tobii.GameHub.Next.Core.Message;
     using Tobii.GameHub.Next.Infrastructure.Statistics;
     using Tobii.GameHub.Services;
     using System.Collections.Generic;

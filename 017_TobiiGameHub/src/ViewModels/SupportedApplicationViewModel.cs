@@ -20,6 +20,7 @@ using Tobii.GameHub.Domain.SupportedUnity;
 using Tobii.GameHub.Domain.Utils;
 using Tobii.GameHub.Messages;
 using Tobii.GameHub.Next.Core;
+using Message = Tobii.GameHub.Next.Core.Message;
 using Tobii.GameHub.Next.Core.Model;
 using Tobii.GameHub.Next.Infrastructure.Statistics;
 using Tobii.GameHub.Next.ViewModels;

@@ -5,7 +5,7 @@ using Tobii.GameHub.Core.Process;
 using Tobii.GameHub.Domain.Hids;
 using Tobii.GameHub.Domain.SupportedHid;
 using Tobii.GameHub.Infrastructure.Process;
-using Tobii.GameHub.Next.Core.Model.FeatureConfiguration;
+using static Tobii.GameHub.Next.Core.Model.FeatureConfiguration;
 
 namespace Tobii.GameHub.Experimental.ExtendedViewAPI
 {

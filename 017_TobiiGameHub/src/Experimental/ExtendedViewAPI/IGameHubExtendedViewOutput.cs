@@ -1,15 +1,7 @@
-using Tobii.GameHub.Core.Process;
-
 namespace Tobii.GameHub.Experimental.ExtendedViewAPI
 {
-	public interface IGameHubExtendedViewOutput
-	{
-		bool Enabled { get; set; }
-		string Description { get; }
-		void Write(float yawDegrees, float pitchDegrees, float rollDegrees, float xMillimeter, float yMillimeter, float zMillimeter);
-		void Activate(IProcessInfo processInfo = null);
-		void Deactivate();
-	}
+	// IGameHubExtendedViewOutput itself is declared once, in IGameHubExtendedViewOutput.2.cs (the
+	// form its implementers fit).
 
 	/// <summary>
 	/// One head pose sample: rotation in degrees and position in millimetres.

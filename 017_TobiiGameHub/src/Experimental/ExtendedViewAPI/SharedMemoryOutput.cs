@@ -66,14 +66,14 @@ namespace Tobii.GameHub.Experimental.ExtendedViewAPI
 		{
 			_sharedMemoryApi.Yaw = _sharedMemoryApi.Pitch = _sharedMemoryApi.Roll = 0.0f;
 			_sharedMemoryApi.X = _sharedMemoryApi.Y = _sharedMemoryApi.Z = 0.0f;
-			_sharedMemoryApi.GameHubStatus = GameHubToSharedMemoryStatus.Disabled;
+			_sharedMemoryApi.GameHubStatus = GameHubToSharedMemoryStatus.Stop;
 			_sharedMemoryApi.Write();
 		}
 
 		private void CheckStatus()
 		{
-			// Relies on the enum order: every value from NotRunning upward counts as not active.
-			if (_sharedMemoryApi.Info.Status >= SharedMemoryToGameHubStatus.NotRunning)
+			// Relies on the enum order: every value from ErrorStart upward is an error, so not active.
+			if (_sharedMemoryApi.Info.Status >= SharedMemoryStatus.ErrorStart)
 			{
 				Deactivate();
 			}

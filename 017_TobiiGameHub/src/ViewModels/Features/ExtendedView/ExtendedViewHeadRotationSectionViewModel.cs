@@ -46,7 +46,7 @@ namespace Tobii.GameHub.ViewModels.Features.ExtendedView
 
         #endregion
 
-        public bool IsHeadRollSupported => _feature.Configuration.SupportsHeadRoll;
+        public bool IsHeadRollSupported => _feature.Configuration.HeadRollLimitRange != null;
 
         public int SelectedTabIndex
         {
