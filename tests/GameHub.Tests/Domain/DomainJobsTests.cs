@@ -203,6 +203,98 @@ namespace Tobii.GameHub.Tests.Domain
             DomainHarness.Eventually(() => memory.Read().AimAtGaze.Enabled, "the new settings in shared memory");
         }
 
+        [Test]
+        public void FiltersAndSearchesTheGamesList()
+        {
+            _h.File(JsonString(new
+            {
+                hits = new object[]
+                {
+                    new { id = 21479, title = "Arma 3", genres = new[] { "Simulation", "Shooter" }, features = new[] { "ExtendedView" }, publishers = new[] { "Bohemia Interactive" }, compatibility = new { horizon = true } },
+                    new { id = 21662, title = "DCS World", genres = new[] { "Simulation" }, features = new[] { "ExtendedView" }, free = true, compatibility = new { horizon = true, horizon_d2c = true } },
+                    new { id = 29314, title = "Arma 2", genres = new[] { "Shooter" }, developers = new[] { "Bohemia Interactive" } },
+                    new { id = 31000, title = "Built In", genres = new[] { "Action" }, features = new[] { "AimAtGaze" }, misc = new { source_integrated = true } },
+                }
+            }), "cache", "cachedGamesList.json");
+            _h.Refresh();
+            var games = _h.Games.GetAll().Select(g => g.GameInfo).ToList();
+            string[] Titles(params IGameFilter[] filters) => games.Where(g => filters.All(f => f.Filter(g))).Select(g => g.Title).OrderBy(t => t).ToArray();
+
+            Assert.That(_h.Games.GetAll().OfType<SourceIntegrationSupportedApplication>().Select(g => g.GameInfo.Title), Is.EquivalentTo(new[] { "Star Citizen", "Built In" }));
+            Assert.That(Titles(new SearchGameFilter { SearchTerms = new[] { "bohemia" } }), Is.EqualTo(new[] { "Arma 2", "Arma 3" }));
+            Assert.That(Titles(new SearchGameFilter { SearchTerms = new[] { "arma", "3" } }), Is.EqualTo(new[] { "Arma 3" }));
+            Assert.That(Titles(new GenreGameFilter { Genres = new[] { "Simulation" } }, new FreeGameFilter { Enabled = true }), Is.EqualTo(new[] { "DCS World" }));
+            Assert.That(Titles(new FeatureGameFilter { Features = new[] { "AimAtGaze" } }), Is.EqualTo(new[] { "Built In" }));
+            Assert.That(Titles(new TrackerGameFilter { TrackerCapability = TrackerCapability.D2C }), Is.EqualTo(new[] { "DCS World" }));
+        }
+
+        [Test]
+        public void ChecksForTheVisualCppRuntime()
+        {
+            const string dependencies = @"SOFTWARE\Classes\Installer\Dependencies\";
+            const string runtimes = @"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\";
+            var prerequisite = _h.Container.Resolve<IPrerequisite>();
+            bool InstalledWith(params string[] keys)
+            {
+                foreach (var key in keys)
+                    _h.Registry(key, ("Installed", 1));
+                var installed = prerequisite.IsCorrectVcRedistInstalled();
+                foreach (var key in keys)
+                    Registry.LocalMachine.DeleteSubKeyTree(key);
+                return installed;
+            }
+
+            Assert.That(InstalledWith(), Is.False);
+            Assert.That(InstalledWith(runtimes + "x64", runtimes + "x86"), Is.True);
+            Assert.That(InstalledWith(runtimes + "x64"), Is.False);
+            Assert.That(InstalledWith(dependencies + "{ef6b00ec-13e1-4c25-9064-b2f383cb8412}", dependencies + "{f65db027-aff3-4070-886a-0d87064aabb1}"), Is.True);
+            Assert.That(InstalledWith(dependencies + "{042d26ef-3dbe-4c25-95d3-4c1b11b235a7}", dependencies + "{050d4fc8-5d48-4b8f-8972-47c82c46020f}"), Is.False, "two keys of one group");
+        }
+
+        [Test]
+        public void StartsTheTrackerConfigurationToolWithTheAskedStep()
+        {
+            var configuration = _h.Container.Resolve<ITrackerConfiguration>();
+            configuration.DisplaySetup();
+            Assert.That(configuration.ToolsInstalled, Is.False);
+
+            var calls = Path.Combine(_h.Root, "tool.txt");
+            _h.ConfigurationTool.Path = _h.File($"#!/bin/sh\necho \"$@\" >> \"{calls}\"\n", "tool", "ConfigurationTool.exe");
+            Process.Start("chmod", $"+x \"{_h.ConfigurationTool.Path}\"").WaitForExit();
+
+            configuration.DisplaySetup();
+            configuration.NewCalibration();
+            configuration.ReCalibration();
+
+            Assert.That(File.ReadAllLines(calls), Is.EqualTo(new[] { "-S", "-N", "-C" }));
+        }
+
+        [Test]
+        public void WarnsWhenSeveralGamesRunAndHandsOverWhenTheFirstStops()
+        {
+            var arma = Installed("Arma 3", "arma3.exe");
+            var dcs = Installed("DCS World", "bin", "DCS.exe");
+            _h.Refresh();
+            var tracker = _h.Container.Resolve<IApplicationActivationTracker>();
+            var changes = 0;
+            tracker.RunningApplicationChanged += (_, _) => changes++;
+            var armaProcess = new FakeProcess(Path.Combine(arma, "arma3.exe"));
+
+            _h.Processes.Start(armaProcess);
+            _h.Processes.Start(new FakeProcess(Path.Combine(dcs, "bin", "DCS.exe")));
+
+            Assert.That(tracker.RunningApplications.Select(g => g.GameInfo.Title), Is.EqualTo(new[] { "Arma 3", "DCS World" }), "two running games: the warning");
+            Assert.That(tracker.CurrentApplication, Is.SameAs(_h.Game<Arma3>()));
+            Assert.That(_h.Game<DcsWorld>().IsActivated, Is.False);
+            Assert.That(_h.Log.Has(LogEntrySeverity.Information, "Cannot activate DCS World (21662), Arma 3 (21479) is already running."), Is.True);
+
+            _h.Processes.Stop(armaProcess);
+
+            Assert.That(tracker.RunningApplications, Is.EqualTo(new[] { _h.Game<DcsWorld>() }));
+            Assert.That(_h.Game<DcsWorld>().IsActivated, Is.True);
+            Assert.That(changes, Is.EqualTo(3));
+        }
+
         internal static string JsonString(object value) => Newtonsoft.Json.JsonConvert.SerializeObject(value);
     }
 }
