@@ -245,6 +245,7 @@ namespace Tobii.GameHub.Tests.Domain
             }
 
             Assert.That(InstalledWith(), Is.False);
+            Assert.That(_h.Game<Arma3>().ExtendedViewFeature.BlockingHid.Configure(), Is.EqualTo(HidConfigureResult.VcRedistMissing));
             Assert.That(InstalledWith(runtimes + "x64", runtimes + "x86"), Is.True);
             Assert.That(InstalledWith(runtimes + "x64"), Is.False);
             Assert.That(InstalledWith(dependencies + "{ef6b00ec-13e1-4c25-9064-b2f383cb8412}", dependencies + "{f65db027-aff3-4070-886a-0d87064aabb1}"), Is.True);
