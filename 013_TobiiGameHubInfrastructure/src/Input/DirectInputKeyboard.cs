@@ -54,9 +54,10 @@ namespace Tobii.GameHub.Infrastructure.Input
         }
 
         /// <summary>
-        /// Reflects the last stored snapshot, so it lags the hardware by up to one refresh.
+        /// Reflects the last stored snapshot, so it lags the hardware by up to one refresh; none before the
+        /// keyboard was first read.
         /// </summary>
-        public IEnumerable<KeyboardKey> PressedKeys => _previousKeyboardState.PressedKeys.Select(k => (KeyboardKey)k);
+        public IEnumerable<KeyboardKey> PressedKeys => _previousKeyboardState?.PressedKeys.Select(k => (KeyboardKey)k) ?? Enumerable.Empty<KeyboardKey>();
         public bool IsPressed(KeyboardKey key) => PressedKeys.Contains(key);
         
         protected override void RefreshState()

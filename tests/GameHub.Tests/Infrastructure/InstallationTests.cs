@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using Microsoft.Win32;
 using NUnit.Framework;
+using Tobii.GameHub.Infrastructure.Registry;
 using Tobii.Gaming.Squirrel.Net;
 using Tobii.Gaming.Squirrel.Net.Internal;
 
@@ -60,25 +62,46 @@ namespace Tobii.GameHub.Tests.Infrastructure
         }
 
         [Test]
-        public void UninstallHookRemovesTheShortcutsAndEndsTheProcess()
+        public void InstallAndUninstallHooksWriteAndRemoveTheRegistryEntriesAndShortcuts()
         {
+            const string run = @"HKEY_CURRENT_USER\SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
+            var homeMono = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono");
+            var homeMonoExisted = Directory.Exists(homeMono);
             var exitCodes = new System.Collections.Generic.List<int>();
-            var setup = Create("", new string[0], exitCodes.Add);
-            setup.CreateShortcuts();
-            var shortcuts = new[] { Path.Combine(_root, "Desktop", "GameHub.url"), Path.Combine(_root, "Start Menu", "GameHub.url") };
-            Assert.That(shortcuts.All(File.Exists), Is.True);
+            try
+            {
+                // the chain EntryPoint registers
+                void Hooks(string hook)
+                {
+                    var api = Create("", new[] { hook, "1.0.0" }, exitCodes.Add);
+                    api.OnInitialInstall(_ => RegistryInstallationHandler.OnInstall())
+                        .OnUninstall(_ => { RegistryInstallationHandler.OnUninstall(); api.RemoveAllShortcuts(); });
+                }
 
-            var installed = false;
-            var uninstall = Create("", new[] { "--squirrel-uninstall", "1.0.0" }, exitCodes.Add);
-            // the chain EntryPoint registers
-            uninstall.OnInitialInstall(_ => installed = true).OnUninstall(_ => uninstall.RemoveAllShortcuts());
+                Hooks("--squirrel-install");
+                Assert.That(Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\SyraVio", "ShowOnboardingInfo", null), Is.EqualTo(1));
 
-            Assert.That(installed, Is.False);
-            Assert.That(shortcuts.Any(File.Exists), Is.False);
-            Assert.That(exitCodes, Is.EqualTo(new[] { 0 }));
+                Create("", new string[0], exitCodes.Add).CreateShortcuts();
+                var shortcuts = new[] { Path.Combine(_root, "Desktop", "GameHub.url"), Path.Combine(_root, "Start Menu", "GameHub.url") };
+                Assert.That(shortcuts.All(File.Exists), Is.True);
+                Registry.SetValue(run, "Tobii GameHub", "\"GameHub.exe\" -hidden");
 
-            uninstall.OnUninstall(_ => throw new IOException());
-            Assert.That(exitCodes, Is.EqualTo(new[] { 0, -1 }), "a failing hook exits with -1");
+                Hooks("--squirrel-uninstall");
+
+                Assert.That(Registry.GetValue(run, "Tobii GameHub", null), Is.Null);
+                Assert.That(Registry.CurrentUser.OpenSubKey(@"SOFTWARE\SyraVio"), Is.Null);
+                Assert.That(shortcuts.Any(File.Exists), Is.False);
+                Assert.That(exitCodes, Is.EqualTo(new[] { 0, 0 }));
+
+                Create("", new[] { "--squirrel-uninstall", "1.0.0" }, exitCodes.Add).OnUninstall(_ => throw new IOException());
+                Assert.That(exitCodes, Is.EqualTo(new[] { 0, 0, -1 }), "a failing hook exits with -1");
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\SyraVio", false);
+                if (!homeMonoExisted && Directory.Exists(homeMono))
+                    Directory.Delete(homeMono, true);
+            }
         }
 
         private static InstallationApi Create(string feed, string[] arguments, Action<int> exit) =>

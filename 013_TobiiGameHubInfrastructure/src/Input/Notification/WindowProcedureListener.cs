@@ -14,7 +14,8 @@ namespace Tobii.GameHub.Infrastructure.Input.Notification
         private const int DbtDeviceArrival = 0x8000;
         private const int DbtDeviceRemoveComplete = 0x8004;
 
-        private HwndSource _hwndSource;
+        // No field of a WPF type, so the listener loads where WPF is absent until a window is handed to it.
+        private Action _removeHook;
 
         public event EventHandler<WindowHandleEventArgs> NewWindowHandle = (a, b) => { };
         public event EventHandler GotFocus = (a, b) => { };
@@ -25,11 +26,20 @@ namespace Tobii.GameHub.Infrastructure.Input.Notification
 
         public void SetWindowHandle(IntPtr windowHandle)
         {
-            _hwndSource?.RemoveHook(WindowProcedure);
+            _removeHook?.Invoke();
             CurrentWindowHandle = windowHandle;
-            _hwndSource = HwndSource.FromHwnd(windowHandle);
-            _hwndSource?.AddHook(WindowProcedure);
+            _removeHook = AddHook(windowHandle);
             NewWindowHandle(this, new WindowHandleEventArgs(windowHandle));
+        }
+
+        private Action AddHook(IntPtr windowHandle)
+        {
+            var hwndSource = HwndSource.FromHwnd(windowHandle);
+            if (hwndSource == null)
+                return null;
+            HwndSourceHook hook = WindowProcedure;
+            hwndSource.AddHook(hook);
+            return () => hwndSource.RemoveHook(hook);
         }
 
         private IntPtr WindowProcedure(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
