@@ -147,6 +147,31 @@ namespace Tobii.GameHub.Tests.Infrastructure
         }
 
         [Test]
+        public void ATriggerPressesPastItsDeadZoneAndAButtonHeldWhileCapturingBecomesTheModifier()
+        {
+            // buttons, left trigger (raw 0..255, 1% dead zone), right trigger, left stick x
+            _h.StandIn("XINPUT_STANDIN", "None", "None 2", "None 3 0 16383", "None", "A", "A+B", "A", "None");
+            var gamepad = _h.Resolve<XInputController>();
+            var spawner = _h.Resolve<IHotkeySpawner>();
+            HotkeySettings spawned = null;
+            spawner.NewHotkeySpawned += (_, e) => spawned = e.NewHotkey;
+
+            gamepad.Refresh();
+            gamepad.Refresh();
+            Assert.That(gamepad.PressedButtons, Is.Empty, "inside the dead zone");
+            gamepad.Refresh();
+            Assert.That(gamepad.PressedButtons, Is.EqualTo(new[] { XInputControllerButton.LeftTrigger }));
+            Assert.That(gamepad.LeftStickPositionNormalized.X, Is.EqualTo((16383 - 0.15f * 32766) / (32766 - 0.15f * 32766)).Within(1e-4));
+
+            gamepad.Refresh();
+            spawner.StartCapturing();
+            for (var poll = 0; poll < 4; poll++) gamepad.Refresh();
+
+            Assert.That(spawned.Activator, Is.EqualTo(new HotkeyComponent.XInputController(XInputControllerButton.B)));
+            Assert.That(spawned.Modifiers, Is.EqualTo(new[] { new HotkeyComponent.XInputController(XInputControllerButton.A) }));
+        }
+
+        [Test]
         public void AutostartIsSwitchedOnAndOffInTheRegistry()
         {
             // Enabling names the app's executable, so it runs where an entry assembly is.
