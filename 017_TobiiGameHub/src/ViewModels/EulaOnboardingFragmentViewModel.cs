@@ -20,7 +20,8 @@ namespace Tobii.GameHub.ViewModels
         private IEulaOnboarding _onboarding;
         private readonly IEventAggregator _eventAggregator;
         private readonly IStatisticsSetup _statistcsSetup;
-        private FlowDocument _eulaDocument;
+        // A FlowDocument, held as object so this view model loads where WPF is absent (Mono).
+        private object _eulaDocument;
         private bool _showAccepted;
 
         public int SortingIndex => 1;
@@ -60,7 +61,7 @@ namespace Tobii.GameHub.ViewModels
                 // reads.
                 if (_eulaDocument == null && ShowFragment)
                     _eulaDocument = LoadEulaFromResource();
-                return _eulaDocument;
+                return (FlowDocument)_eulaDocument;
             }
         }
         
