@@ -140,7 +140,8 @@ namespace Tobii.GameHub
                         // and a cache file. Those two files give the service something to load
                         // when the remote call is not available.
                         var httpRestApiEndpoint = context.Resolve<HttpRestApi>().CreateEndpoint(
-                            "https://YOUR_ALGOLIA_APP_ID-dsn.algolia.net/1/indexes/wp_posts_games/browse",
+                            // The app setting GamesCatalogueUrl names the endpoint (this machine here).
+                            System.Configuration.ConfigurationManager.AppSettings["GamesCatalogueUrl"] ?? "https://YOUR_ALGOLIA_APP_ID-dsn.algolia.net/1/indexes/wp_posts_games/browse",
                             new System.Collections.Generic.Dictionary<string, string>
                             {
                                 ["X-Algolia-Application-Id"] = "YOUR_ALGOLIA_APP_ID",

@@ -185,7 +185,8 @@ namespace Tobii.GameHub
         if (split.Length == 2 && split[0] == "updateUri") return split[1];
       }
 
-      return "https://updates.example/GameHub/updatesV2/";
+      // The app setting UpdateUri names the feed (a local folder here); the address below is the fallback.
+      return System.Configuration.ConfigurationManager.AppSettings["UpdateUri"] ?? "https://updates.example/GameHub/updatesV2/";
     }
   }
 }
