@@ -55,12 +55,6 @@ namespace Tobii.GameHub.Tests.Domain
         private IContainer _container;
         private CommandHandler _commandHandler;
 
-        static DomainHarness()
-        {
-            // Mono keeps HKEY_LOCAL_MACHINE where this names, read once per process.
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "gamehub-tests-registry"));
-        }
-
         public DomainHarness()
         {
             FreeTrackPath = Path.Combine(Root, "freetrack");
@@ -85,7 +79,7 @@ namespace Tobii.GameHub.Tests.Domain
 
         public T Game<T>() => Games.GetAll().OfType<T>().Single();
 
-        public void Refresh() => Assert(Games.RefreshAsync().Wait(Wait), "refresh");
+        public void Refresh() => Ensure(Games.RefreshAsync().Wait(Wait), "refresh");
 
         private IContainer Build()
         {
@@ -172,21 +166,32 @@ namespace Tobii.GameHub.Tests.Domain
             var deadline = DateTime.UtcNow + Wait;
             while (!condition())
             {
-                Assert(DateTime.UtcNow < deadline, what);
+                Ensure(DateTime.UtcNow < deadline, what);
                 Thread.Sleep(20);
             }
         }
 
-        private static void Assert(bool condition, string what)
+        private static void Ensure(bool condition, string what)
         {
             if (!condition) throw new TimeoutException(what);
         }
 
         public void Dispose()
         {
-            _container?.Dispose();
-            _commandHandler?.Dispose();
-            _scheduler.Dispose();
+            try
+            {
+                _container?.Dispose();
+                _commandHandler?.Dispose();
+                _scheduler.Dispose();
+            }
+            finally
+            {
+                Clean();
+            }
+        }
+
+        private void Clean()
+        {
             foreach (var key in _registryKeys)
                 Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
             foreach (var path in _shipped)
