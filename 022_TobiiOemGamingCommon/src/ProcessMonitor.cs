@@ -50,8 +50,8 @@ namespace Tobii.Oem.Gaming.Common
         {
             // Get currently running processes
             var currentlyRunningProcesses = Process.GetProcesses()
-                .Where(process => process.ProcessName.IsNotNullAndNotEmpty())
-                .Select(process => new ProcessInfo(process.Id, process.ProcessName))
+                .Select(process => new ProcessInfo(process.Id, GetNameOrNull(process)))
+                .Where(process => process.Name.IsNotNullAndNotEmpty())
                 .ToSet();
 
             // Find new processes (process that exists now but did not before)
@@ -77,7 +77,23 @@ namespace Tobii.Oem.Gaming.Common
             _runningProcessNameCache = new HashSet<string>(_runningProcesses.Select(p => p.Name));
         }
 
-        private void OnProcessStarted(ProcessInfo startedProcessInfo)
+        /// <summary>
+        /// A process that exits between the listing and the name read has no name any more; it is
+        /// left out instead of ending the monitor thread.
+        /// </summary>
+        private static string GetNameOrNull(Process process)
+        {
+            try
+            {
+                return process.ProcessName;
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
+        }
+
+                private void OnProcessStarted(ProcessInfo startedProcessInfo)
         {
             ProcessStarted(this, new ProcessStartedEventArgs(startedProcessInfo));
         }

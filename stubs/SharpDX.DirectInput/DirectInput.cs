@@ -1,7 +1,9 @@
-// Stands in for SharpDX.DirectInput (DirectInput devices). Plain stand-in: no game controller is
-// attached, and the keyboard, mouse and joysticks always read at rest.
+// Stands in for SharpDX.DirectInput (DirectInput devices). Plain stand-in: the only game controllers
+// attached are the vJoy devices the vJoy driver stand-in holds ("vJoy Device", one axis per vJoy
+// axis, no buttons, no POV); the keyboard, mouse and joysticks always read at rest.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SharpDX.DirectInput
 {
@@ -48,14 +50,28 @@ namespace SharpDX.DirectInput
 
     public class DirectInput : IDisposable
     {
+        internal static readonly Guid VJoyProductGuid = new Guid("BEAD1234-0000-0000-0000-504944564944");
+
         public IList<DeviceInstance> GetDevices()
         {
-            return new List<DeviceInstance>();
+            return vJoyInterface.NativeMethods.GetDevices().Keys.Select(number => new DeviceInstance
+            {
+                InstanceGuid = VJoyInstanceGuid(number),
+                ProductGuid = VJoyProductGuid,
+                InstanceName = "vJoy Device",
+                Type = DeviceType.Joystick,
+                Usage = SharpDX.Multimedia.UsageId.GenericJoystick
+            }).ToList();
         }
 
         public IList<DeviceInstance> GetDevices(DeviceClass deviceClass, DeviceEnumerationFlags flags)
         {
-            return new List<DeviceInstance>();
+            return GetDevices();
+        }
+
+        internal static Guid VJoyInstanceGuid(uint deviceNumber)
+        {
+            return new Guid((int)deviceNumber, 0x1234, 0x5678, 0x56, 0x4A, 0x6F, 0x79, 0x44, 0x65, 0x76, 0x00);
         }
 
         public void Dispose()
@@ -104,6 +120,14 @@ namespace SharpDX.DirectInput
     {
         public Joystick(DirectInput directInput, Guid deviceGuid)
         {
+            foreach (var device in vJoyInterface.NativeMethods.GetDevices())
+            {
+                if (DirectInput.VJoyInstanceGuid(device.Key) == deviceGuid)
+                {
+                    Capabilities.AxeCount = device.Value.Length;
+                    Capabilities.Subtype = 257;
+                }
+            }
         }
 
         public Capabilities Capabilities { get; } = new Capabilities();

@@ -1,7 +1,7 @@
 // Stands in for the vJoy driver: the vJoyInterface.dll exports the vJoy adapter calls and the
 // vJoyConfig tool that creates devices. Plain stand-in: the driver is enabled, devices 1 to 16
 // start missing, a created device has the axes it was created with (range 0 to 32767), and axis
-// values are taken and dropped.
+// values are taken and dropped. DirectInput (the SharpDX.DirectInput stand-in) lists the devices.
 using System.Collections.Generic;
 
 namespace vJoyInterface
@@ -80,6 +80,21 @@ namespace vJoyInterface
             lock (Lock)
             {
                 return Owned.Contains(rID) && DeviceAxes[rID].Contains(axis);
+            }
+        }
+
+        /// <summary>The numbers of the devices that exist, each with its axes.</summary>
+        public static IDictionary<uint, uint[]> GetDevices()
+        {
+            lock (Lock)
+            {
+                var devices = new SortedDictionary<uint, uint[]>();
+                foreach (var device in DeviceAxes)
+                {
+                    devices.Add(device.Key, new List<uint>(device.Value).ToArray());
+                }
+
+                return devices;
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autofac;
@@ -26,6 +27,12 @@ namespace Tobii.Oem.Gaming.GameHub.Tests.Gui
             public void Handle(HidConfigurationNeededMessage message) => Messages.Add(message);
 
             public T Last<T>() => Messages.OfType<T>().Last();
+        }
+
+        [TearDown]
+        public void NoTracker()
+        {
+            Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
         }
 
         [Test]

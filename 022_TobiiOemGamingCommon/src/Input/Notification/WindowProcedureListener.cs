@@ -33,7 +33,10 @@ namespace Tobii.Oem.Gaming.Common.Input.Notification
         private const int DbtDeviceArrival = 0x8000;
         private const int DbtDeviceRemoveComplete = 0x8004;
 
-        private HwndSource _hwndSource;
+        /// <summary>
+        /// The window's HwndSource, held as object so that this class loads where WPF is absent.
+        /// </summary>
+        private object _hwndSource;
 
         public event EventHandler<WindowHandleEventArgs> NewWindowHandle = (a, b) => { };
         public event EventHandler GotFocus = (a, b) => { };
@@ -46,14 +49,17 @@ namespace Tobii.Oem.Gaming.Common.Input.Notification
         {
             Uninitialize();
             CurrentWindowHandle = windowHandle;
-            _hwndSource = HwndSource.FromHwnd(windowHandle);
-            _hwndSource?.AddHook(WindowProcedure);
+            _hwndSource = WindowHook.Add(windowHandle, WindowProcedure);
             NewWindowHandle(this, new WindowHandleEventArgs(windowHandle));
         }
 
         public void Uninitialize()
         {
-            _hwndSource?.RemoveHook(WindowProcedure);
+            if (_hwndSource != null)
+            {
+                WindowHook.Remove(_hwndSource, WindowProcedure);
+            }
+
             _hwndSource = null;
         }
 
@@ -73,6 +79,21 @@ namespace Tobii.Oem.Gaming.Common.Input.Notification
             }
 
             return IntPtr.Zero;
+        }
+
+        private static class WindowHook
+        {
+            public static object Add(IntPtr windowHandle, HwndSourceHook hook)
+            {
+                var hwndSource = HwndSource.FromHwnd(windowHandle);
+                hwndSource?.AddHook(hook);
+                return hwndSource;
+            }
+
+            public static void Remove(object hwndSource, HwndSourceHook hook)
+            {
+                ((HwndSource)hwndSource).RemoveHook(hook);
+            }
         }
     }
 }
