@@ -78,11 +78,13 @@ namespace Tobii.GameHub.Tests.Domain
             Assert.That(InstalledTitles(), Is.EqualTo(new[] { "Arma 3", "DCS World", "Take On Helicopters" }));
         }
 
+        /// <summary>A game in the uninstall registry, with its executable at exe under its folder.</summary>
         private string Installed(string displayName, params string[] exe)
         {
-            var dir = Path.GetDirectoryName(_h.File("", new[] { "games", displayName }.Concat(exe).ToArray()));
-            _h.Registry(Uninstall + displayName, ("DisplayName", displayName), ("InstallLocation", displayName == "DCS World" ? Path.GetDirectoryName(dir) : dir));
-            return displayName == "DCS World" ? Path.GetDirectoryName(dir) : dir;
+            _h.File("", new[] { "games", displayName }.Concat(exe).ToArray());
+            var folder = _h.Dir("games", displayName);
+            _h.Registry(Uninstall + displayName, ("DisplayName", displayName), ("InstallLocation", folder));
+            return folder;
         }
 
         private static string AppDirectory => AppDomain.CurrentDomain.BaseDirectory;
