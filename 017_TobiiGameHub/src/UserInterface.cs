@@ -78,6 +78,14 @@ namespace Tobii.GameHub
             eventAggregator.Subscribe(this);
         }
 
+        /// <summary>
+        /// The store's view models (Next.ViewModels) have their views among this app's views.
+        /// </summary>
+        protected override void Configure()
+        {
+            ViewLocator.AddNamespaceMapping("Tobii.GameHub.Next.ViewModels", "Tobii.GameHub.Views");
+        }
+
         protected override object GetInstance(Type service, string key)
         {
             // A null, empty or blank key resolves by type; any other key resolves the named

@@ -9,11 +9,11 @@ namespace Tobii.GameHub.Views
     public partial class ProfileListView : UserControl
     {
         /// <summary>
-        /// The XAML holds only an empty Grid, so nothing is bound here.
+        /// The profile choice and its commands bind to the profile list view model.
         /// </summary>
         public ProfileListView()
         {
-            // Loads the XAML tree; no named elements exist in it.
+            // Loads the XAML tree; its bindings are explicit, not by name.
             InitializeComponent();
         }
     }

@@ -4,14 +4,14 @@ using System.Windows.Controls;
 namespace Tobii.GameHub.Views
 {
     /// <summary>
-    /// Interaction logic for ProfileSettingsView.xaml
+    /// Interaction logic for ProfileSettingsDialogView.xaml
     /// </summary>
-    public partial class ProfileSettingsView : UserControl
+    public partial class ProfileSettingsDialogView : UserControl
     {
         /// <summary>
-        /// The ProfileNameEdit TextBox binds two-way by name to a string property.
+        /// The ProfileNameEdit TextBox binds two-way to the dialog's profile Name.
         /// </summary>
-        public ProfileSettingsView()
+        public ProfileSettingsDialogView()
         {
             // Loads the XAML; the TextBox must exist before binding runs.
             InitializeComponent();
