@@ -41,6 +41,7 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
         {
             Directory.CreateDirectory(Root);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "data"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
             Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
             if (Assembly.GetEntryAssembly() == null)

@@ -583,12 +583,12 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedHid
 
         private void SettingsPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
         {
+            // Hotkeys are rebuilt on every settings change, because a hotkey binding or mode may
+            // have changed; also while stopped, so settings loaded before the game runs take effect.
+            RecreateHotkeys();
+
             if (IsRunning)
             {
-                // Hotkeys are rebuilt on every settings change, because a hotkey binding or mode
-                // may have changed.
-                RecreateHotkeys();
-
                 if (InputHid.IsNotNull())
                 {
                     // Smoothing settings are raised to the power 2.5 before use, so the low end of

@@ -23,7 +23,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
     public class FarmingSimulator15
         : SupportedVJoyHidApplication
     {
-        private const string SettingsDirectoryUserDocumentsRelativePath = @"My Games\FarmingSimulator2015";
+        private static readonly string SettingsDirectoryUserDocumentsRelativePath = Path.Combine("My Games", "FarmingSimulator2015");
         private const string GameConfigFileName = "game.xml";
         private const string InputBindingsFileName = "inputBinding.xml";
 
