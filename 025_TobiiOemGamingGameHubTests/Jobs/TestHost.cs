@@ -40,7 +40,6 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
         public void SetUp()
         {
             Directory.CreateDirectory(Root);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "data"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
             Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
@@ -78,9 +77,15 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
         /// <summary>
         /// The container as the application builds it: CommonModule, CoreModule and the
         /// registrations the GUI adds (InfiniteScreenRegistryKey); extra registrations last.
+        /// Each container gets empty application data unless it shares the previous one's.
         /// </summary>
-        public static IContainer Build(Action<ContainerBuilder> extra = null)
+        public static IContainer Build(Action<ContainerBuilder> extra = null, bool keepData = false)
         {
+            if (!keepData)
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "data", Path.GetRandomFileName()));
+            }
+
             var builder = new ContainerBuilder();
             builder.RegisterModule<CommonModule>();
             builder.RegisterModule<CoreModule>();

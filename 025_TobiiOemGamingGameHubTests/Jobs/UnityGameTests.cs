@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.IO.MemoryMappedFiles;
+using System.Linq;
+using System.Runtime.InteropServices;
+using Autofac;
+using NUnit.Framework;
+using Tobii.Oem.Gaming.Common;
+using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
+using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
+using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity;
+
+namespace Tobii.Oem.Gaming.GameHub.Tests
+{
+    public class UnityGameTests
+    {
+        [Test]
+        public void ARunningUnityGameGetsItsFeatureSettingsThroughSharedMemory()
+        {
+            using (var container = TestHost.Build())
+            {
+                var hub = container.Resolve<IGameHub>();
+                hub.Start();
+                Assert.That(hub.WaitForDataInitializedAsync().Wait(20000), Is.True);
+                var game = (SupportedUnityApplication)hub.SupportedApplications.Single(g => g.Title == "Unity Test Game");
+                var cleanUi = game.SupportedFeatures.Single(f => f.Name == "Clean UI");
+                var folder = TestHost.TempPath("unity/game");
+                File.WriteAllText(Path.Combine(folder, "oemunitygame.exe"), "");
+                Directory.CreateDirectory(Path.Combine(folder, "oemunitygame_Data"));
+                Assert.That(game.TrySetInstallLocation(new DirectoryInfo(folder)), Is.True);
+                game.IsEnabled = true;
+                cleanUi.Enable();
+                container.Resolve<IProcessEventSource>().Start();
+
+                TestHost.StartGameProcess("oemunitygame");
+
+                // The monitor activates the game before it counts the process as running. The shared
+                // memory block is named after the game's plug-in folder.
+                Assert.That(TestHost.WaitFor(() => game.IsProcessRunning), Is.True);
+                Assert.That(ReadSettings("TestUnityGame").CleanUi.Enabled, Is.True);
+                cleanUi.Disable();
+                Assert.That(ReadSettings("TestUnityGame").CleanUi.Enabled, Is.False);
+                Assert.That(ReadSettings("TestUnityGame").ExtendedView.Enabled, Is.False);
+            }
+        }
+
+        private static GamePluginSettings ReadSettings(string name)
+        {
+            var size = Marshal.SizeOf(typeof(GamePluginSettings));
+            using (var file = MemoryMappedFile.OpenExisting(name))
+            using (var view = file.CreateViewAccessor(0, size))
+            {
+                var bytes = new byte[size];
+                view.ReadArray(0, bytes, 0, size);
+                var handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+                try
+                {
+                    return (GamePluginSettings)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(GamePluginSettings));
+                }
+                finally
+                {
+                    handle.Free();
+                }
+            }
+        }
+    }
+}
