@@ -251,8 +251,16 @@ namespace Caliburn.Micro
             var values = new object[parameterInfos.Length];
             for (var i = 0; i < parameterInfos.Length; i++)
             {
-                var value = i < specs.Count ? Evaluate(specs[i], context) : null;
-                values[i] = CoerceValue(parameterInfos[i].ParameterType, value);
+                if (i >= specs.Count || specs[i] == "$default")
+                {
+                    // Nothing given for it: its default value.
+                    values[i] = parameterInfos[i].HasDefaultValue
+                        ? parameterInfos[i].DefaultValue
+                        : CoerceValue(parameterInfos[i].ParameterType, null);
+                    continue;
+                }
+
+                values[i] = CoerceValue(parameterInfos[i].ParameterType, Evaluate(specs[i], context));
             }
 
             return values;

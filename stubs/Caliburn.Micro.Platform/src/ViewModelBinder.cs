@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
-using System.Windows.Interactivity;
 
 namespace Caliburn.Micro
 {
@@ -252,7 +251,8 @@ namespace Caliburn.Micro
         }
 
         /// <summary>
-        /// A clickable element named like a method calls it on click, enabled by Can{Method}.
+        /// A clickable element named like a method calls it on click (as a Message.Attach, so a
+        /// second binding leaves it alone), enabled by Can{Method}.
         /// </summary>
         private static void BindAction(FrameworkElement element, MethodInfo method, Type viewModelType)
         {
@@ -263,12 +263,8 @@ namespace Caliburn.Micro
 
             var names = GetNamedElements(FindRoot(element)).Select(e => e.Name).ToList();
             var parameters = method.GetParameters()
-                .Select(p => names.FirstOrDefault(n => string.Equals(n, p.Name, StringComparison.OrdinalIgnoreCase)) ?? "$dataContext");
-            var message = new ActionMessage { MethodName = method.Name };
-            message.Parameters.AddRange(parameters);
-            var trigger = new System.Windows.Interactivity.EventTrigger { EventName = "Click" };
-            trigger.Actions.Add(message);
-            Interaction.GetTriggers(element).Add(trigger);
+                .Select(p => names.FirstOrDefault(n => string.Equals(n, p.Name, StringComparison.OrdinalIgnoreCase)) ?? "$default");
+            Message.SetAttach(element, $"{method.Name}({string.Join(", ", parameters)})");
 
             var guard = viewModelType.GetProperty("Can" + method.Name);
             if (guard != null && guard.PropertyType == typeof(bool))
