@@ -20,9 +20,9 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
         public void AGameStartingMapsGazeToItsVJoyAxesAndTheHotkeyTogglesTheMapping()
         {
             TestHost.EyeTrackerSamples("0.9 0.5 0 0 0");
-            var input = new FakeInput();
-            using (var container = TestHost.Build(b => b.RegisterInstance(input).As<IKeyboard>().As<IMouse>().As<IXInputController>().As<IJoystick>()))
+            using (var container = TestHost.Build())
             {
+                var input = container.Resolve<FakeInput>();
                 var vJoy = container.Resolve<VJoy>();
                 vJoy.Configure();
                 var game = container.Resolve<System.Collections.Generic.IEnumerable<ISupportedApplication>>().OfType<EuroTruckSimulator2>().Single();

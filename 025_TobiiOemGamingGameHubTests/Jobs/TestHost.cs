@@ -8,6 +8,7 @@ using Autofac;
 using Microsoft.Win32;
 using NUnit.Framework;
 using Tobii.Oem.Gaming.Common;
+using Tobii.Oem.Gaming.Common.Input;
 using Tobii.Oem.Gaming.GameHub.Games;
 using Tobii.Oem.Gaming.InfiniteScreen.Core;
 
@@ -76,7 +77,9 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
 
         /// <summary>
         /// The container as the application builds it: CommonModule, CoreModule and the
-        /// registrations the GUI adds (InfiniteScreenRegistryKey); extra registrations last.
+        /// registrations the GUI adds (InfiniteScreenRegistryKey), with the input devices stood in
+        /// for by FakeInput (DirectInput's XInput lookup asks WMI, which Mono lacks); extra
+        /// registrations last.
         /// Each container gets empty application data unless it shares the previous one's.
         /// </summary>
         public static IContainer Build(Action<ContainerBuilder> extra = null, bool keepData = false)
@@ -90,6 +93,7 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
             builder.RegisterModule<CommonModule>();
             builder.RegisterModule<CoreModule>();
             builder.RegisterType<InfiniteScreenRegistryKey>().AsSelf().SingleInstance();
+            builder.RegisterType<FakeInput>().AsSelf().As<IKeyboard>().As<IMouse>().As<IXInputController>().As<IJoystick>().SingleInstance();
             extra?.Invoke(builder);
             return builder.Build();
         }
