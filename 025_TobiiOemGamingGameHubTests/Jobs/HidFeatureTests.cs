@@ -1,4 +1,5 @@
 using System.IO;
+using System.IO.MemoryMappedFiles;
 using System.Linq;
 using Autofac;
 using NUnit.Framework;
@@ -9,6 +10,7 @@ using Tobii.Oem.Gaming.Common.Input.Hotkeys;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
 using Tobii.Oem.Gaming.InfiniteScreen.Core;
 using Tobii.Oem.Gaming.InfiniteScreen.Core.Enums;
+using Tobii.Oem.Gaming.InfiniteScreen.Core.HidApis;
 using Tobii.Oem.Gaming.InfiniteScreen.Core.Hids;
 using Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications;
 
@@ -38,7 +40,7 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
                 game.ActivateProcessMonitor();
                 container.Resolve<IProcessEventSource>().Start();
 
-                TestHost.StartGameProcess("eurotrucks2");
+                var process = TestHost.StartGameProcess("eurotrucks2");
 
                 var center = vJoy.Yaw.Range.Center;
                 Assert.That(TestHost.WaitFor(() => vJoy.Yaw.Value > center + 1000), Is.True, "gaze right turns the view right");
@@ -46,7 +48,67 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
                 Assert.That(TestHost.WaitFor(() => vJoy.Yaw.Value == center), Is.True, "toggled off, the view is centred");
                 input.Press(Key.F12);
                 Assert.That(TestHost.WaitFor(() => vJoy.Yaw.Value > center + 1000), Is.True, "toggled on again");
-                game.InfiniteScreenFeature.Stop();
+
+                process.Kill();
+                Assert.That(TestHost.WaitFor(() => !game.InfiniteScreenFeature.IsRunning), Is.True, "the game closing stops the mapping");
+            }
+        }
+
+        [Test]
+        public void GazeInADeadZoneBringsTheViewToAStop()
+        {
+            TestHost.EyeTrackerSamples("0.9 0.5 0 0 0");
+            using (var container = TestHost.Build())
+            {
+                var vJoy = container.Resolve<VJoy>();
+                vJoy.Configure();
+                var game = container.Resolve<System.Collections.Generic.IEnumerable<ISupportedApplication>>().OfType<EuroTruckSimulator2>().Single();
+                var settings = game.InfiniteScreenFeature.Settings;
+                settings.GazeViewMode = GazeViewMode.HardLockedEyeView;
+                settings.DeadZoneStopTime = 0;
+                // The right fifth of the screen, where the gaze is.
+                settings.DeadZones.Add(new RectangularDeadZone(1000, 1000, 0.2, DeadZoneScaleType.ScreenProportional, 1, DeadZoneScaleType.ScreenProportional,
+                    0, DeadZoneHorizontalAlignment.Right, DeadZoneScaleType.ScreenProportional, 0, DeadZoneVerticalAlignment.Top, DeadZoneScaleType.ScreenProportional));
+
+                game.Activate(null);
+                System.Threading.Thread.Sleep(300);
+                var yawInDeadZone = vJoy.Yaw.Value;
+                settings.DeadZones.Clear();
+                var movesOutside = TestHost.WaitFor(() => vJoy.Yaw.Value > vJoy.Yaw.Range.Center + 1000);
+                game.Deactivate(null);
+
+                Assert.That(yawInDeadZone, Is.EqualTo(vJoy.Yaw.Range.Center));
+                Assert.That(movesOutside, Is.True);
+            }
+        }
+
+        [Test]
+        public void AFreeTrackGamePublishesTheHeadPoseInTheFreeTrackSharedMemory()
+        {
+            TestHost.EyeTrackerSamples("0.5 0.5 30 0 0");
+            using (var container = TestHost.Build())
+            {
+                var game = container.Resolve<System.Collections.Generic.IEnumerable<ISupportedApplication>>().OfType<Arma3>().Single();
+                var settings = game.InfiniteScreenFeature.Settings;
+                settings.HeadViewMode = HeadViewMode.Track6DoF;
+                settings.GazeViewMode = GazeViewMode.FreeView;
+
+                game.Activate(null);
+                var published = TestHost.WaitFor(() => ReadFreeTrack().Yaw > 0.01f);
+                game.Deactivate(null);
+
+                Assert.That(published, Is.True);
+                Assert.That(ReadFreeTrack().Yaw, Is.EqualTo(0).Within(0.001), "stopping centres the published pose");
+            }
+        }
+
+        private static FreeTrackData ReadFreeTrack()
+        {
+            using (var file = MemoryMappedFile.OpenExisting("FT_SharedMem"))
+            using (var view = file.CreateViewAccessor())
+            {
+                view.Read(0, out FreeTrackData data);
+                return data;
             }
         }
     }

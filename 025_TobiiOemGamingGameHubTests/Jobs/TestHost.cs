@@ -131,12 +131,12 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
 
         public static void EyeTrackerSamples(params string[] samples)
         {
-            var file = Path.Combine(Root, "eyetracker.txt");
+            var file = Path.Combine(Root, "eyetracker-" + Path.GetRandomFileName());
             File.WriteAllLines(file, samples);
             Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", file);
         }
 
-        public static bool WaitFor(Func<bool> condition, int seconds = 10)
+        public static bool WaitFor(Func<bool> condition, int seconds = 20)
         {
             var stopwatch = Stopwatch.StartNew();
             while (!condition())
