@@ -52,11 +52,14 @@ namespace Tobii.GameHub.Tests.App
         public readonly ShowApplicationEvent ShowEvent = new(Guid.NewGuid());
         private readonly string _homeMono = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono");
         private readonly bool _homeMonoExisted;
+        private readonly bool _freeTrackKeyExisted;
         private IContainer _container;
 
         public AppHarness(params string[] arguments)
         {
             _homeMonoExisted = Directory.Exists(_homeMono);
+            using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Freetrack"))
+                _freeTrackKeyExisted = key != null;
             Directory.CreateDirectory(Path.Combine(Root, "mods"));
             // The installed app (the update stand-in's root): version 1.0.0, shortcuts under it.
             Directory.CreateDirectory(Path.Combine(Root, "app-1.0.0"));
@@ -125,6 +128,17 @@ namespace Tobii.GameHub.Tests.App
         {
             typeof(app::Tobii.GameHub.UserInterface), typeof(app::Tobii.GameHub.ViewModels.GamesTabViewModel), typeof(app::Tobii.GameHub.Tools.Metrics.Metrics),
         };
+
+        /// <summary>Sets HKEY_LOCAL_MACHINE values under a key that is deleted on dispose.</summary>
+        public void Registry(string key, params (string Name, object Value)[] values)
+        {
+            using (var created = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
+                foreach (var (name, value) in values)
+                    created.SetValue(name, value);
+            _machineKeys.Add(key);
+        }
+
+        private readonly List<string> _machineKeys = new();
 
         /// <summary>What the games tab runs at start-up and on "scan for games".</summary>
         public void Scan() => Resolve<Tobii.GameHub.Domain.Interfaces.ISupportedApplicationRepository>().RefreshAsync().Wait(Wait);
@@ -225,6 +239,10 @@ namespace Tobii.GameHub.Tests.App
             _container?.Dispose();
             Environment.SetEnvironmentVariable("SQUIRREL_STANDIN_ROOT", null);
             Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\SyraVio", false);
+            if (!_freeTrackKeyExisted)
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Freetrack", false);
+            foreach (var key in _machineKeys)
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
             Ui.Dispose();
             ShowEvent.Dispose();
             if (!_homeMonoExisted && Directory.Exists(_homeMono))

@@ -12,6 +12,11 @@ using app::Tobii.GameHub.Experimental;
 using app::Tobii.GameHub.Experimental.ExtendedViewAPI;
 using app::Tobii.GameHub.Experimental.ExtendedViewAPI.ViewModels;
 using app::Tobii.GameHub.Tools.Metrics;
+using app::Tobii.GameHub.Tools.Localization;
+using app::Tobii.GameHub.ViewModels.Features;
+using app::Tobii.GameHub.Experimental.TuningValuesPOC;
+using app::Tobii.GameHub.Experimental.TuningValuesPOC.ViewModels;
+using Tobii.GameHub.Domain.Utils;
 using Tobii.GameHub.Domain.Interfaces;
 using Tobii.GameHub.Infrastructure.Input;
 using Tobii.GameHub.Infrastructure.Input.Hotkeys;
@@ -152,15 +157,14 @@ namespace Tobii.GameHub.Tests.App
             var extendedView = page.FeatureSettingsListViewModel.FeatureViewModels.OfType<ExtendedViewFeatureViewModel>().Single();
             extendedView.ControlsSection.BindEnableDisableHotkey();
             AppHarness.Eventually(() => captures.Count == 1, "the capture message");
+            var dialog = _h.Resolve<System.Func<IHotkeyRelay, HotkeySettingsMessage, HotkeyRelayViewModel>>()(_h.Resolve<IHotkeyRelay>(), captures[0]);
             var gamepadFile = Path.Combine(_h.Root, "gamepad.txt");
             File.WriteAllLines(gamepadFile, new[] { "None", "A", "None" });
             System.Environment.SetEnvironmentVariable("XINPUT_STANDIN", gamepadFile);
             try
             {
-                var dialog = _h.Resolve<System.Func<IHotkeyRelay, HotkeySettingsMessage, HotkeyRelayViewModel>>()(_h.Resolve<IHotkeyRelay>(), captures[0]);
-                var gamepad = _h.Resolve<XInputController>();
-                for (var poll = 0; poll < 3; poll++) gamepad.Refresh();
-                Assert.That(dialog.CanApply, Is.True);
+                // The input thread started with the app polls the gamepad.
+                AppHarness.Eventually(() => dialog.CanApply, "A pressed and released");
                 dialog.Apply();
             }
             finally
@@ -251,6 +255,141 @@ namespace Tobii.GameHub.Tests.App
             {
                 System.Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
             }
+        }
+
+        [Test]
+        public void TheGallerysSearchSortAndFilterSendTheirChoicesAndLoadMoreShowsFifteenMore()
+        {
+            _h = new AppHarness();
+            var searches = _h.Published<SearchBarMessage>();
+            var sorts = _h.Published<SortGamesMessage>();
+
+            _h.Resolve<SearchBarViewModel.Factory>()(Resources.SearchDescription).SearchString = "  Arma   3 ";
+            _h.Resolve<SortListViewModel>().SelectedSortOrder = GameSortOrder.PublishedDateDescending;
+            var applied = 0;
+            var genre = _h.Resolve<GameFilterItemViewModel.Factory>()("Simulation", () => applied++);
+            genre.Enabled = true;
+            genre.Enabled = true;
+
+            Assert.That(searches.Single().SearchTerms, Is.EqualTo(new[] { "arma", "3" }));
+            Assert.That(sorts.Single().SortOrder, Is.EqualTo(GameSortOrder.PublishedDateDescending));
+            Assert.That(applied, Is.EqualTo(1));
+
+            // The games list's view (a WPF collection view here) limited as GamesTabViewModel limits it.
+            var games = new BindableCollection<string>(Enumerable.Range(0, 20).Select(i => "game " + i));
+            var shown = new LimitedCollectionView<BindableCollection<string>, string>(games, int.MaxValue) { MaxCount = 15 };
+            Assert.That(shown.Count, Is.EqualTo(15));
+            Assert.That(shown.HasHiddenItems, Is.True);
+            games.Insert(0, "new game");
+            Assert.That(shown.First(), Is.EqualTo("new game"));
+            Assert.That(shown.Count, Is.EqualTo(15));
+            games.RemoveAt(3);
+            Assert.That(shown.ToArray(), Is.EqualTo(games.Take(15).ToArray()));
+            shown.MaxCount += 15;
+            Assert.That(shown.ToArray(), Is.EqualTo(games.ToArray()));
+            Assert.That(shown.HasHiddenItems, Is.False);
+        }
+
+        [Test]
+        public void TheStatusOfAnInstalledGameAsksForItsOutputToBeSetUpAndSetupWithoutTheVcRuntimeAsksForIt()
+        {
+            _h = new AppHarness();
+            var prerequisites = _h.Published<PrerequisiteMessage>();
+            _h.Start();
+            var folder = Directory.CreateDirectory(Path.Combine(_h.Root, "games", "Arma 3")).FullName;
+            File.WriteAllText(Path.Combine(folder, "arma3.exe"), "");
+            _h.Registry(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\AppTestsArma", ("DisplayName", "Arma 3"), ("InstallLocation", folder));
+            _h.Scan();
+            var arma = _h.Resolve<ISupportedApplicationRepository>().GetAll().Single(g => g.GameInfo.Title == "Arma 3");
+            var page = _h.Resolve<SupportedApplicationViewModel.Factory>()(arma);
+            ((IActivate)page).Activate();
+            var status = page.GameStatusViewModel;
+
+            Assert.That(page.ContentState, Is.EqualTo(DisplayableContent.Configurations));
+            Assert.That(status.ShowBrowseForGameButton, Is.False);
+            Assert.That(status.ShowSetup && status.CanSetup, Is.True);
+            Assert.That(status.SetupButtonLabel, Is.EqualTo(Resources.ResourceManager.GetString(((Tobii.GameHub.Domain.SupportedHid.SupportedHidApplication)arma).ExtendedViewFeature.BlockingHid.Name + "DisabledConfigureButtonTitle")));
+
+            status.ConfigureBlockingHid(true).Wait();
+
+            Assert.That(status.SetupError, Is.EqualTo(Resources.VCRedistMissing));
+            Assert.That(prerequisites, Has.Count.EqualTo(1), "the shell shows the VC++ dialog");
+        }
+
+        [Test]
+        public void ThirdPersonCameraAndUnityFeatureSettingsReachTheStore()
+        {
+            _h = new AppHarness();
+            _h.Toggles["Show123AllGamesFeatureToggle"] = "true";
+            _h.Start();
+            _h.Scan();
+            var games = _h.Resolve<ISupportedApplicationRepository>().GetAll().ToList();
+            SupportedApplicationViewModel Page(ISupportedApplication game)
+            {
+                var page = _h.Resolve<SupportedApplicationViewModel.Factory>()(game);
+                ((IActivate)page).Activate();
+                return page;
+            }
+            FeatureSettings Stored(ISupportedApplication game, FeatureId id, System.Func<FeatureSettings, bool> until) =>
+                _h.WaitFor(s => s.GameSettings.TryGetValue(game.GameInfo.Id, out var settings) && settings.FeatureSettings.TryGetValue(id, out var feature) && until(feature))
+                    .GameSettings[game.GameInfo.Id].FeatureSettings[id];
+
+            var xplane = games.Single(g => g.GameInfo.Title == "X-Plane 12");
+            var camera = Page(xplane).FeatureSettingsListViewModel.FeatureViewModels.OfType<ThirdPersonCameraFeatureViewModel>().Single();
+            camera.Distance = 3.5f;
+            Assert.That(((FeatureSettings.ThirdPersonCamera)Stored(xplane, FeatureId.ThirdPersonCamera, f => ((FeatureSettings.ThirdPersonCamera)f).Distance == 3.5f)).Distance, Is.EqualTo(3.5f));
+
+            var unity = games.OfType<Tobii.GameHub.Domain.SupportedUnity.SupportedUnityApplication>().Single();
+            var features = Page(unity).FeatureSettingsListViewModel.FeatureViewModels.ToList();
+            Assert.That(features.OfType<UnityCenterAtGazeFeatureViewModel>().Count() + features.OfType<UnityExtendedViewFeatureViewModel>().Count(), Is.EqualTo(2));
+            var aimAtGaze = features.Single(f => f.GetType() == typeof(FeatureBaseViewModel) && f.FeatureTitle == Resources.ResourceManager.GetString("UnityAimAtGazeTitle"));
+            aimAtGaze.Enabled = !aimAtGaze.Enabled;
+            var expected = aimAtGaze.Enabled;
+            Stored(unity, FeatureId.UnityAimAtGaze, f => f.IsEnabled == expected);
+        }
+
+        [Test]
+        public void TheLocalizationToolReportsMissingTranslationsWithTheAppsRules()
+        {
+            _h = new AppHarness();
+            string Resx(string folder, params (string Name, string Value)[] entries)
+            {
+                Directory.CreateDirectory(Path.Combine(_h.Root, folder));
+                var path = Path.Combine(_h.Root, folder, folder == "original" ? "Resources.resx" : "Resources.sv.resx");
+                File.WriteAllText(path, "<root>" + string.Concat(entries.Select(e => $"<data name=\"{e.Name}\" xml:space=\"preserve\"><value>{e.Value}</value></data>")) + "</root>");
+                return path;
+            }
+            var original = Resx("original", ("Play", "Play"), ("Quit", "Quit"));
+            Resx("old", ("Play", "Spela"), ("Quit", "Avsluta"));
+            Resx("translated", ("Play", "Spela"));
+
+            var tool = new LocalizationTool { OutputFolder = Path.Combine(_h.Root, "out") };
+            var report = tool.Run(new LocalizationOptions
+            {
+                PathToOriginalResourceFile = original,
+                PathToOldResourceFiles = Path.Combine(_h.Root, "old"),
+                PathToTranslatedResourceFiles = Path.Combine(_h.Root, "translated"),
+            }, _h.Resolve<System.Collections.Generic.IEnumerable<app::Tobii.GameHub.Tools.Localization.Rules.ILocalizationRule>>());
+
+            Assert.That(tool.Warning, Is.Null);
+            Assert.That(report.Warnings.Where(w => w.Type == LocalizationWarning.TextIsMissing).Select(w => (w.Name, w.Language)), Is.EqualTo(new[] { ("Quit", "sv") }));
+            Assert.That(File.Exists(Path.Combine(tool.ReportsFolderName, "AllReport.xml")), Is.True);
+        }
+
+        [Test]
+        public void TheTuningValuesExperimentKeepsAValueWithinItsRange()
+        {
+            _h = new AppHarness();
+            _h.Toggles["AlphaFeatureToggle"] = "true";
+            var experiments = _h.Resolve<ExperimentsRepo>().LoadAll().ToList();
+            Assert.That(experiments.Select(e => e.GetType()), Is.EqualTo(new[] { typeof(TuningValuesExperiment) }), "the output experiment needs LoadExperimentFeatureToggle");
+
+            var values = (TuningValueRepositoryViewModel)experiments[0].Load();
+            var value = values.TuningValues.First();
+            value.Value = value.Max + 1;
+            values.LoadAll();
+
+            Assert.That(values.TuningValues.Single(v => v.Name == value.Name).Value, Is.EqualTo(value.Max));
         }
 
         /// <summary>A local folder feed holding one newer release.</summary>

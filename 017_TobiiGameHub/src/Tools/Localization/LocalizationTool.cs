@@ -140,7 +140,7 @@ namespace Tobii.GameHub.Tools.Localization
                 var language = translatedResourceFileName.Split('.')[1];
                 var component = "Component";
                 _reportManager.CreateReport(originalResources, previousResources, translatedResources, component, language, rules);
-                _reportManager.SaveReport(Path.Combine(ReportsFolderName, "ReportFile_" + component + "_" + language + ".XML"));                
+                _reportManager.SaveReport(Path.Combine(ReportsFolderName, "ReportFile_" + component + "_" + language + ".xml"));                
             }
 
             _reportManager.CombineReports(Path.Combine(ReportsFolderName, _combinedReportName));
