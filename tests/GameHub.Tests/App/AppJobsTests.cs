@@ -41,7 +41,11 @@ namespace Tobii.GameHub.Tests.App
         private AppHarness _h;
 
         [TearDown]
-        public void TearDown() => _h?.Dispose();
+        public void TearDown()
+        {
+            _h?.Dispose();
+            _h = null;
+        }
 
         [Test]
         public void StartsTheStoreAndTheStartUpTasksAndASecondCopysSignalOpensTheMainWindow()
@@ -234,6 +238,10 @@ namespace Tobii.GameHub.Tests.App
                 Assert.That(experiments.Enabled, Is.True);
                 var output = (ExtendedViewAPIViewModel)experiments.LoadAll().OfType<GameHubExtendedViewExperiment>().Single().Load();
                 var received = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                // Another test run on this machine may hold the output's fixed port for a while.
+                var deadline = System.DateTime.UtcNow.AddMinutes(1);
+                while (!PortIsFree(WebSocketOutput.Port) && System.DateTime.UtcNow < deadline)
+                    System.Threading.Thread.Sleep(200);
                 foreach (var each in output.Outputs)
                     each.Enabled = true;
                 using var client = new WebSocketSharp.WebSocket("ws://127.0.0.1:7887/GameHub");
@@ -390,6 +398,24 @@ namespace Tobii.GameHub.Tests.App
             values.LoadAll();
 
             Assert.That(values.TuningValues.Single(v => v.Name == value.Name).Value, Is.EqualTo(value.Max));
+        }
+
+        private static bool PortIsFree(int port)
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+            try
+            {
+                listener.Start();
+                return true;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return false;
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         /// <summary>A local folder feed holding one newer release.</summary>
