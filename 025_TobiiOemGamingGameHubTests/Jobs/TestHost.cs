@@ -119,11 +119,18 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
             return path;
         }
 
-        /// <summary>Starts a process named like a game: a copy of sleep under that name.</summary>
-        public static Process StartGameProcess(string processName, string folder = null)
+        /// <summary>
+        /// Starts a process named like a game: a copy of sleep under that name. cp writes the copy,
+        /// so no handle of this process keeps the file open for writing when it is started.
+        /// </summary>
+        public static Process StartGameProcess(string processName)
         {
-            var file = Path.Combine(folder ?? TempPath("processes"), processName);
-            File.Copy("/bin/sleep", file, true);
+            var file = Path.Combine(TempPath("processes"), processName);
+            using (var cp = Process.Start(new ProcessStartInfo("cp", "/bin/sleep \"" + file + "\"") { UseShellExecute = false }))
+            {
+                cp.WaitForExit();
+            }
+
             var process = Process.Start(new ProcessStartInfo(file, "60") { UseShellExecute = false });
             Processes.Add(process);
             return process;
