@@ -29,8 +29,18 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
 
         public void Press(Key key)
         {
+            Down(key);
+            Up(key);
+        }
+
+        public void Down(Key key)
+        {
             PressedKeys.Add(key);
             KeyDown(this, new KeyEventArgs(key));
+        }
+
+        public void Up(Key key)
+        {
             PressedKeys.Remove(key);
             KeyUp(this, new KeyEventArgs(key));
         }
