@@ -400,6 +400,28 @@ namespace Tobii.GameHub.Tests.App
             Assert.That(values.TuningValues.Single(v => v.Name == value.Name).Value, Is.EqualTo(value.Max));
         }
 
+        [Test]
+        public void AForcedTrackerTypeReplacesTheConnectedTrackersAndIsNotRemembered()
+        {
+            _h = new AppHarness();
+            _h.Toggles["ForceD2CFeatureToggle"] = "true";
+            _h.Toggles["ForceHorizonFeatureToggle"] = "true";
+            var tracker = Path.Combine(_h.Root, "tracker.txt");
+            File.WriteAllLines(tracker, new[] { "0.5 0.5 0 0 0" });
+            System.Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", tracker);
+            try
+            {
+                _h.Start();
+
+                Assert.That(_h.WaitFor(s => s.TrackerStatus.IsAnyTrackerConnected).TrackerStatus.Capability, Is.EqualTo(TrackerCapability.D2C), "the first forced type");
+                Assert.That(File.Exists(Path.Combine(_h.Root, "cache", "lastKnownTrackerCapability.json")), Is.False);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
+            }
+        }
+
         private static bool PortIsFree(int port)
         {
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
