@@ -183,7 +183,7 @@ namespace Tobii.GameHub.Tests.App
         }
 
         [Test]
-        public void WithTheToolsToggleOnTheToolsListToggleshandlersAndResetTheEulaAndOnboarding()
+        public void WithTheToolsToggleOnTheToolsListTogglesAndMetricPartsAndResetTheEulaAndOnboarding()
         {
             _h = new AppHarness();
             _h.Toggles["ShowToolsFeatureToggle"] = "true";
