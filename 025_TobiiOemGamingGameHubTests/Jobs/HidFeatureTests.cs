@@ -1,5 +1,6 @@
 using System.IO;
 using System.IO.MemoryMappedFiles;
+using System.Runtime.InteropServices;
 using System.Linq;
 using Autofac;
 using NUnit.Framework;
@@ -101,6 +102,33 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
                 Assert.That(ReadFreeTrack().Yaw, Is.EqualTo(0).Within(0.001), "stopping centres the published pose");
             }
         }
+
+        [Test]
+        public void ASimConnectGameMovesTheSimulatorCameraByTheHeadPose()
+        {
+            Assume.That(File.Exists(Path.Combine(TestContext.CurrentContext.TestDirectory, "libTobii.Oem.Gaming.SimConnectNativeAdapter.so")),
+                "the SimConnect adapter stand-in is built where gcc is installed");
+            TestHost.EyeTrackerSamples("0.5 0.5 30 0 0");
+            using (var container = TestHost.Build())
+            {
+                var game = container.Resolve<System.Collections.Generic.IEnumerable<ISupportedApplication>>().OfType<Prepar3D>().Single();
+                var settings = game.InfiniteScreenFeature.Settings;
+                settings.HeadViewMode = HeadViewMode.Track6DoF;
+                settings.GazeViewMode = GazeViewMode.FreeView;
+                var camera = new float[6];
+
+                game.Activate(null);
+                var moved = TestHost.WaitFor(() => StandIn_LastCamera(camera) > 0 && camera[5] > 1);
+                game.Deactivate(null);
+
+                Assert.That(moved, Is.True, "heading follows the head yaw");
+                StandIn_LastCamera(camera);
+                Assert.That(camera[5], Is.EqualTo(0).Within(0.001), "stopping centres the camera");
+            }
+        }
+
+        [DllImport("Tobii.Oem.Gaming.SimConnectNativeAdapter.dll")]
+        private static extern int StandIn_LastCamera(float[] camera);
 
         private static FreeTrackData ReadFreeTrack()
         {
