@@ -4,6 +4,7 @@ using System.Linq;
 using Autofac;
 using NUnit.Framework;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
+using Tobii.Oem.Gaming.InfiniteScreen.Core;
 using Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.ApplicationStatusCheck;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.Messages;
@@ -40,6 +41,8 @@ namespace Tobii.Oem.Gaming.GameHub.Tests.Gui
         {
             using (var container = GuiContainer.Build())
             {
+                // The vJoy driver stand-in keeps devices other tests made: start with none assigned.
+                container.Resolve<InfiniteScreenRegistryKey>().VJoyDeviceNumber = null;
                 var game = container.Resolve<IEnumerable<ISupportedApplication>>().OfType<EuroTruckSimulator2>().Single();
                 var presenter = new Presenter();
                 var reporter = container.Resolve<IApplicationStatusReporterFactory>().CreateFromSupportedApplication(game, presenter);
