@@ -89,10 +89,8 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
             TestHost.EyeTrackerSamples("0.5 0.5 30 0 0");
             using (var container = TestHost.Build())
             {
+                // With the game's default view modes (look around, rotate only).
                 var game = container.Resolve<System.Collections.Generic.IEnumerable<ISupportedApplication>>().OfType<Arma3>().Single();
-                var settings = game.InfiniteScreenFeature.Settings;
-                settings.HeadViewMode = HeadViewMode.Track6DoF;
-                settings.GazeViewMode = GazeViewMode.FreeView;
 
                 game.Activate(null);
                 var published = TestHost.WaitFor(() => ReadFreeTrack().Yaw > 0.01f);

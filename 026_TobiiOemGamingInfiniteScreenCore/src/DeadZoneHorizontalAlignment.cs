@@ -8,6 +8,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core
 		Left,
 		Center,
 		Right,
-		CenterAligned
+		// The dead zones of the games name the centre so.
+		CenterAligned = Center
 	}
 }

@@ -8,6 +8,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core
 		Top,
 		Center,
 		Bottom,
-		CenterAligned
+		// The dead zones of the games name the centre so.
+		CenterAligned = Center
 	}
 }
