@@ -23,8 +23,6 @@ namespace Tobii.Oem.Gaming.Common
 
         DownloadableVersion LatestNotifiedDownloadableVersion { get; }
 
-        bool IsPaused { get; }
-
         void CheckForNewVersion();
 
         void Pause();

@@ -46,9 +46,9 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity
             ProcessNames = new[] {processName};
             WindowsRegistryUninstallDisplayName = title;
             SupportedFeatures = features.Features;
-            // new Uri throws on a malformed web page string, so bad game metadata fails
-            // construction.
-            WebPage = new Uri(webPage);
+            // A web page that is no absolute address is kept as given (a malformed one would
+            // otherwise fail the whole Unity game list).
+            WebPage = new Uri(webPage, UriKind.RelativeOrAbsolute);
 
             _gamePluginInvoker = gamePluginInvoker;
             _sharedMemoryName = identifier;

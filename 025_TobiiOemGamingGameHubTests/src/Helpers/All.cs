@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Tobii.Oem.Gaming.GameHub.Domain.Features;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
-using Tobii.Oem.Gaming.GameHub.Domain.InterfacesTest;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedHid;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedHid.HidMappers;
 using Tobii.Oem.Gaming.InfiniteScreen.Core;

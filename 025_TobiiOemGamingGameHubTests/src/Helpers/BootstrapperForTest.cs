@@ -9,15 +9,10 @@ using Tobii.Oem.Gaming.GameHub.Tests.Helpers;
 using Tobii.Oem.Gaming.GameHub.Tests.Helpers.Stubs;
 using Tobii.Oem.Gaming.InfiniteScreen.Core;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui;
-using Tobii.Oem.Gaming.InfiniteScreen.InfiniteScreenDisplay;
 using Tobii.Oem.Gaming.GameHub.Domain.GameInstallDetection;
-using Tobii.Oem.Gaming.GameHub.Domain.InterfacesTest;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedHid;
-using Tobii.Oem.Gaming.GameHub.Domain.SupportedHid.General;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedHid.HidMappers;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity;
-using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity.DefaultMapper;
-using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity.DisplayAdapter;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.ApplicationStatusCheck;
 
 namespace Tobii.Oem.Gaming.GameHub.Tests.Helpers

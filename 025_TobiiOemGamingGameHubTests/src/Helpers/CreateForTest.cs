@@ -4,12 +4,10 @@ using Tobii.Oem.Gaming.GameHub.Domain;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity;
 using Tobii.Oem.Gaming.GameHub.Tests.Helpers.Stubs;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.ProcessMonitor;
 using Autofac;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedHid;
-using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity.DefaultMapper;
 using Tobii.Oem.Gaming.InfiniteScreen.Core;
-using Tobii.Oem.Gaming.InfiniteScreen.Core.UnityGamePlugins.Settings;
+using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
 
 namespace Tobii.Oem.Gaming.GameHub.Tests.Helpers
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
-using Tobii.Oem.Gaming.GameHub.Domain.InterfacesTest;
 
 namespace Tobii.Oem.Gaming.GameHub.Tests.Helpers
 {
