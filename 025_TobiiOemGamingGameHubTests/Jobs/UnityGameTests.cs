@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Linq;
@@ -15,11 +16,22 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
     public class UnityGameTests
     {
         [Test]
-        public void ARunningUnityGameGetsItsFeatureSettingsThroughSharedMemory()
+        public void ARunningUnityGameGetsItsFeatureSettingsThroughSharedMemoryAndTheLauncherItsProcessId()
         {
+            // The mods folder: a launcher that writes down its argument, and the game's plug-in
+            // configuration; the game's executable needs Unity's files beside it.
+            var mods = TestHost.TempPath("unity/mods");
+            var launched = Path.Combine(mods, "launched.txt");
+            var launcher = Path.Combine(mods, "LauncherX64.exe");
+            File.WriteAllText(launcher, "#!/bin/sh\necho \"$1\" > \"" + launched + "\"\n");
+            Process.Start("chmod", "+x \"" + launcher + "\"").WaitForExit();
+            File.WriteAllText(Path.Combine(TestHost.TempPath("unity/mods/oemunitygame"), "plugin.json"), "{ \"ProcessName\": \"oemunitygame\", \"IsX64\": true }");
+            File.WriteAllText(Path.Combine(TestHost.TempPath("processes/oemunitygame_Data/Managed"), "UnityEngine.dll"), "");
+            Environment.SetEnvironmentVariable("UNITYGAMEMODLAUNCHER_FOLDER", mods);
             using (var container = TestHost.Build())
             {
                 var hub = container.Resolve<IGameHub>();
+                Environment.SetEnvironmentVariable("UNITYGAMEMODLAUNCHER_FOLDER", null);
                 hub.Start();
                 Assert.That(hub.WaitForDataInitializedAsync().Wait(20000), Is.True);
                 var game = (SupportedUnityApplication)hub.SupportedApplications.Single(g => g.Title == "Unity Test Game");
@@ -32,12 +44,13 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
                 cleanUi.Enable();
                 container.Resolve<IProcessEventSource>().Start();
 
-                TestHost.StartGameProcess("oemunitygame");
+                var process = TestHost.StartGameProcess("oemunitygame");
 
                 // The monitor activates the game before it counts the process as running. The shared
                 // memory block is named after the game's plug-in folder.
                 Assert.That(TestHost.WaitFor(() => game.IsProcessRunning), Is.True);
                 Assert.That(ReadSettings("TestUnityGame").CleanUi.Enabled, Is.True);
+                Assert.That(TestHost.WaitFor(() => File.Exists(launched) && File.ReadAllText(launched).Trim() == process.Id.ToString()), Is.True);
                 cleanUi.Disable();
                 Assert.That(ReadSettings("TestUnityGame").CleanUi.Enabled, Is.False);
                 Assert.That(ReadSettings("TestUnityGame").ExtendedView.Enabled, Is.False);
