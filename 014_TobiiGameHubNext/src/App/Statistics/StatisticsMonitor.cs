@@ -113,7 +113,7 @@ public class StatisticsMonitor : IDisposable
                 "ExtendedView.gazeResponsiveness",
                 "ExtendedView.isHeadEnabled",
                 "ExtendedView.isHeadAutoCenterEnabled",
-                "ExtendedView.isRollEnabled",
+                "ExtendedView.isHeadRollEnabled",
                 "ExtendedView.headYawSettings.negativeSensitivity",
                 "ExtendedView.headYawSettings.positiveSensitivity",
                 "ExtendedView.headYawSettings.negativeCurveStrength",
