@@ -7,7 +7,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.Hids
 	/// FreeTrack output: head rotation axes from -0.5 to 0.5, written to the FreeTrack record times
 	/// each axis' rotation multiplier (2π gives radians from -π to π); position in millimetres.
 	/// </summary>
-	public class FreeTrack : Hid, I6AxisHid
+	public class FreeTrack : SixAxisHid
 	{
 		public delegate FreeTrack Factory(double rotationMultiplierYaw, double rotationMultiplierPitch, double rotationMultiplierRoll);
 
@@ -22,34 +22,14 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.Hids
 		/// A Func&lt;double, FreeTrack&gt; gives all three multipliers the one value.
 		/// </summary>
 		public FreeTrack(FreeTrackApi freeTrackApi, double rotationMultiplierYaw, double rotationMultiplierPitch, double rotationMultiplierRoll)
-			: this(freeTrackApi, rotationMultiplierYaw, rotationMultiplierPitch, rotationMultiplierRoll,
-				new HidAxis("Yaw", new DoubleValueRange(-0.5, 0.5)), new HidAxis("Pitch", new DoubleValueRange(-0.5, 0.5)), new HidAxis("Roll", new DoubleValueRange(-0.5, 0.5)),
+			: base(new HidAxis("Yaw", new DoubleValueRange(-0.5, 0.5)), new HidAxis("Pitch", new DoubleValueRange(-0.5, 0.5)), new HidAxis("Roll", new DoubleValueRange(-0.5, 0.5)),
 				new HidAxis("X", new DoubleValueRange(-500, 500)), new HidAxis("Y", new DoubleValueRange(-500, 500)), new HidAxis("Z", new DoubleValueRange(-500, 500)))
-		{
-		}
-
-		private FreeTrack(FreeTrackApi freeTrackApi, double rotationMultiplierYaw, double rotationMultiplierPitch, double rotationMultiplierRoll,
-			HidAxis yaw, HidAxis pitch, HidAxis roll, HidAxis x, HidAxis y, HidAxis z)
-			: base(new[] { yaw, pitch, roll, x, y, z })
 		{
 			_freeTrackApi = freeTrackApi;
 			_rotationMultiplierYaw = rotationMultiplierYaw;
 			_rotationMultiplierPitch = rotationMultiplierPitch;
 			_rotationMultiplierRoll = rotationMultiplierRoll;
-			Yaw = yaw;
-			Pitch = pitch;
-			Roll = roll;
-			X = x;
-			Y = y;
-			Z = z;
 		}
-
-		public HidAxis Yaw { get; }
-		public HidAxis Pitch { get; }
-		public HidAxis Roll { get; }
-		public HidAxis X { get; }
-		public HidAxis Y { get; }
-		public HidAxis Z { get; }
 
 		public override Guid ProductGuid => FreeTrackProductGuid;
 

@@ -7,7 +7,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.Hids
 	/// SimConnect output: moves the simulator camera by head rotation in degrees and position in
 	/// metres, relative to the pilot's eye point.
 	/// </summary>
-	public class SimConnectHid : Hid, I6AxisHid
+	public class SimConnectHid : SixAxisHid
 	{
 		private static readonly Guid SimConnectProductGuid = new Guid("9d3f5a2c-1b7e-4c64-8f0a-6e2d4b9c3a17");
 
@@ -15,29 +15,11 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.Hids
 		private double _yaw, _pitch, _roll, _x, _y, _z;
 
 		public SimConnectHid(SimConnectApi simConnectApi)
-			: this(simConnectApi, new HidAxis("Yaw", new DoubleValueRange(-180, 180)), new HidAxis("Pitch", new DoubleValueRange(-90, 90)), new HidAxis("Roll", new DoubleValueRange(-180, 180)),
+			: base(new HidAxis("Yaw", new DoubleValueRange(-180, 180)), new HidAxis("Pitch", new DoubleValueRange(-90, 90)), new HidAxis("Roll", new DoubleValueRange(-180, 180)),
 				new HidAxis("X", new DoubleValueRange(-0.5, 0.5)), new HidAxis("Y", new DoubleValueRange(-0.5, 0.5)), new HidAxis("Z", new DoubleValueRange(-0.5, 0.5)))
 		{
-		}
-
-		private SimConnectHid(SimConnectApi simConnectApi, HidAxis yaw, HidAxis pitch, HidAxis roll, HidAxis x, HidAxis y, HidAxis z)
-			: base(new[] { yaw, pitch, roll, x, y, z })
-		{
 			_simConnectApi = simConnectApi;
-			Yaw = yaw;
-			Pitch = pitch;
-			Roll = roll;
-			X = x;
-			Y = y;
-			Z = z;
 		}
-
-		public HidAxis Yaw { get; }
-		public HidAxis Pitch { get; }
-		public HidAxis Roll { get; }
-		public HidAxis X { get; }
-		public HidAxis Y { get; }
-		public HidAxis Z { get; }
 
 		public override Guid ProductGuid => SimConnectProductGuid;
 
