@@ -21,7 +21,7 @@ namespace Tobii.GameHub.ViewModels.Features.ExtendedView
             _feature = feature;
 
             // The yaw and pitch ranges are used directly, while roll's range needs `!.Value` and
-            // is read only under SupportsHeadRoll.
+            // is read only under IsHeadRollSupported.
             Items.Add(Yaw = new ExtendedViewHeadAxisViewModel(Resources.Yaw, _feature.Configuration.HeadYawLimitRange, HeadView.Top,
                 ExtendedViewHeadAxisTooltips.Yaw, _feature.Configuration.DefaultSettings.HeadYawSettings,
                 () => _feature.Settings.HeadYawSettings,
