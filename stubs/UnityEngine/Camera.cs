@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60;
-        public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
@@ -19,7 +18,6 @@ namespace UnityEngine
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
         public static Camera current => main;
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
 
         private float TanHalf => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 
@@ -36,7 +34,6 @@ namespace UnityEngine
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
 
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
 
         public Ray ViewportPointToRay(Vector3 v)
@@ -59,7 +56,6 @@ namespace UnityEngine
             transform.position = other.transform.position;
             transform.rotation = other.transform.rotation;
             fieldOfView = other.fieldOfView;
-            nearClipPlane = other.nearClipPlane;
             farClipPlane = other.farClipPlane;
             depth = other.depth;
             cullingMask = other.cullingMask;
@@ -73,7 +69,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.GetComponent<Rigidbody>();
     }
 
     public struct LayerMask
@@ -83,13 +78,11 @@ namespace UnityEngine
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static string LayerToName(int layer) => layer == 0 ? "Default" : "Layer" + layer;
         public static int NameToLayer(string name) => name == "Default" ? 0 : name.StartsWith("Layer") ? int.Parse(name.Substring(5)) : -1;
-        public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         internal virtual bool Cast(Ray ray, float radius, out float distance)

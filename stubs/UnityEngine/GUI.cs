@@ -77,7 +77,6 @@ namespace UnityEngine
     {
         public static GUILayoutOption Width(float w) => new GUILayoutOption();
         public static GUILayoutOption Height(float h) => new GUILayoutOption();
-        public static GUILayoutOption ExpandWidth(bool e) => new GUILayoutOption();
 
         public static void Label(string text, params GUILayoutOption[] o) => StandIn.Drawn.Add("label " + text);
         public static void Label(GUIContent content, params GUILayoutOption[] o) => Label(content?.text);

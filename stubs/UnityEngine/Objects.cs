@@ -52,8 +52,6 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) =>
             StandIn.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
 
-        public static void DontDestroyOnLoad(Object o) { }
-
         public override string ToString() => name;
     }
 
@@ -105,7 +103,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
 
         public static GameObject Find(string name) => StandIn.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        public static GameObject FindWithTag(string tag) => StandIn.Objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
     }
 
     public class Component : Object
@@ -175,7 +172,6 @@ namespace UnityEngine
         }
 
         public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform root => _parent == null ? this : _parent.root;
 
@@ -192,7 +188,6 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
@@ -208,8 +203,6 @@ namespace UnityEngine
         public void LookAt(Vector3 p) => rotation = Quaternion.LookRotation(p - position);
         public void LookAt(Transform t) => LookAt(t.position);
         public Vector3 TransformPoint(Vector3 p) => position + rotation * p;
-        public Vector3 InverseTransformPoint(Vector3 p) => Quaternion.Inverse(rotation) * (p - position);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
     }
@@ -247,8 +240,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines() => coroutines.Clear();
-
         public void Invoke(string method, float time) => StartCoroutine(InvokeLater(method, time));
 
         private IEnumerator InvokeLater(string method, float time)
@@ -256,8 +247,6 @@ namespace UnityEngine
             yield return new WaitForSeconds(time);
             Send(method);
         }
-
-        public static void print(object o) => Debug.Log(o);
 
         internal void Send(string message)
         {

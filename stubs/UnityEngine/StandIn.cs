@@ -92,7 +92,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -105,9 +104,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode k) => StandIn.Held.Contains(k);
         public static bool GetKeyDown(KeyCode k) => StandIn.Held.Contains(k) && !StandIn.Previous.Contains(k);
         public static bool GetKeyUp(KeyCode k) => !StandIn.Held.Contains(k) && StandIn.Previous.Contains(k);
-        public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-        public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
         public static bool GetButton(string name) => false;
         public static bool GetButtonDown(string name) => false;
         public static float GetAxis(string name) => 0;
@@ -128,30 +125,22 @@ namespace UnityEngine
     {
         public static string unityVersion => "5.6.0f3";
         public static string productName { get; set; } = "StandInGame";
-        public static bool isPlaying => true;
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        internal static void Raise(string m, LogType t) => logMessageReceived?.Invoke(m, "", t);
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
-        public static bool isDebugBuild => false;
         public static void Log(object m) => Write(m, LogType.Log);
         public static void LogWarning(object m) => Write(m, LogType.Warning);
         public static void LogError(object m) => Write(m, LogType.Error);
         public static void LogException(System.Exception e) => Write(e, LogType.Exception);
         public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color c) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color c) { }
 
         private static void Write(object m, LogType t)
         {
             StandIn.Log.Add(t + ": " + m);
-            Application.Raise(m?.ToString(), t);
         }
     }
 }
