@@ -54,12 +54,8 @@ namespace Harmony
             _harmony = new HarmonyLib.Harmony(id);
         }
 
-        public string Id => _harmony.Id;
-
         public static HarmonyInstance Create(string id) => new HarmonyInstance(id);
 
         public void PatchAll(Assembly assembly) => _harmony.PatchAll(assembly);
-
-        public void UnpatchAll(string harmonyID = null) => _harmony.UnpatchAll(harmonyID);
     }
 }

@@ -31,13 +31,11 @@ namespace Tobii.Gaming
         {
             var s = Sample();
             if (s == null) return new HeadPose();
-            return new HeadPose(new Vector3(At(s, 5), At(s, 6), At(s, 7)), Quaternion.Euler(At(s, 3), At(s, 2), At(s, 4)), Time.unscaledTime);
+            return new HeadPose(new Vector3(At(s, 5), At(s, 6), At(s, 7)), Quaternion.Euler(At(s, 3), At(s, 2), At(s, 4)));
         }
 
         public static DisplayInfo GetDisplayInfo() =>
             Sample() == null ? new DisplayInfo() : new DisplayInfo(530, 300);
-
-        public static bool IsConnected => Sample() != null;
 
         private static float At(float[] s, int i) => i < s.Length ? s[i] : 0;
 
@@ -84,20 +82,16 @@ namespace Tobii.Gaming
 
     public struct HeadPose
     {
-        public HeadPose(Vector3 position, Quaternion rotation, float timestamp)
+        public HeadPose(Vector3 position, Quaternion rotation)
         {
             Position = position;
             Rotation = rotation;
-            Timestamp = timestamp;
             IsValid = true;
         }
 
         public bool IsValid { get; }
         public Vector3 Position { get; }
         public Quaternion Rotation { get; }
-        public float Timestamp { get; }
-
-        public bool IsRecent(float maxAge = 0.5f) => IsValid && Time.unscaledTime - Timestamp <= maxAge;
     }
 
     public struct DisplayInfo
@@ -110,12 +104,10 @@ namespace Tobii.Gaming
 
         public float DisplayWidthMm { get; }
         public float DisplayHeightMm { get; }
-        public bool IsValid => DisplayWidthMm > 0;
     }
 
     public struct GameViewInfo
     {
-        public Rect NormalizedClientAreaBounds { get; set; }
     }
 }
 
@@ -123,16 +115,13 @@ namespace Tobii.Gaming.Extended
 {
     public interface IStateValue<T>
     {
-        T Value { get; }
-        bool IsValid { get; }
     }
 }
 
 namespace Tobii.G2OM
 {
-    /// <summary>An object the gaze-to-object mapping found under the gaze.</summary>
+    /// <summary>The gaze-to-object mapping's result; the plug-in's files only name its namespace.</summary>
     public struct FocusedCandidate
     {
-        public GameObject GameObject { get; set; }
     }
 }
