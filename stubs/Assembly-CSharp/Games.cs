@@ -193,7 +193,7 @@ public interface IPopupCursorControl
     Sprite OverridingSprite { get; }
 }
 
-/// <summary>The radial action menu; shared members of the two menus.</summary>
+/// <summary>The radial action menu.</summary>
 public class GuiRadialClickMenu : MonoBehaviour
 {
     public UIWidget GuiWedge;

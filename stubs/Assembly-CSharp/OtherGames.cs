@@ -26,15 +26,7 @@ public class StateEffect
 
 public class AttackBehaviour : MonoBehaviour
 {
-    /// <summary>The rotation of the last attack.</summary>
-    public Quaternion LastRotation;
-    public int Attacks;
-
-    public void Attack(GameObject hitbox, Teams team, Vector3 position, Quaternion rotation, float damage, StateEffect effect)
-    {
-        Attacks++;
-        LastRotation = rotation;
-    }
+    public void Attack(GameObject hitbox, Teams team, Vector3 position, Quaternion rotation, float damage, StateEffect effect) { }
 }
 
 public class PlayerLogicScript : MonoBehaviour
