@@ -18,8 +18,6 @@ public abstract class CleanUI : MonoBehaviour
 
     private float _opacity = 1f;
 
-    public float Opacity => _opacity;
-
     protected abstract IEnumerable<Type> ElementTypes { get; }
 
     protected abstract void SetElementOpacity(Component el, float opacity);

@@ -11,7 +11,7 @@ namespace EyeTrackingPlugin
         public static ExtendedViewThirdPerson ExtendedView { get; private set; }
 
         /// <summary>The first-person view the camera patches read.</summary>
-        public static ExtendedViewFirstPerson ExtendedViewFirstPerson { get; private set; }
+        public static ExtendedViewFirstPerson ExtendedViewFirstPerson => global::EyeTrackingPlugin.ExtendedViewFirstPerson.Instance;
 
         /// <summary>Called by the transpiled camera code (found by name).</summary>
         public static float extendedViewYaw() => ExtendedViewFirstPerson != null ? ExtendedViewFirstPerson.Yaw : 0f;
@@ -34,7 +34,7 @@ namespace EyeTrackingPlugin
             if (ExtendedViewFirstPerson == null && FindObjectOfType<CameraControl>() is CameraControl control &&
                 control.GetComponentInChildren<Camera>() is Camera camera)
             {
-                ExtendedViewFirstPerson = camera.gameObject.AddComponent<ExtendedViewFirstPerson>();
+                camera.gameObject.AddComponent<ExtendedViewFirstPerson>();
             }
 
             // Head look: the character looks back at the player.
