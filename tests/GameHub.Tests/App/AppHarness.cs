@@ -10,13 +10,8 @@ using System.Threading.Tasks;
 using Autofac;
 using Caliburn.Micro;
 using Tobii.GameHub.Core;
-using Tobii.GameHub.Core.FeatureToggles;
 using Tobii.GameHub.Next.Core.Model;
-using Tobii.GameHub.Next.Infrastructure.FileSystem;
-using Tobii.GameHub.Next.Infrastructure.FileSystem.Disk;
-using Tobii.GameHub.Next.Infrastructure.FileSystem.EmbeddedResource;
 using Tobii.GameHub.Next.Infrastructure.Statistics;
-using Tobii.GameHub.Tests.Domain;
 using Tobii.GameHub.Tests.Next;
 using Tobii.Gaming.Common.Net.Abstractions;
 using Tobii.Gaming.Common.Net.IpcEvents;
@@ -38,36 +33,23 @@ namespace Tobii.GameHub.Tests.App
     /// Test registrations follow for the host: temp paths, the UI thread (an event loop), the
     /// window manager and the browser launcher (recorders), the statistics upload and toggles.
     /// </summary>
-    internal sealed class AppHarness : IDisposable
+    internal sealed class AppHarness : Harness
     {
-        public static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
-        public readonly string Root = Path.Combine(Path.GetTempPath(), "app-" + Path.GetRandomFileName());
-        public readonly FakeLogger Log = new();
         public readonly FakeStatisticsRecorder Statistics = new();
         public readonly Windows WindowManager = new();
         public readonly Links Browser = new();
-        public readonly Dictionary<string, string> Toggles = new();
         public readonly EventLoopScheduler Ui = new();
         public readonly ShowApplicationEvent ShowEvent = new(Guid.NewGuid());
-        private readonly string _homeMono = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono");
-        private readonly bool _homeMonoExisted;
-        private readonly bool _freeTrackKeyExisted;
+        private readonly string[] _arguments;
         private IContainer _container;
 
-        public AppHarness(params string[] arguments)
+        public AppHarness(params string[] arguments) : base("app-")
         {
-            _homeMonoExisted = Directory.Exists(_homeMono);
-            using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Freetrack"))
-                _freeTrackKeyExisted = key != null;
-            Directory.CreateDirectory(Path.Combine(Root, "mods"));
             // The installed app (the update stand-in's root): version 1.0.0, shortcuts under it.
             Directory.CreateDirectory(Path.Combine(Root, "app-1.0.0"));
             Environment.SetEnvironmentVariable("SQUIRREL_STANDIN_ROOT", Root);
             _arguments = arguments;
         }
-
-        private readonly string[] _arguments;
 
         public Action<ContainerBuilder> Also { get; set; }
 
@@ -77,8 +59,6 @@ namespace Tobii.GameHub.Tests.App
 
         public State WaitFor(Func<State, bool> until) =>
             Resolve<AbreVinci.Embryo.App.IStateSubject<State>>().States.Where(until).FirstAsync().Timeout(Wait).Wait();
-
-        public static void Eventually(Func<bool> condition, string what) => DomainHarness.Eventually(condition, what);
 
         private IContainer Build()
         {
@@ -94,14 +74,12 @@ namespace Tobii.GameHub.Tests.App
             LoadLines(builder);
 
             // The host: temp folders, the UI thread, windows, the web browser, the statistics upload.
-            var fileSystem = new DiskFileSystem();
-            builder.RegisterInstance(new Paths(Root, fileSystem)).As<IGameHubPaths>();
+            RegisterHost(builder);
             builder.RegisterInstance(Ui).As<IScheduler>();
             builder.RegisterInstance(new UiThread(Ui)).As<IDispatcher>();
             builder.RegisterInstance(WindowManager).As<IWindowManager>();
             builder.RegisterInstance(Browser).As<IShowUserInfo>();
             builder.RegisterInstance(Statistics).As<IStatisticsRecorder>();
-            builder.RegisterInstance(new Toggled(Toggles)).As<IFeatureToggleDictionary>();
             builder.RegisterInstance(new Suspension()).As<Tobii.GameHub.Infrastructure.Input.Hotkeys.IHotkeySuspension>();
             Also?.Invoke(builder);
             return builder.Build();
@@ -128,17 +106,6 @@ namespace Tobii.GameHub.Tests.App
         {
             typeof(app::Tobii.GameHub.UserInterface), typeof(app::Tobii.GameHub.ViewModels.GamesTabViewModel), typeof(app::Tobii.GameHub.Tools.Metrics.Metrics),
         };
-
-        /// <summary>Sets HKEY_LOCAL_MACHINE values under a key that is deleted on dispose.</summary>
-        public void Registry(string key, params (string Name, object Value)[] values)
-        {
-            using (var created = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
-                foreach (var (name, value) in values)
-                    created.SetValue(name, value);
-            _machineKeys.Add(key);
-        }
-
-        private readonly List<string> _machineKeys = new();
 
         /// <summary>What the games tab runs at start-up and on "scan for games".</summary>
         public void Scan() => Resolve<Tobii.GameHub.Domain.Interfaces.ISupportedApplicationRepository>().RefreshAsync().Wait(Wait);
@@ -234,20 +201,14 @@ namespace Tobii.GameHub.Tests.App
             typeof(AppModule).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance)
                 .Invoke(new AppModule(), new object[] { builder });
 
-        public void Dispose()
+        public override void Dispose()
         {
             _container?.Dispose();
             Environment.SetEnvironmentVariable("SQUIRREL_STANDIN_ROOT", null);
             Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\SyraVio", false);
-            if (!_freeTrackKeyExisted)
-                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Freetrack", false);
-            foreach (var key in _machineKeys)
-                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
             Ui.Dispose();
             ShowEvent.Dispose();
-            if (!_homeMonoExisted && Directory.Exists(_homeMono))
-                Directory.Delete(_homeMono, true);
-            Directory.Delete(Root, true);
+            base.Dispose();
         }
 
         /// <summary>The dialogs and windows the app asked for.</summary>
@@ -275,35 +236,9 @@ namespace Tobii.GameHub.Tests.App
             public void Invoke(Action method, params object[] args) => method();
         }
 
-        private sealed class Toggled : IFeatureToggleDictionary
-        {
-            private readonly Dictionary<string, string> _values;
-            public Toggled(Dictionary<string, string> values) => _values = values;
-            public string GetValueForKey(string key) => _values.TryGetValue(key, out var value) ? value : null;
-        }
-
         private sealed class Suspension : Tobii.GameHub.Infrastructure.Input.Hotkeys.IHotkeySuspension
         {
             public bool AreHotkeysSuspended => false;
-        }
-
-        private sealed class Paths : IGameHubPaths
-        {
-            private readonly string _root;
-
-            public Paths(string root, IFileSystem fileSystem)
-            {
-                _root = root;
-                CacheDirectory = fileSystem.AccessDirectory(Path.Combine(root, "cache"));
-                SettingsDirectory = fileSystem.AccessDirectory(Path.Combine(root, "Settings"));
-                EmbeddedContentDirectory = new EmbeddedResourceFileSystem(typeof(IFileSystem).Assembly, "Tobii.GameHub.Next").AccessDirectory("Content");
-            }
-
-            public IDirectoryAccessor CacheDirectory { get; }
-            public IDirectoryAccessor SettingsDirectory { get; }
-            public IReadOnlyDirectoryAccessor EmbeddedContentDirectory { get; }
-            public string UnityGameModsDirectoryPath => Path.Combine(_root, "mods");
-            public string FreeTrackDirectoryPath => Path.Combine(_root, "freetrack");
         }
     }
 }

@@ -1,7 +1,6 @@
 extern alias app;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using Caliburn.Micro;
 using NUnit.Framework;
 using app::Tobii.GameHub.CustomControls;
@@ -88,7 +87,7 @@ namespace Tobii.GameHub.Tests.App
         public void SettingsInstallAnUpdateRestartAndOpenSupport()
         {
             _h = new AppHarness();
-            Feed("1.1.0");
+            Harness.Feed(_h.Root, "1.1.0");
             var quits = _h.Published<QuitApplicationMessage>();
             var settings = _h.Resolve<GameHubSettingsViewModel>();
             AppHarness.Eventually(() => settings.IsNewVersionInstalled, "the update");
@@ -438,22 +437,6 @@ namespace Tobii.GameHub.Tests.App
             {
                 listener.Stop();
             }
-        }
-
-        /// <summary>A local folder feed holding one newer release.</summary>
-        private void Feed(string version)
-        {
-            var feed = Directory.CreateDirectory(Path.Combine(_h.Root, "feed")).FullName;
-            var content = Directory.CreateDirectory(Path.Combine(_h.Root, "package", "lib", "net48")).FullName;
-            File.WriteAllText(Path.Combine(content, "GameHub.exe"), "new build");
-            var package = Path.Combine(feed, $"GameHub-{version}-full.nupkg");
-            System.Reflection.Assembly.Load("System.IO.Compression.FileSystem, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089")
-                .GetType("System.IO.Compression.ZipFile").GetMethod("CreateFromDirectory", new[] { typeof(string), typeof(string) })
-                .Invoke(null, new object[] { Path.Combine(_h.Root, "package"), package });
-            using var stream = File.OpenRead(package);
-            using var sha1 = SHA1.Create();
-            File.WriteAllText(Path.Combine(feed, "RELEASES"),
-                $"{string.Concat(sha1.ComputeHash(stream).Select(b => b.ToString("X2")))} GameHub-{version}-full.nupkg {stream.Length}\n");
         }
     }
 }

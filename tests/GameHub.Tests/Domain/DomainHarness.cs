@@ -1,28 +1,17 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reactive.Concurrency;
-using System.Threading;
 using AbreVinci.Embryo.App;
 using Autofac;
-using Microsoft.Win32;
-using Newtonsoft.Json;
 using Tobii.GameHub.Core;
-using Tobii.GameHub.Core.FeatureToggles;
 using Tobii.GameHub.Core.Process;
 using Tobii.GameHub.Core.Registry;
 using Tobii.GameHub.Domain.Hids;
 using Tobii.GameHub.Domain.Interfaces;
-using Tobii.GameHub.Domain.NextAdapters;
-using Tobii.GameHub.Next.App.Migration;
-using Tobii.GameHub.Next.App.Services;
 using Tobii.GameHub.Next.Core;
 using Tobii.GameHub.Next.Core.Model;
-using Tobii.GameHub.Next.Infrastructure.FileSystem;
-using Tobii.GameHub.Next.Infrastructure.FileSystem.Disk;
-using Tobii.GameHub.Next.Infrastructure.FileSystem.EmbeddedResource;
 using Tobii.GameHub.Next.Infrastructure.Input;
 using Tobii.GameHub.Next.Infrastructure.Statistics;
 using Tobii.GameHub.Tests.Next;
@@ -33,45 +22,25 @@ namespace Tobii.GameHub.Tests.Domain
     /// <summary>
     /// The game domain wired as the app's entry point wires it: the domain and games modules, with
     /// test registrations for what the infrastructure and app modules provide (processes, tracker,
-    /// paths, the state store with its command handler over a temp folder). Registry values go to a
-    /// temp store and are removed again.
+    /// paths, the state store with its command handler over a temp folder).
     /// </summary>
-    internal sealed class DomainHarness : IDisposable
+    internal sealed class DomainHarness : Harness
     {
-        public static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
-        public readonly string Root = Path.Combine(Path.GetTempPath(), "domain-" + Path.GetRandomFileName());
-        public readonly FakeLogger Log = new();
         public readonly FakeProcesses Processes = new();
         public readonly FakeTrackerController TrackerController = new();
         public readonly FakeConfigurationTool ConfigurationTool = new();
         public readonly IProgram<State, Message, Command> Program;
-        private readonly List<string> _registryKeys = new();
         private readonly List<string> _shipped = new();
         private readonly EventLoopScheduler _scheduler = new();
-        private readonly string _homeMono = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono");
-        private readonly bool _homeMonoExisted;
-        private readonly bool _freeTrackKeyExisted;
         private IContainer _container;
         private CommandHandler _commandHandler;
 
-        public DomainHarness()
+        public DomainHarness() : base("domain-")
         {
-            FreeTrackPath = Path.Combine(Root, "freetrack");
-            // The FreeTrack output writes its client path under HKEY_CURRENT_USER, which Mono keeps
-            // in the home folder; what the test adds there is removed on dispose.
-            _homeMonoExisted = Directory.Exists(_homeMono);
-            using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Freetrack"))
-                _freeTrackKeyExisted = key != null;
-            Directory.CreateDirectory(ModsPath);
             Program = AbreVinci.Embryo.App.Program
                 .Create(Reducer.Init, Reducer.Update, _scheduler)
                 .ApplyFilters(PassAll.Instance, PassAll.Instance);
         }
-
-        public string ModsPath => Path.Combine(Root, "mods");
-        public string FreeTrackPath { get; set; }
-        public string CachePath => Path.Combine(Root, "cache");
 
         public IContainer Container => _container ??= Build();
 
@@ -79,21 +48,14 @@ namespace Tobii.GameHub.Tests.Domain
 
         public T Game<T>() => Games.GetAll().OfType<T>().Single();
 
-        public void Refresh() => Ensure(Games.RefreshAsync().Wait(Wait), "refresh");
+        public void Refresh()
+        {
+            if (!Games.RefreshAsync().Wait(Wait)) throw new TimeoutException("refresh");
+        }
 
         private IContainer Build()
         {
-            var fileSystem = new DiskFileSystem();
-            var cache = fileSystem.AccessDirectory(CachePath);
-            var settings = fileSystem.AccessDirectory(Path.Combine(Root, "Settings"));
-            var appVersion = new Version(3, 0, 0, 0);
-            _commandHandler = new CommandHandler(Program.Commands, Program.DispatchMessage,
-                new GameInfoService(new FakeEndpoint(),
-                    new EmbeddedResourceFileSystem(typeof(IFileSystem).Assembly, "Tobii.GameHub.Next").AccessDirectory("Content").AccessContainedFile("defaultGamesList.json"),
-                    cache.AccessContainedFile("cachedGamesList.json"), CultureInfo.InvariantCulture),
-                new GameSettingsService(settings, appVersion, fileSystem, new Version2810Migrator(settings.Path, Guid.NewGuid)),
-                new LastTrackerCapabilityService(cache.AccessContainedFile("lastKnownTrackerCapability.json"), appVersion, Formatting.Indented),
-                _scheduler);
+            _commandHandler = CommandHandler(Program, new FakeEndpoint(), Root, _scheduler);
 
             var builder = new ContainerBuilder();
             builder.RegisterInstance(Log).As<ILogger>();
@@ -107,40 +69,8 @@ namespace Tobii.GameHub.Tests.Domain
             builder.RegisterInstance(ConfigurationTool).As<ITobiiConfigurationToolRegistryKey>();
             builder.RegisterModule<Tobii.GameHub.Domain.AutofacModule>();
             builder.RegisterModule<Tobii.GameHub.Games.AutofacModule>();
-            // What the app module provides.
-            builder.RegisterInstance(new Paths(this, cache, settings)).As<IGameHubPaths>();
-            builder.RegisterInstance(fileSystem).AsImplementedInterfaces();
-            builder.RegisterInstance(new NoToggles()).As<IFeatureToggleDictionary>();
-            builder.RegisterAssemblyTypes(typeof(FeatureToggle).Assembly).Where(t => t.IsSubclassOf(typeof(FeatureToggle))).AsSelf().As<IFeatureToggle>();
-            builder.RegisterInstance(Program).AsImplementedInterfaces();
-            builder.RegisterType<GameInfosAdapter>().As<IGameInfosAdapter>().SingleInstance();
-            builder.RegisterType<GameSettingsAdapter>().As<IGameSettingsAdapter>().SingleInstance();
-            builder.RegisterType<TrackerStatusAdapter>().As<ITrackerStatusAdapter>().SingleInstance();
+            RegisterAppModule(builder, Program);
             return builder.Build();
-        }
-
-        /// <summary>Sets HKEY_LOCAL_MACHINE values under a key that is deleted on dispose.</summary>
-        public void Registry(string key, params (string Name, object Value)[] values)
-        {
-            using (var created = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
-                foreach (var (name, value) in values)
-                    created.SetValue(name, value);
-            _registryKeys.Add(key);
-        }
-
-        public string Dir(params string[] parts)
-        {
-            var path = Path.Combine(new[] { Root }.Concat(parts).ToArray());
-            Directory.CreateDirectory(path);
-            return path;
-        }
-
-        public string File(string content, params string[] parts)
-        {
-            var path = Path.Combine(new[] { Root }.Concat(parts).ToArray());
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            System.IO.File.WriteAllText(path, content);
-            return path;
         }
 
         /// <summary>
@@ -161,22 +91,7 @@ namespace Tobii.GameHub.Tests.Domain
             return path;
         }
 
-        public static void Eventually(Func<bool> condition, string what)
-        {
-            var deadline = DateTime.UtcNow + Wait;
-            while (!condition())
-            {
-                Ensure(DateTime.UtcNow < deadline, what);
-                Thread.Sleep(20);
-            }
-        }
-
-        private static void Ensure(bool condition, string what)
-        {
-            if (!condition) throw new TimeoutException(what);
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             try
             {
@@ -186,44 +101,10 @@ namespace Tobii.GameHub.Tests.Domain
             }
             finally
             {
-                Clean();
+                foreach (var path in _shipped)
+                    if (Directory.Exists(path)) Directory.Delete(path, true); else System.IO.File.Delete(path);
+                base.Dispose();
             }
-        }
-
-        private void Clean()
-        {
-            foreach (var key in _registryKeys)
-                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
-            foreach (var path in _shipped)
-                if (Directory.Exists(path)) Directory.Delete(path, true); else System.IO.File.Delete(path);
-            if (!_freeTrackKeyExisted)
-                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Freetrack", false);
-            if (!_homeMonoExisted && Directory.Exists(_homeMono))
-                Directory.Delete(_homeMono, true);
-            Directory.Delete(Root, true);
-        }
-
-        private sealed class Paths : IGameHubPaths
-        {
-            private readonly DomainHarness _harness;
-
-            public Paths(DomainHarness harness, IDirectoryAccessor cache, IDirectoryAccessor settings)
-            {
-                _harness = harness;
-                CacheDirectory = cache;
-                SettingsDirectory = settings;
-            }
-
-            public IDirectoryAccessor CacheDirectory { get; }
-            public IDirectoryAccessor SettingsDirectory { get; }
-            public IReadOnlyDirectoryAccessor EmbeddedContentDirectory => null;
-            public string UnityGameModsDirectoryPath => _harness.ModsPath;
-            public string FreeTrackDirectoryPath => _harness.FreeTrackPath;
-        }
-
-        private sealed class NoToggles : IFeatureToggleDictionary
-        {
-            public string GetValueForKey(string key) => null;
         }
     }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using Microsoft.Win32;
 using NUnit.Framework;
 using Tobii.GameHub.Infrastructure.Registry;
@@ -36,18 +35,7 @@ namespace Tobii.GameHub.Tests.Infrastructure
         [Test]
         public void UpdateIsCheckedAndAppliedFromALocalFolderFeed()
         {
-            var feed = Directory.CreateDirectory(Path.Combine(_root, "feed")).FullName;
-            var package = Path.Combine(feed, "GameHub-1.1.0-full.nupkg");
-            var content = Directory.CreateDirectory(Path.Combine(_root, "package", "lib", "net48")).FullName;
-            File.WriteAllText(Path.Combine(content, "GameHub.exe"), "new build");
-            System.Reflection.Assembly.Load("System.IO.Compression.FileSystem, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089")
-                .GetType("System.IO.Compression.ZipFile").GetMethod("CreateFromDirectory", new[] { typeof(string), typeof(string) })
-                .Invoke(null, new object[] { Path.Combine(_root, "package"), package });
-            string sha1;
-            using (var stream = File.OpenRead(package))
-            using (var hash = SHA1.Create())
-                sha1 = string.Concat(hash.ComputeHash(stream).Select(b => b.ToString("X2")));
-            File.WriteAllText(Path.Combine(feed, "RELEASES"), $"{sha1} GameHub-1.1.0-full.nupkg {new FileInfo(package).Length}\n");
+            var feed = Harness.Feed(_root, "1.1.0");
 
             // as InstallationApiBootstrapper.Create wires it (the test host has no entry assembly to name the exe)
             var api = Create(feed, new string[0], null);

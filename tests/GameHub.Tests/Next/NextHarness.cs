@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reactive.Concurrency;
@@ -10,16 +9,13 @@ using System.Reactive.Threading.Tasks;
 using System.Threading;
 using System.Threading.Tasks;
 using AbreVinci.Embryo.App;
-using Newtonsoft.Json;
 using Tobii.GameHub.Next.App.Controllers;
-using Tobii.GameHub.Next.App.Migration;
 using Tobii.GameHub.Next.App.Services;
 using Tobii.GameHub.Next.App.Statistics;
 using Tobii.GameHub.Next.Core;
 using Tobii.GameHub.Next.Core.Model;
 using Tobii.GameHub.Next.Infrastructure.FileSystem;
 using Tobii.GameHub.Next.Infrastructure.FileSystem.Disk;
-using Tobii.GameHub.Next.Infrastructure.FileSystem.EmbeddedResource;
 using Tobii.GameHub.Next.Infrastructure.Input;
 using Tobii.GameHub.Next.Infrastructure.RestApi;
 using Tobii.GameHub.Next.Infrastructure.Statistics;
@@ -51,25 +47,12 @@ namespace Tobii.GameHub.Tests.Next
         {
             Directory.CreateDirectory(Root);
             prepare?.Invoke(Root);
-            var appVersion = new Version(3, 0, 0, 0);
-            var fileSystem = new DiskFileSystem();
-            var cacheDirectory = fileSystem.AccessDirectory(Path.Combine(Root, "cache"));
-            var embeddedContent = new EmbeddedResourceFileSystem(typeof(IFileSystem).Assembly, "Tobii.GameHub.Next")
-                .AccessDirectory("Content");
-
             Program = AbreVinci.Embryo.App.Program
                 .Create(Reducer.Init, Reducer.Update, Scheduler)
                 .ApplyFilters(PassAll.Instance, PassAll.Instance);
             _parts = new IDisposable[]
             {
-                new CommandHandler(Program.Commands, Program.DispatchMessage,
-                    new GameInfoService(Endpoint, embeddedContent.AccessContainedFile("defaultGamesList.json"),
-                        cacheDirectory.AccessContainedFile("cachedGamesList.json"), CultureInfo.InvariantCulture),
-                    new GameSettingsService(SettingsDirectory(fileSystem), appVersion, fileSystem,
-                        new Version2810Migrator(SettingsPath, Guid.NewGuid)),
-                    new LastTrackerCapabilityService(cacheDirectory.AccessContainedFile("lastKnownTrackerCapability.json"),
-                        appVersion, Formatting.Indented),
-                    Scheduler),
+                Harness.CommandHandler(Program, Endpoint, Root, Scheduler),
                 new HotkeyController(Program, Program, Hotkeys),
                 new SaveSettingsController(Program, Program, Scheduler, TimeSpan.FromSeconds(1)),
                 new StatisticsMonitor(Program, Program, Program, Statistics, Scheduler, TimeSpan.FromSeconds(5)),
@@ -146,16 +129,7 @@ namespace Tobii.GameHub.Tests.Next
         public static Toast ShownToast(State state, GameId gameId) =>
             state.ToastState.ToastIdsByGameId.TryGetValue(gameId, out var ids) ? state.ToastState.Toasts[ids.Peek()] : null;
 
-        public static void Eventually(Func<bool> condition)
-        {
-            var deadline = DateTime.UtcNow + Wait;
-            while (!condition())
-            {
-                if (DateTime.UtcNow > deadline)
-                    throw new TimeoutException();
-                Thread.Sleep(10);
-            }
-        }
+        public static void Eventually(Func<bool> condition) => Harness.Eventually(condition, "the condition");
 
         public void Dispose()
         {
