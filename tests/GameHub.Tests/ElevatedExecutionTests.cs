@@ -39,7 +39,6 @@ namespace Tobii.GameHub.Tests
             File.WriteAllText(src2, "two");
             var dst1 = Path.Combine(_dir, "bin", "a.dll");
             var dst2 = Path.Combine(_dir, "plugins", "x", "b.dll");
-            File.WriteAllText(Path.Combine(_dir, "old"), "");
 
             Assert.That(Run("copyfiles", src1, dst1, src2, dst2), Is.EqualTo(0));
             Assert.That(File.ReadAllText(dst1), Is.EqualTo("one"));
@@ -61,15 +60,10 @@ namespace Tobii.GameHub.Tests
         }
 
         [Test]
-        public void AFailedCopyOrAnUnknownActionExitsWithOne()
+        public void AFailedCopyOrAnUnknownActionExitsWithOneAndTooFewArgumentsCopyNothing()
         {
             Assert.That(Run("copyfiles", Path.Combine(_dir, "missing"), Path.Combine(_dir, "t")), Is.EqualTo(1));
             Assert.That(Run("move", "a", "b"), Is.EqualTo(1));
-        }
-
-        [Test]
-        public void TooFewArgumentsCopyNothingAndExitWithZero()
-        {
             Assert.That(Run("copyfiles", "a"), Is.EqualTo(0));
         }
     }
