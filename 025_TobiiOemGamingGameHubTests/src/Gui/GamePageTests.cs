@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Autofac;
 using Caliburn.Micro;
 using NUnit.Framework;
@@ -58,11 +57,7 @@ namespace Tobii.Oem.Gaming.GameHub.Tests.Gui
             Assert.That(page.CanSaveSettingsButton, Is.False);
             Assert.That(_published.Messages.OfType<GameSettingsChangedMessage>().Single().Game, Is.SameAs(game));
             var settingsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Tobii", "InfiniteScreenTests", "Settings", "Page Game", "settings.json");
-            for (var i = 0; i < 50 && !File.Exists(settingsFile); i++)
-            {
-                Thread.Sleep(20);
-            }
-
+            Assert.That(TestHost.WaitFor(() => File.Exists(settingsFile)), Is.True);
             StringAssert.Contains("\"Enabled\": true", File.ReadAllText(settingsFile).Replace("\"Enabled\":true", "\"Enabled\": true"));
         }
 

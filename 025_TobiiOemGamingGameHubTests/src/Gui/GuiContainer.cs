@@ -6,8 +6,6 @@ using Autofac;
 using Caliburn.Micro;
 using Tobii.EyeX;
 using Tobii.Oem.Gaming.Common;
-using Tobii.Oem.Gaming.Common.Input;
-using Tobii.Oem.Gaming.Common.Input.Events;
 using Tobii.Oem.Gaming.GameHub.Domain.Features;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
 using Tobii.Oem.Gaming.GameHub.Domain.Persistence;
@@ -41,22 +39,7 @@ namespace Tobii.Oem.Gaming.GameHub.Tests.Gui
 
                 builder.RegisterType<SupportedApplicationDetailedViewModel>().AsSelf();
                 builder.RegisterType<SensitivityGradientViewModel>().AsSelf();
-
-                // Gamepad and joystick: the app tells them apart with a WMI query, which Mono does
-                // not implement; none is connected.
-                builder.RegisterType<NoGamepad>().As<IXInputController>().As<IJoystick>().SingleInstance();
             });
-        }
-
-        private class NoGamepad : IXInputController, IJoystick
-        {
-            public event EventHandler<XInputControllerButtonEventArgs> ButtonDown;
-            public event EventHandler<XInputControllerButtonEventArgs> ButtonUp;
-            event EventHandler<JoystickButtonEventArgs> IJoystick.ButtonDown { add { } remove { } }
-            event EventHandler<JoystickButtonEventArgs> IJoystick.ButtonUp { add { } remove { } }
-
-            public List<XInputControllerButton> PressedButtons { get; } = new List<XInputControllerButton>();
-            public List<DirectInputJoystickButton> AllPressedButtonsOnAllJoysticks { get; } = new List<DirectInputJoystickButton>();
         }
 
         /// <summary>
