@@ -79,11 +79,6 @@ namespace Caliburn.Micro
             return Container.Resolve(typeof(IEnumerable<>).MakeGenericType(service)) as IEnumerable<object>;
         }
 
-        protected override void BuildUp(object instance)
-        {
-            Container.InjectProperties(instance);
-        }
-
         protected override void PrepareApplication()
         {
             Application.Startup += OnStartup;

@@ -16,7 +16,7 @@ using TriggerBase = System.Windows.Interactivity.TriggerBase;
 namespace Caliburn.Micro
 {
     /// <summary>
-    /// Message.Attach="[Event Click] = [Action Method('text', $eventArgs)]; Other" (or just
+    /// Message.Attach="[Event SelectionChanged] = [Action Method(ElementName)]; Other" (or just
     /// "Method(args)" on the element's default event) adds triggers that call view model methods.
     /// </summary>
     public static class Message
@@ -63,7 +63,7 @@ namespace Caliburn.Micro
         }
     }
 
-    public static class Parser
+    internal static class Parser
     {
         public static List<TriggerBase> Parse(DependencyObject target, string text)
         {
@@ -123,9 +123,9 @@ namespace Caliburn.Micro
         }
 
         /// <summary>
-        /// "Method(arg1, 'a, b')" gives the method name and the raw parameter texts.
+        /// "Method(arg1, arg2)" gives the method name and the raw parameter texts.
         /// </summary>
-        public static ActionMessage CreateMessage(string messageText)
+        private static ActionMessage CreateMessage(string messageText)
         {
             var message = new ActionMessage();
             var openingParenthesis = messageText.IndexOf('(');
@@ -183,11 +183,7 @@ namespace Caliburn.Micro
 
         public FrameworkElement Source { get; set; }
 
-        public object EventArgs { get; set; }
-
         public object Target { get; set; }
-
-        public DependencyObject View { get; set; }
 
         public MethodInfo Method { get; set; }
     }
@@ -200,7 +196,7 @@ namespace Caliburn.Micro
     {
         public string MethodName { get; set; }
 
-        public List<string> Parameters { get; } = new List<string>();
+        internal List<string> Parameters { get; } = new List<string>();
 
         /// <summary>
         /// Runs an action; handlers may be added to see every action invoked.
@@ -237,14 +233,12 @@ namespace Caliburn.Micro
             {
                 Message = this,
                 Source = AssociatedObject,
-                EventArgs = eventArgs,
                 Target = target,
-                View = AssociatedObject,
                 Method = method
             });
         }
 
-        public static object[] DetermineParameters(ActionExecutionContext context)
+        private static object[] DetermineParameters(ActionExecutionContext context)
         {
             var parameterInfos = context.Method.GetParameters();
             var specs = context.Message.Parameters;
@@ -266,27 +260,11 @@ namespace Caliburn.Micro
             return values;
         }
 
+        /// <summary>
+        /// The value of the element the parameter names; otherwise the text itself.
+        /// </summary>
         private static object Evaluate(string spec, ActionExecutionContext context)
         {
-            if (spec.Length >= 2 && spec.StartsWith("'") && spec.EndsWith("'"))
-            {
-                return spec.Substring(1, spec.Length - 2);
-            }
-
-            switch (spec.ToLowerInvariant())
-            {
-                case "$eventargs":
-                    return context.EventArgs;
-                case "$datacontext":
-                    return context.Source?.DataContext;
-                case "$source":
-                case "$this":
-                case "$view":
-                    return context.Source;
-                case "$executioncontext":
-                    return context;
-            }
-
             if (context.Source?.FindName(spec) is FrameworkElement element)
             {
                 switch (element)

@@ -10,18 +10,8 @@ namespace Caliburn.Micro
         public static readonly DependencyProperty ModelProperty = DependencyProperty.RegisterAttached(
             "Model", typeof(object), typeof(View), new PropertyMetadata(null, OnModelChanged));
 
-        public static readonly DependencyProperty IsGeneratedProperty = DependencyProperty.RegisterAttached(
+        internal static readonly DependencyProperty IsGeneratedProperty = DependencyProperty.RegisterAttached(
             "IsGenerated", typeof(bool), typeof(View), new PropertyMetadata(false));
-
-        public static object GetModel(DependencyObject d)
-        {
-            return d.GetValue(ModelProperty);
-        }
-
-        public static void SetModel(DependencyObject d, object value)
-        {
-            d.SetValue(ModelProperty, value);
-        }
 
         /// <summary>
         /// Locates and binds the view for the new model and shows it as the host's content.

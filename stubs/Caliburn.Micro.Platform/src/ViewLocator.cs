@@ -12,8 +12,6 @@ namespace Caliburn.Micro
     public class TypeMappingConfiguration
     {
         public string DefaultSubNamespaceForViews { get; set; } = "Views";
-
-        public string DefaultSubNamespaceForViewModels { get; set; } = "ViewModels";
     }
 
     /// <summary>
@@ -59,7 +57,7 @@ namespace Caliburn.Micro
             return typeName.EndsWith("Model") ? typeName.Substring(0, typeName.Length - "Model".Length) : typeName;
         }
 
-        public static IEnumerable<string> CandidateViewNames(Type modelType)
+        private static IEnumerable<string> CandidateViewNames(Type modelType)
         {
             var ns = modelType.Namespace ?? string.Empty;
             var baseName = BaseName(modelType.Name);
@@ -72,9 +70,8 @@ namespace Caliburn.Micro
                 }
             }
 
-            var viewModels = _configuration.DefaultSubNamespaceForViewModels;
             var segments = ns.Split('.');
-            var index = Array.LastIndexOf(segments, viewModels);
+            var index = Array.LastIndexOf(segments, "ViewModels");
             if (index >= 0)
             {
                 segments[index] = _configuration.DefaultSubNamespaceForViews;
@@ -124,7 +121,7 @@ namespace Caliburn.Micro
             return LocateForModelType(model.GetType(), displayLocation, context);
         };
 
-        public static UIElement GetOrCreateViewType(Type viewType)
+        private static UIElement GetOrCreateViewType(Type viewType)
         {
             UIElement view = null;
             try

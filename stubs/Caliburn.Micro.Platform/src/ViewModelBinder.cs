@@ -38,7 +38,7 @@ namespace Caliburn.Micro
         };
     }
 
-    public static class ConventionManager
+    internal static class ConventionManager
     {
         private static readonly BooleanToVisibilityConverter BooleanToVisibility = new BooleanToVisibilityConverter();
 

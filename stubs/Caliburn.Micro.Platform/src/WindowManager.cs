@@ -1,7 +1,6 @@
 // Stand-in for Caliburn.Micro.Platform 3.x: IWindowManager and WindowManager (windows are created
 // only when asked to show one).
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls.Primitives;
@@ -125,7 +124,7 @@ namespace Caliburn.Micro
 
         /// <summary>
         /// Activates the model with its window and keeps the two closing together: closing the
-        /// window closes the model (if it agrees), closing the model closes the window.
+        /// window closes the model, closing the model closes the window.
         /// </summary>
         private sealed class WindowConductor
         {
@@ -133,7 +132,6 @@ namespace Caliburn.Micro
             private readonly Window _view;
             private bool _deactivatingFromView;
             private bool _deactivateFromViewModel;
-            private bool _actuallyClosing;
 
             public WindowConductor(object model, Window view)
             {
@@ -147,17 +145,11 @@ namespace Caliburn.Micro
                     view.Closed += Closed;
                     deactivatable.Deactivated += Deactivated;
                 }
-
-                if (model is IGuardClose)
-                {
-                    view.Closing += Closing;
-                }
             }
 
             private void Closed(object sender, System.EventArgs e)
             {
                 _view.Closed -= Closed;
-                _view.Closing -= Closing;
 
                 if (_deactivateFromViewModel)
                 {
@@ -185,51 +177,8 @@ namespace Caliburn.Micro
                 }
 
                 _deactivateFromViewModel = true;
-                _actuallyClosing = true;
                 _view.Close();
-                _actuallyClosing = false;
                 _deactivateFromViewModel = false;
-            }
-
-            private void Closing(object sender, CancelEventArgs e)
-            {
-                if (e.Cancel)
-                {
-                    return;
-                }
-
-                if (_actuallyClosing)
-                {
-                    _actuallyClosing = false;
-                    return;
-                }
-
-                var runningAsync = false;
-                var shouldEnd = false;
-                ((IGuardClose)_model).CanClose(canClose =>
-                {
-                    Execute.OnUIThread(() =>
-                    {
-                        if (runningAsync && canClose)
-                        {
-                            _actuallyClosing = true;
-                            _view.Close();
-                        }
-                        else
-                        {
-                            e.Cancel = !canClose;
-                        }
-
-                        shouldEnd = true;
-                    });
-                });
-
-                if (shouldEnd)
-                {
-                    return;
-                }
-
-                runningAsync = e.Cancel = true;
             }
         }
     }

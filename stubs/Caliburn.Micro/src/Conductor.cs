@@ -1,75 +1,14 @@
-// Stand-in for Caliburn.Micro 3.x: conductor interfaces, close strategy, ConductorBase,
-// ConductorBaseWithActiveItem and Conductor<T>.Collection.OneActive / AllActive.
-using System;
-using System.Collections;
+// Stand-in for Caliburn.Micro 3.x: IConductor, ConductorBase, ConductorBaseWithActiveItem and
+// Conductor<T>.Collection.OneActive / AllActive.
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 
 namespace Caliburn.Micro
 {
-    public class ActivationProcessedEventArgs : EventArgs
+    public interface IConductor
     {
-        public object Item;
-
-        public bool Success;
-    }
-
-    public interface IParent
-    {
-        IEnumerable GetChildren();
-    }
-
-    public interface IConductor : IParent, INotifyPropertyChangedEx
-    {
-        void ActivateItem(object item);
-
         void DeactivateItem(object item, bool close);
-
-        event EventHandler<ActivationProcessedEventArgs> ActivationProcessed;
-    }
-
-    public interface IHaveActiveItem
-    {
-        object ActiveItem { get; set; }
-    }
-
-    public interface IConductActiveItem : IConductor, IHaveActiveItem
-    {
-    }
-
-    public interface ICloseStrategy<T>
-    {
-        void Execute(IEnumerable<T> toClose, Action<bool, IEnumerable<T>> callback);
-    }
-
-    /// <summary>
-    /// Asks each guarded item whether it may close; reports the items that may.
-    /// </summary>
-    public class DefaultCloseStrategy<T> : ICloseStrategy<T>
-    {
-        public void Execute(IEnumerable<T> toClose, Action<bool, IEnumerable<T>> callback)
-        {
-            var finalResult = true;
-            var closable = new List<T>();
-            foreach (var item in toClose)
-            {
-                var canClose = true;
-                if (item is IGuardClose guard)
-                {
-                    guard.CanClose(result => canClose = result);
-                }
-
-                if (canClose)
-                {
-                    closable.Add(item);
-                }
-
-                finalResult = finalResult && canClose;
-            }
-
-            callback(finalResult, closable);
-        }
     }
 
     public static class ScreenExtensions
@@ -90,48 +29,16 @@ namespace Caliburn.Micro
         }
     }
 
-    public abstract class ConductorBase<T> : Screen, IConductor, IParent where T : class
+    public abstract class ConductorBase<T> : Screen, IConductor where T : class
     {
-        private ICloseStrategy<T> _closeStrategy;
-
-        public ICloseStrategy<T> CloseStrategy
-        {
-            get => _closeStrategy ?? (_closeStrategy = new DefaultCloseStrategy<T>());
-            set => _closeStrategy = value;
-        }
-
-        void IConductor.ActivateItem(object item)
-        {
-            ActivateItem((T)item);
-        }
-
         void IConductor.DeactivateItem(object item, bool close)
         {
             DeactivateItem((T)item, close);
         }
 
-        IEnumerable IParent.GetChildren()
-        {
-            return GetChildren();
-        }
-
-        public event EventHandler<ActivationProcessedEventArgs> ActivationProcessed;
-
-        public abstract IEnumerable<T> GetChildren();
-
         public abstract void ActivateItem(T item);
 
         public abstract void DeactivateItem(T item, bool close);
-
-        protected virtual void OnActivationProcessed(T item, bool success)
-        {
-            if (item == null)
-            {
-                return;
-            }
-
-            ActivationProcessed?.Invoke(this, new ActivationProcessedEventArgs { Item = item, Success = success });
-        }
 
         /// <summary>
         /// Makes this conductor the item's parent.
@@ -147,7 +54,7 @@ namespace Caliburn.Micro
         }
     }
 
-    public abstract class ConductorBaseWithActiveItem<T> : ConductorBase<T>, IConductActiveItem where T : class
+    public abstract class ConductorBaseWithActiveItem<T> : ConductorBase<T> where T : class
     {
         private T _activeItem;
 
@@ -155,12 +62,6 @@ namespace Caliburn.Micro
         {
             get => _activeItem;
             set => ActivateItem(value);
-        }
-
-        object IHaveActiveItem.ActiveItem
-        {
-            get => ActiveItem;
-            set => ActiveItem = (T)value;
         }
 
         /// <summary>
@@ -180,7 +81,6 @@ namespace Caliburn.Micro
 
             _activeItem = newItem;
             NotifyOfPropertyChange(nameof(ActiveItem));
-            OnActivationProcessed(_activeItem, true);
         }
     }
 
@@ -202,11 +102,6 @@ namespace Caliburn.Micro
 
                 public IObservableCollection<T> Items => _items;
 
-                public override IEnumerable<T> GetChildren()
-                {
-                    return _items;
-                }
-
                 public override void ActivateItem(T item)
                 {
                     if (item != null && item.Equals(ActiveItem))
@@ -214,7 +109,6 @@ namespace Caliburn.Micro
                         if (IsActive)
                         {
                             ScreenExtensions.TryActivate(item);
-                            OnActivationProcessed(item, true);
                         }
 
                         return;
@@ -233,21 +127,9 @@ namespace Caliburn.Micro
                     if (!close)
                     {
                         ScreenExtensions.TryDeactivate(item, false);
+                        return;
                     }
-                    else
-                    {
-                        CloseStrategy.Execute(new[] { item }, (canClose, closable) =>
-                        {
-                            if (canClose)
-                            {
-                                CloseItemCore(item);
-                            }
-                        });
-                    }
-                }
 
-                private void CloseItemCore(T item)
-                {
                     if (item.Equals(ActiveItem))
                     {
                         var index = _items.IndexOf(item);
@@ -265,7 +147,7 @@ namespace Caliburn.Micro
                 /// <summary>
                 /// The item before the closed one, or the next one when the first is closed.
                 /// </summary>
-                protected virtual T DetermineNextItemToActivate(IList<T> list, int lastIndex)
+                private T DetermineNextItemToActivate(IList<T> list, int lastIndex)
                 {
                     var toRemoveAt = lastIndex - 1;
 
@@ -280,38 +162,6 @@ namespace Caliburn.Micro
                     }
 
                     return default(T);
-                }
-
-                public override void CanClose(Action<bool> callback)
-                {
-                    CloseStrategy.Execute(_items.ToList(), (canClose, closable) =>
-                    {
-                        if (!canClose && closable.Any())
-                        {
-                            var closing = closable.ToList();
-                            if (closing.Contains(ActiveItem))
-                            {
-                                var list = _items.ToList();
-                                var next = ActiveItem;
-                                do
-                                {
-                                    var previous = next;
-                                    next = DetermineNextItemToActivate(list, list.IndexOf(previous));
-                                    list.Remove(previous);
-                                } while (closing.Contains(next));
-
-                                var previousActive = ActiveItem;
-                                ChangeActiveItem(next, true);
-                                _items.Remove(previousActive);
-                                closing.Remove(previousActive);
-                            }
-
-                            closing.OfType<IDeactivate>().Apply(x => x.Deactivate(true));
-                            _items.RemoveRange(closing);
-                        }
-
-                        callback(canClose);
-                    });
                 }
 
                 protected override void OnActivate()
@@ -370,11 +220,6 @@ namespace Caliburn.Micro
 
                 public IObservableCollection<T> Items => _items;
 
-                public override IEnumerable<T> GetChildren()
-                {
-                    return _items;
-                }
-
                 protected override void OnActivate()
                 {
                     _items.OfType<IActivate>().ToList().Apply(x => x.Activate());
@@ -387,21 +232,6 @@ namespace Caliburn.Micro
                     {
                         _items.Clear();
                     }
-                }
-
-                public override void CanClose(Action<bool> callback)
-                {
-                    CloseStrategy.Execute(_items.ToList(), (canClose, closable) =>
-                    {
-                        if (!canClose && closable.Any())
-                        {
-                            var closing = closable.ToList();
-                            closing.OfType<IDeactivate>().Apply(x => x.Deactivate(true));
-                            _items.RemoveRange(closing);
-                        }
-
-                        callback(canClose);
-                    });
                 }
 
                 public override void ActivateItem(T item)
@@ -417,8 +247,6 @@ namespace Caliburn.Micro
                     {
                         ScreenExtensions.TryActivate(item);
                     }
-
-                    OnActivationProcessed(item, true);
                 }
 
                 public override void DeactivateItem(T item, bool close)
@@ -428,20 +256,10 @@ namespace Caliburn.Micro
                         return;
                     }
 
+                    ScreenExtensions.TryDeactivate(item, close);
                     if (close)
                     {
-                        CloseStrategy.Execute(new[] { item }, (canClose, closable) =>
-                        {
-                            if (canClose)
-                            {
-                                ScreenExtensions.TryDeactivate(item, true);
-                                _items.Remove(item);
-                            }
-                        });
-                    }
-                    else
-                    {
-                        ScreenExtensions.TryDeactivate(item, false);
+                        _items.Remove(item);
                     }
                 }
 

@@ -36,11 +36,6 @@ namespace Caliburn.Micro
     {
         private readonly List<Handler> _handlers = new List<Handler>();
 
-        /// <summary>
-        /// Called with a handler's non-null return value.
-        /// </summary>
-        public static Action<object, object> HandlerResultProcessing = (target, result) => { };
-
         public virtual bool HandlerExistsFor(Type messageType)
         {
             lock (_handlers)
@@ -161,20 +156,14 @@ namespace Caliburn.Micro
                 {
                     if (pair.Key.IsAssignableFrom(messageType))
                     {
-                        object result;
                         try
                         {
-                            result = pair.Value.Invoke(target, new[] { message });
+                            pair.Value.Invoke(target, new[] { message });
                         }
                         catch (TargetInvocationException exception) when (exception.InnerException != null)
                         {
                             System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
                             throw;
-                        }
-
-                        if (result != null)
-                        {
-                            HandlerResultProcessing(target, result);
                         }
                     }
                 }
@@ -194,11 +183,6 @@ namespace Caliburn.Micro
         public static void PublishOnCurrentThread(this IEventAggregator eventAggregator, object message)
         {
             eventAggregator.Publish(message, action => action());
-        }
-
-        public static void PublishOnBackgroundThread(this IEventAggregator eventAggregator, object message)
-        {
-            eventAggregator.Publish(message, action => Task.Factory.StartNew(action));
         }
 
         public static void PublishOnUIThread(this IEventAggregator eventAggregator, object message)

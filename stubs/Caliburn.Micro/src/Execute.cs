@@ -1,7 +1,6 @@
 // Stand-in for Caliburn.Micro 3.x: Execute, IPlatformProvider, PlatformProvider and the default (inline) provider.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 
 namespace Caliburn.Micro
@@ -109,17 +108,9 @@ namespace Caliburn.Micro
         public static Func<Type, IEnumerable<object>> GetAllInstances = service =>
             throw new InvalidOperationException("IoC is not initialized.");
 
-        public static Action<object> BuildUp = instance =>
-            throw new InvalidOperationException("IoC is not initialized.");
-
         public static T Get<T>(string key = null)
         {
             return (T)GetInstance(typeof(T), key);
-        }
-
-        public static IEnumerable<T> GetAll<T>()
-        {
-            return GetAllInstances(typeof(T)).Cast<T>();
         }
     }
 

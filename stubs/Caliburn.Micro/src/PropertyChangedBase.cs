@@ -68,7 +68,7 @@ namespace Caliburn.Micro
         }
     }
 
-    public static class ExpressionExtensions
+    internal static class ExpressionExtensions
     {
         public static System.Reflection.MemberInfo GetMemberInfo(this Expression expression)
         {

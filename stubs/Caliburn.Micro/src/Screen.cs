@@ -9,21 +9,9 @@ namespace Caliburn.Micro
         string DisplayName { get; set; }
     }
 
-    public class ActivationEventArgs : EventArgs
-    {
-        public bool WasInitialized;
-    }
-
     public class DeactivationEventArgs : EventArgs
     {
         public bool WasClosed;
-    }
-
-    public class ViewAttachedEventArgs : EventArgs
-    {
-        public object View;
-
-        public object Context;
     }
 
     public interface IActivate
@@ -31,14 +19,10 @@ namespace Caliburn.Micro
         bool IsActive { get; }
 
         void Activate();
-
-        event EventHandler<ActivationEventArgs> Activated;
     }
 
     public interface IDeactivate
     {
-        event EventHandler<DeactivationEventArgs> AttemptingDeactivation;
-
         void Deactivate(bool close);
 
         event EventHandler<DeactivationEventArgs> Deactivated;
@@ -64,8 +48,6 @@ namespace Caliburn.Micro
         void AttachView(object view, object context = null);
 
         object GetView(object context = null);
-
-        event EventHandler<ViewAttachedEventArgs> ViewAttached;
     }
 
     public interface IScreen : IHaveDisplayName, IActivate, IDeactivate, IGuardClose, INotifyPropertyChangedEx
@@ -82,13 +64,10 @@ namespace Caliburn.Micro
 
         protected IDictionary<object, object> Views { get; } = new Dictionary<object, object>();
 
-        public event EventHandler<ViewAttachedEventArgs> ViewAttached;
-
         void IViewAware.AttachView(object view, object context)
         {
             Views[context ?? DefaultContext] = view;
             OnViewAttached(view, context);
-            ViewAttached?.Invoke(this, new ViewAttachedEventArgs { View = view, Context = context });
             PlatformProvider.Current.ExecuteOnLoad(view, OnViewLoaded);
         }
 
@@ -163,10 +142,6 @@ namespace Caliburn.Micro
             }
         }
 
-        public event EventHandler<ActivationEventArgs> Activated;
-
-        public event EventHandler<DeactivationEventArgs> AttemptingDeactivation;
-
         public event EventHandler<DeactivationEventArgs> Deactivated;
 
         void IActivate.Activate()
@@ -176,16 +151,14 @@ namespace Caliburn.Micro
                 return;
             }
 
-            var initialized = false;
             if (!IsInitialized)
             {
-                IsInitialized = initialized = true;
+                IsInitialized = true;
                 OnInitialize();
             }
 
             IsActive = true;
             OnActivate();
-            Activated?.Invoke(this, new ActivationEventArgs { WasInitialized = initialized });
         }
 
         protected virtual void OnInitialize()
@@ -200,7 +173,6 @@ namespace Caliburn.Micro
         {
             if (IsActive || (IsInitialized && close))
             {
-                AttemptingDeactivation?.Invoke(this, new DeactivationEventArgs { WasClosed = close });
                 IsActive = false;
                 OnDeactivate(close);
                 Deactivated?.Invoke(this, new DeactivationEventArgs { WasClosed = close });
