@@ -23,14 +23,11 @@ namespace Tobii.EyeX
 
         public void InitializeWpfAgent()
         {
-            Context.IsInitialized = true;
         }
     }
 
     public class Context
     {
-        public bool IsInitialized { get; internal set; }
-
         /// <summary>The engine state at the given path; only "eyeTracking.state" is known.</summary>
         internal object GetState(string statePath)
         {

@@ -8,7 +8,6 @@ namespace CefSharp
 {
     public interface IWebBrowser
     {
-        string Address { get; }
     }
 
     public interface IBrowser
@@ -53,13 +52,9 @@ namespace CefSharp
 
     public class ResourceHandler : IResourceHandler
     {
-        public Stream Stream { get; private set; }
-
-        public string MimeType { get; private set; }
-
         public static ResourceHandler FromStream(Stream stream, string mimeType)
         {
-            return new ResourceHandler { Stream = stream, MimeType = mimeType };
+            return new ResourceHandler();
         }
     }
 
@@ -89,15 +84,12 @@ namespace CefSharp
 
     public class LoadErrorEventArgs : EventArgs
     {
-        public LoadErrorEventArgs(string failedUrl, string errorText)
+        public LoadErrorEventArgs(string failedUrl)
         {
             FailedUrl = failedUrl;
-            ErrorText = errorText;
         }
 
         public string FailedUrl { get; }
-
-        public string ErrorText { get; }
     }
 
     public class CefCustomScheme
@@ -109,8 +101,6 @@ namespace CefSharp
 
     public class CefSettings
     {
-        public string CachePath { get; set; }
-
         public List<CefCustomScheme> CefCustomSchemes { get; } = new List<CefCustomScheme>();
 
         public void RegisterScheme(CefCustomScheme scheme)
@@ -125,7 +115,7 @@ namespace CefSharp
 
         public static bool IsInitialized { get; private set; }
 
-        public static bool Initialize(CefSettings settings)
+        public static void Initialize(CefSettings settings)
         {
             foreach (var scheme in settings.CefCustomSchemes)
             {
@@ -133,7 +123,6 @@ namespace CefSharp
             }
 
             IsInitialized = true;
-            return true;
         }
 
         public static void Shutdown()

@@ -47,7 +47,7 @@ namespace CefSharp.Wpf
             var factory = schemeEnd > 0 ? Cef.SchemeHandlerFactoryFor(address.Substring(0, schemeEnd)) : null;
             if (factory != null && factory.Create(null, null, address.Substring(0, schemeEnd), request) == null)
             {
-                LoadError?.Invoke(this, new LoadErrorEventArgs(address, "Not found"));
+                LoadError?.Invoke(this, new LoadErrorEventArgs(address));
                 return;
             }
 

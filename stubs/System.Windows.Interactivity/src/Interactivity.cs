@@ -144,18 +144,13 @@ namespace System.Windows.Interactivity
     {
         private DependencyObject _associatedObject;
 
-        public bool IsEnabled { get; set; } = true;
-
         protected DependencyObject AssociatedObject => _associatedObject;
 
         DependencyObject IAttachedObject.AssociatedObject => _associatedObject;
 
         internal void CallInvoke(object parameter)
         {
-            if (IsEnabled)
-            {
-                Invoke(parameter);
-            }
+            Invoke(parameter);
         }
 
         protected abstract void Invoke(object parameter);
@@ -343,15 +338,6 @@ namespace System.Windows.Interactivity
 
     public class EventTrigger : EventTriggerBase<object>
     {
-        public EventTrigger()
-        {
-        }
-
-        public EventTrigger(string eventName)
-        {
-            EventName = eventName;
-        }
-
         public string EventName { get; set; } = "Loaded";
 
         protected override string GetEventName()
