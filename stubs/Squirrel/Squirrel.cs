@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -31,9 +30,7 @@ namespace Squirrel
     {
         public string SHA1 { get; private set; }
         public string Filename { get; private set; }
-        public long Filesize { get; private set; }
         public bool IsDelta { get; private set; }
-        public string PackageName { get; private set; }
         public SemanticVersion Version { get; private set; }
 
         public static ReleaseEntry ParseReleaseEntry(string entry)
@@ -42,7 +39,7 @@ namespace Squirrel
             if (parts.Length != 3)
                 throw new FormatException("Release entry must be 'SHA1 file size': " + entry);
 
-            // name-1.2.3-full.nupkg: the version is the part after the last '-' that starts with a digit
+            // name-1.2.3-full.nupkg: the version is what follows the first '-' that a digit follows
             var fileName = parts[1];
             var stem = Path.GetFileNameWithoutExtension(fileName);
             var isDelta = stem.EndsWith("-delta", StringComparison.OrdinalIgnoreCase);
@@ -58,9 +55,7 @@ namespace Squirrel
             {
                 SHA1 = parts[0],
                 Filename = fileName,
-                Filesize = long.Parse(parts[2], CultureInfo.InvariantCulture),
                 IsDelta = isDelta,
-                PackageName = stem.Substring(0, split),
                 Version = stem.Substring(split + 1).ToSemanticVersion(),
             };
         }
@@ -68,7 +63,6 @@ namespace Squirrel
 
     public class UpdateInfo
     {
-        public ReleaseEntry CurrentlyInstalledVersion { get; private set; }
         public ReleaseEntry FutureReleaseEntry { get; private set; }
         public List<ReleaseEntry> ReleasesToApply { get; private set; }
         public string PackageDirectory { get; private set; }
@@ -84,7 +78,6 @@ namespace Squirrel
                 .ToList();
             return new UpdateInfo
             {
-                CurrentlyInstalledVersion = currentVersion,
                 FutureReleaseEntry = newer.LastOrDefault() ?? currentVersion,
                 ReleasesToApply = newer,
                 PackageDirectory = packageDirectory,
