@@ -93,7 +93,7 @@ namespace Tobii.Oem.Gaming.Common
             }
         }
 
-                private void OnProcessStarted(ProcessInfo startedProcessInfo)
+        private void OnProcessStarted(ProcessInfo startedProcessInfo)
         {
             ProcessStarted(this, new ProcessStartedEventArgs(startedProcessInfo));
         }
