@@ -9,13 +9,11 @@ namespace SharpDX.DirectInput
 {
     public enum DeviceClass
     {
-        All,
         GameControl
     }
 
     public enum DeviceEnumerationFlags
     {
-        AllDevices,
         AttachedOnly
     }
 
@@ -29,9 +27,7 @@ namespace SharpDX.DirectInput
     [Flags]
     public enum CooperativeLevel
     {
-        Exclusive = 1,
         NonExclusive = 2,
-        Foreground = 4,
         Background = 8
     }
 
