@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -231,7 +232,7 @@ public class GameInfoService : IGameInfoService
                         hits = h;
                         // The cache is only overwritten after the response parses and contains a
                         // "hits" array. An error body therefore never replaces a usable cache.
-                        await _cacheFile.WriteAllTextAsync(responseString, System.Text.Encoding.UTF8);
+                        await _cacheFile.WriteAllTextAsync(responseString, Encoding.UTF8);
                     }
                 }
             }
@@ -253,7 +254,7 @@ public class GameInfoService : IGameInfoService
         {
             try
             {
-                if (JToken.Parse(await file.ReadAllTextAsync(System.Text.Encoding.UTF8)) is JObject obj
+                if (JToken.Parse(await file.ReadAllTextAsync(Encoding.UTF8)) is JObject obj
                     && obj["hits"] is JArray h)
                 {
                     return h;
@@ -273,7 +274,7 @@ public class GameInfoService : IGameInfoService
         {
             try
             {
-                if (JToken.Parse(await defaultFile.ReadAllTextAsync(System.Text.Encoding.UTF8)) is JObject obj
+                if (JToken.Parse(await defaultFile.ReadAllTextAsync(Encoding.UTF8)) is JObject obj
                     && obj["hits"] is JArray h)
                 {
                     return h;

@@ -1,4 +1,3 @@
-
 namespace Tobii.GameHub.Next.Core.Model;
 
 /// <summary>
