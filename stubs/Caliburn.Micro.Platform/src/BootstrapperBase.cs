@@ -43,7 +43,7 @@ namespace Caliburn.Micro
             StartRuntime();
         }
 
-        protected virtual void StartRuntime()
+        private void StartRuntime()
         {
             foreach (var assembly in SelectAssemblies().Where(a => a != null && !AssemblySource.Instance.Contains(a)))
             {
@@ -75,20 +75,9 @@ namespace Caliburn.Micro
             return new[] { GetType().Assembly };
         }
 
-        protected virtual object GetInstance(Type service, string key)
-        {
-            if (service == typeof(IWindowManager))
-            {
-                service = typeof(WindowManager);
-            }
+        protected abstract object GetInstance(Type service, string key);
 
-            return Activator.CreateInstance(service);
-        }
-
-        protected virtual IEnumerable<object> GetAllInstances(Type service)
-        {
-            return new[] { Activator.CreateInstance(service) };
-        }
+        protected abstract IEnumerable<object> GetAllInstances(Type service);
 
         protected virtual void BuildUp(object instance)
         {
@@ -98,15 +87,9 @@ namespace Caliburn.Micro
         {
         }
 
-        protected void DisplayRootViewFor(Type viewModelType, IDictionary<string, object> settings = null)
+        protected void DisplayRootViewFor<TViewModel>()
         {
-            var windowManager = IoC.Get<IWindowManager>();
-            windowManager.ShowWindow(IoC.GetInstance(viewModelType, null), null, settings);
-        }
-
-        protected void DisplayRootViewFor<TViewModel>(IDictionary<string, object> settings = null)
-        {
-            DisplayRootViewFor(typeof(TViewModel), settings);
+            IoC.Get<IWindowManager>().ShowWindow(IoC.Get<TViewModel>());
         }
     }
 }

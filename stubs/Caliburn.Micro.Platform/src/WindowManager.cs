@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 
 namespace Caliburn.Micro
@@ -13,8 +12,6 @@ namespace Caliburn.Micro
         bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null);
 
         void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null);
-
-        void ShowPopup(object rootModel, object context = null, IDictionary<string, object> settings = null);
     }
 
     /// <summary>
@@ -31,18 +28,6 @@ namespace Caliburn.Micro
         public virtual void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null)
         {
             CreateWindow(rootModel, false, context, settings).Show();
-        }
-
-        public virtual void ShowPopup(object rootModel, object context = null, IDictionary<string, object> settings = null)
-        {
-            var popup = new Popup();
-            var view = ViewLocator.LocateForModel(rootModel, popup, context);
-            popup.Child = view;
-            popup.SetValue(View.IsGeneratedProperty, true);
-            ViewModelBinder.Bind(rootModel, popup, null);
-            ApplySettings(popup, settings);
-            ScreenExtensions.TryActivate(rootModel);
-            popup.IsOpen = true;
         }
 
         protected virtual Window CreateWindow(object rootModel, bool isDialog, object context, IDictionary<string, object> settings)
@@ -108,7 +93,7 @@ namespace Caliburn.Micro
             return active == window ? null : active;
         }
 
-        private static void ApplySettings(object target, IEnumerable<KeyValuePair<string, object>> settings)
+        private static void ApplySettings(Window target, IEnumerable<KeyValuePair<string, object>> settings)
         {
             if (settings == null)
             {

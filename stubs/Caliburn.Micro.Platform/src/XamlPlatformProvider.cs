@@ -81,7 +81,7 @@ namespace Caliburn.Micro
 
         /// <summary>
         /// A conducted screen closes through its conductor; otherwise its window closes (with the
-        /// dialog result when one is given) or its popup shuts.
+        /// dialog result when one is given).
         /// </summary>
         public Action GetViewCloseAction(object viewModel, ICollection<object> views, bool? dialogResult)
         {
@@ -113,12 +113,6 @@ namespace Caliburn.Micro
 
                         closeMethod.Invoke(contextualView, null);
                     };
-                }
-
-                var isOpenProperty = viewType.GetProperty("IsOpen");
-                if (isOpenProperty != null)
-                {
-                    return () => isOpenProperty.SetValue(contextualView, false, null);
                 }
             }
 

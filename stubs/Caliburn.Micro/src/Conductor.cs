@@ -184,24 +184,9 @@ namespace Caliburn.Micro
 
                 protected override T EnsureItem(T newItem)
                 {
-                    if (newItem == null)
-                    {
-                        newItem = DetermineNextItemToActivate(_items, ActiveItem != null ? _items.IndexOf(ActiveItem) : 0);
-                    }
-                    else
-                    {
-                        var index = _items.IndexOf(newItem);
-
-                        if (index == -1)
-                        {
-                            _items.Add(newItem);
-                        }
-                        else
-                        {
-                            newItem = _items[index];
-                        }
-                    }
-
+                    newItem = newItem == null
+                        ? DetermineNextItemToActivate(_items, ActiveItem != null ? _items.IndexOf(ActiveItem) : 0)
+                        : AddOrFind(_items, newItem);
                     return base.EnsureItem(newItem);
                 }
             }
@@ -265,19 +250,23 @@ namespace Caliburn.Micro
 
                 protected override T EnsureItem(T newItem)
                 {
-                    var index = _items.IndexOf(newItem);
-
-                    if (index == -1)
-                    {
-                        _items.Add(newItem);
-                    }
-                    else
-                    {
-                        newItem = _items[index];
-                    }
-
-                    return base.EnsureItem(newItem);
+                    return base.EnsureItem(AddOrFind(_items, newItem));
                 }
+            }
+
+            /// <summary>
+            /// The held item equal to the given one; one not held yet is added.
+            /// </summary>
+            private static T AddOrFind(IList<T> items, T item)
+            {
+                var index = items.IndexOf(item);
+                if (index == -1)
+                {
+                    items.Add(item);
+                    return item;
+                }
+
+                return items[index];
             }
 
             /// <summary>
