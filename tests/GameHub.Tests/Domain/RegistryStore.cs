@@ -7,7 +7,8 @@ using NUnit.Framework;
 /// <summary>
 /// Mono keeps HKEY_LOCAL_MACHINE where MONO_REGISTRY_PATH names, read at the first access in a
 /// process. Every test run gets its own store in the temp folder, so runs side by side don't see
-/// each other's keys; it is removed when the run ends.
+/// each other's keys; it is removed when the run ends, as is the run's own home folder (the
+/// project's build gives each run one in the temp folder).
 /// </summary>
 [SetUpFixture]
 public class RegistryStore
@@ -26,5 +27,8 @@ public class RegistryStore
     {
         if (Directory.Exists(Store))
             Directory.Delete(Store, true);
+        var home = Environment.GetEnvironmentVariable("HOME");
+        if (home != null && Path.GetFileName(home).StartsWith("gamehub-tests-home-") && Directory.Exists(home))
+            Directory.Delete(home, true);
     }
 }
