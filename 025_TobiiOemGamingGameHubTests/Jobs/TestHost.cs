@@ -20,7 +20,8 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
     /// Plays the host program: the test assembly becomes the entry assembly (the application code
     /// finds its folder and product name through it), application data and Mono's
     /// HKEY_LOCAL_MACHINE go to a temp folder, and what the tests add under the home folder
-    /// (Mono's HKEY_CURRENT_USER, the games' documents) is removed at the end.
+    /// (Mono's HKEY_CURRENT_USER, the games' documents) is removed at the end, as is the run's own
+    /// home folder (the project's build gives each run one in the temp folder).
     /// </summary>
     [SetUpFixture]
     public class TestHost
@@ -73,6 +74,10 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
 
             CreatedHomePaths.ForEach(path => { if (Directory.Exists(path)) Directory.Delete(path, true); });
             Directory.Delete(Root, true);
+            if (Path.GetFileName(Home).StartsWith("oem-tests-home-") && Directory.Exists(Home))
+            {
+                Directory.Delete(Home, true);
+            }
         }
 
         /// <summary>
