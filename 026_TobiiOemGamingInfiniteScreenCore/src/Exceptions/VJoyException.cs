@@ -12,15 +12,6 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.Exceptions
 		public VJoyException(uint deviceNumber, VJoyExecuteResult createResult, VJoyDeviceStatus deviceStatus)
 			: base($"Could not create VJoy device #{deviceNumber}: {createResult}, device status {deviceStatus}")
 		{
-			DeviceNumber = deviceNumber;
-			CreateResult = createResult;
-			DeviceStatus = deviceStatus;
 		}
-
-		public uint DeviceNumber { get; }
-
-		public VJoyExecuteResult CreateResult { get; }
-
-		public VJoyDeviceStatus DeviceStatus { get; }
 	}
 }
