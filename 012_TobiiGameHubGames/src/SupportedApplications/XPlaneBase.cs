@@ -87,8 +87,8 @@ namespace Tobii.GameHub.Games.SupportedApplications
 
         public virtual string GetPluginSourcePath()
         {
-            // The plugin source sits beside the application, under xplane\TobiiPlugin\64\win.xpl,
-            // found like the other shipped files (there is no entry assembly under a host).
+            // The plugin source sits in the application's base folder, under
+            // xplane\TobiiPlugin\64\win.xpl, as the other shipped files do.
             var directoryName = AppDomain.CurrentDomain.BaseDirectory;
 
             var pluginSourcePath = Path.Combine(directoryName, "xplane", "TobiiPlugin", "64", "win.xpl");
