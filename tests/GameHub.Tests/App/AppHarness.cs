@@ -31,12 +31,12 @@ namespace Tobii.GameHub.Tests.App
     /// repeated here (LoadLines) without App, GameHubApplication and UiControlledHotkeySuspension
     /// (WPF types).
     /// Test registrations follow for the host: temp paths, the UI thread (an event loop), the
-    /// window manager and the browser launcher (recorders), the statistics upload and toggles.
+    /// window manager (it shows nothing), the browser launcher (a recorder), the statistics upload
+    /// and toggles.
     /// </summary>
     internal sealed class AppHarness : Harness
     {
         public readonly FakeStatisticsRecorder Statistics = new();
-        public readonly Windows WindowManager = new();
         public readonly Links Browser = new();
         public readonly EventLoopScheduler Ui = new();
         public readonly ShowApplicationEvent ShowEvent = new(Guid.NewGuid());
@@ -50,8 +50,6 @@ namespace Tobii.GameHub.Tests.App
             Environment.SetEnvironmentVariable("SQUIRREL_STANDIN_ROOT", Root);
             _arguments = arguments;
         }
-
-        public Action<ContainerBuilder> Also { get; set; }
 
         public IContainer Container => _container ??= Build();
 
@@ -77,11 +75,10 @@ namespace Tobii.GameHub.Tests.App
             RegisterHost(builder);
             builder.RegisterInstance(Ui).As<IScheduler>();
             builder.RegisterInstance(new UiThread(Ui)).As<IDispatcher>();
-            builder.RegisterInstance(WindowManager).As<IWindowManager>();
+            builder.RegisterInstance(new Windows()).As<IWindowManager>();
             builder.RegisterInstance(Browser).As<IShowUserInfo>();
             builder.RegisterInstance(Statistics).As<IStatisticsRecorder>();
             builder.RegisterInstance(new Suspension()).As<Tobii.GameHub.Infrastructure.Input.Hotkeys.IHotkeySuspension>();
-            Also?.Invoke(builder);
             return builder.Build();
         }
 
@@ -211,13 +208,11 @@ namespace Tobii.GameHub.Tests.App
             base.Dispose();
         }
 
-        /// <summary>The dialogs and windows the app asked for.</summary>
-        internal sealed class Windows : IWindowManager
+        /// <summary>The dialogs and windows the app asks for: none is shown.</summary>
+        private sealed class Windows : IWindowManager
         {
-            public readonly List<object> Shown = new();
-            public bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null) { lock (Shown) Shown.Add(rootModel); return true; }
-            public void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null) { lock (Shown) Shown.Add(rootModel); }
-            public void ShowPopup(object rootModel, object context = null, IDictionary<string, object> settings = null) { lock (Shown) Shown.Add(rootModel); }
+            public bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null) => true;
+            public void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null) { }
         }
 
         /// <summary>The pages the app opened in the user's browser.</summary>
