@@ -48,11 +48,4 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Features
         {
         }
     }
-
-    public interface IUnityFeatureFactory
-    {
-        IUnityFeatureFactory Configure(Core.UnityGamePlugins.Settings.GamePluginSettings settings);
-
-        IFeature Create(object data);
-    }
 }
