@@ -10,14 +10,12 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60;
         public float farClipPlane { get; set; } = 1000;
-        public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public float aspect => pixelWidth / (float)pixelHeight;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
-        public static Camera current => main;
 
         private float TanHalf => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 
@@ -57,7 +55,6 @@ namespace UnityEngine
             transform.rotation = other.transform.rotation;
             fieldOfView = other.fieldOfView;
             farClipPlane = other.farClipPlane;
-            depth = other.depth;
             cullingMask = other.cullingMask;
         }
     }

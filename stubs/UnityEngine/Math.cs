@@ -249,7 +249,6 @@ namespace UnityEngine
         public static Color cyan => new Color(0, 1, 1);
         public static Color magenta => new Color(1, 0, 1);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f);
-        public static Color clear => new Color(0, 0, 0, 0);
         public override string ToString() => $"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})";
     }
 

@@ -49,9 +49,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object =>
             StandIn.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 
-        public static Object[] FindObjectsOfType(Type type) =>
-            StandIn.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
-
         public override string ToString() => name;
     }
 
@@ -173,7 +170,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public Transform root => _parent == null ? this : _parent.root;
 
         public Vector3 position
         {
@@ -190,15 +186,8 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
-        public void Rotate(Vector3 e) => Rotate(e.x, e.y, e.z);
-        public void Rotate(Vector3 axis, float angle, Space space = Space.Self)
-        {
-            if (space == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
 
         public void LookAt(Vector3 p) => rotation = Quaternion.LookRotation(p - position);
         public void LookAt(Transform t) => LookAt(t.position);
@@ -206,8 +195,6 @@ namespace UnityEngine
 
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
     }
-
-    public enum Space { World, Self }
 
     public class Behaviour : Component
     {

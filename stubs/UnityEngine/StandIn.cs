@@ -107,7 +107,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
         public static bool GetButton(string name) => false;
         public static bool GetButtonDown(string name) => false;
-        public static float GetAxis(string name) => 0;
     }
 
     public static class Screen
@@ -124,7 +123,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string unityVersion => "5.6.0f3";
-        public static string productName { get; set; } = "StandInGame";
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
