@@ -51,29 +51,17 @@ namespace Tobii.GameInspector
             return true;
         }
 
-        public static bool VectorField(ref Vector2 v)
-        {
-            bool c = DrawAndGetFloat("X", ref v.x) | DrawAndGetFloat("Y", ref v.y);
-            return c;
-        }
+        public static bool VectorField(ref Vector2 v) =>
+            DrawAndGetFloat("X", ref v.x) | DrawAndGetFloat("Y", ref v.y);
 
-        public static bool VectorField(ref Vector3 v)
-        {
-            bool c = DrawAndGetFloat("X", ref v.x) | DrawAndGetFloat("Y", ref v.y) | DrawAndGetFloat("Z", ref v.z);
-            return c;
-        }
+        public static bool VectorField(ref Vector3 v) =>
+            DrawAndGetFloat("X", ref v.x) | DrawAndGetFloat("Y", ref v.y) | DrawAndGetFloat("Z", ref v.z);
 
-        public static bool VectorField(ref Vector4 v)
-        {
-            bool c = DrawAndGetFloat("X", ref v.x) | DrawAndGetFloat("Y", ref v.y) | DrawAndGetFloat("Z", ref v.z) | DrawAndGetFloat("W", ref v.w);
-            return c;
-        }
+        public static bool VectorField(ref Vector4 v) =>
+            DrawAndGetFloat("X", ref v.x) | DrawAndGetFloat("Y", ref v.y) | DrawAndGetFloat("Z", ref v.z) | DrawAndGetFloat("W", ref v.w);
 
-        public static bool VectorField(ref Color v)
-        {
-            bool c = DrawAndGetFloat("R", ref v.r) | DrawAndGetFloat("G", ref v.g) | DrawAndGetFloat("B", ref v.b) | DrawAndGetFloat("A", ref v.a);
-            return c;
-        }
+        public static bool VectorField(ref Color v) =>
+            DrawAndGetFloat("R", ref v.r) | DrawAndGetFloat("G", ref v.g) | DrawAndGetFloat("B", ref v.b) | DrawAndGetFloat("A", ref v.a);
 
         public static void DrawColor(Color color)
         {
