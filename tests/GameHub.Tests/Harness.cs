@@ -43,6 +43,7 @@ namespace Tobii.GameHub.Tests
         public readonly Dictionary<string, string> Toggles = new();
         protected readonly DiskFileSystem FileSystem = new();
         private readonly List<string> _machineKeys = new();
+        private readonly List<string> _shipped = new();
         private readonly string _homeMono = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono");
         private readonly bool _homeMonoExisted;
         private readonly bool _freeTrackKeyExisted;
@@ -72,6 +73,36 @@ namespace Tobii.GameHub.Tests
             var path = Path.Combine(new[] { Root }.Concat(parts).ToArray());
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             System.IO.File.WriteAllText(path, content);
+            return path;
+        }
+
+        /// <summary>
+        /// Writes a file the app ships beside its executable; it (or the first folder made for it)
+        /// is deleted on dispose.
+        /// </summary>
+        public string Shipped(string directory, string content, params string[] parts)
+        {
+            var path = directory;
+            foreach (var part in parts)
+            {
+                path = Path.Combine(path, part);
+                if (!System.IO.File.Exists(path) && !Directory.Exists(path) && !_shipped.Any(p => path.StartsWith(p + Path.DirectorySeparatorChar)))
+                    _shipped.Add(path);
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            System.IO.File.WriteAllText(path, content);
+            return path;
+        }
+
+        /// <summary>
+        /// Writes a stand-in input file (the tracker's or the gamepad's) and points the environment
+        /// variable at it; the variable is cleared on dispose.
+        /// </summary>
+        public string StandIn(string variable, params string[] lines)
+        {
+            var path = Path.Combine(Root, variable + ".txt");
+            System.IO.File.WriteAllLines(path, lines);
+            Environment.SetEnvironmentVariable(variable, path);
             return path;
         }
 
@@ -150,6 +181,10 @@ namespace Tobii.GameHub.Tests
 
         public virtual void Dispose()
         {
+            Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
+            Environment.SetEnvironmentVariable("XINPUT_STANDIN", null);
+            foreach (var path in _shipped)
+                if (Directory.Exists(path)) Directory.Delete(path, true); else System.IO.File.Delete(path);
             foreach (var key in _machineKeys)
                 Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
             if (!_freeTrackKeyExisted)

@@ -161,19 +161,10 @@ namespace Tobii.GameHub.Tests.App
             extendedView.ControlsSection.BindEnableDisableHotkey();
             AppHarness.Eventually(() => captures.Count == 1, "the capture message");
             var dialog = _h.Resolve<System.Func<IHotkeyRelay, HotkeySettingsMessage, HotkeyRelayViewModel>>()(_h.Resolve<IHotkeyRelay>(), captures[0]);
-            var gamepadFile = Path.Combine(_h.Root, "gamepad.txt");
-            File.WriteAllLines(gamepadFile, new[] { "None", "A", "None" });
-            System.Environment.SetEnvironmentVariable("XINPUT_STANDIN", gamepadFile);
-            try
-            {
-                // The input thread started with the app polls the gamepad.
-                AppHarness.Eventually(() => dialog.CanApply, "A pressed and released");
-                dialog.Apply();
-            }
-            finally
-            {
-                System.Environment.SetEnvironmentVariable("XINPUT_STANDIN", null);
-            }
+            _h.StandIn("XINPUT_STANDIN", "None", "A", "None");
+            // The input thread started with the app polls the gamepad.
+            AppHarness.Eventually(() => dialog.CanApply, "A pressed and released");
+            dialog.Apply();
             _h.WaitFor(s => s.GameSettings[arma.GameInfo.Id].FeatureSettings[FeatureId.ExtendedView] is FeatureSettings.ExtendedView settings
                             && settings.EnableDisableHotkey?.Activator is HotkeyComponent.XInputController { XInputControllerButton: XInputControllerButton.A });
 
@@ -227,41 +218,32 @@ namespace Tobii.GameHub.Tests.App
         {
             _h = new AppHarness();
             _h.Toggles["LoadExperimentFeatureToggle"] = "true";
-            var tracker = Path.Combine(_h.Root, "tracker.txt");
-            File.WriteAllLines(tracker, new[] { "0.5 0.5 20 0 0" });
-            System.Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", tracker);
-            try
-            {
-                _h.Start();
-                var experiments = _h.Resolve<ExperimentsRepo>();
-                Assert.That(experiments.Enabled, Is.True);
-                var output = (ExtendedViewAPIViewModel)experiments.LoadAll().OfType<GameHubExtendedViewExperiment>().Single().Load();
-                var received = new System.Collections.Concurrent.ConcurrentQueue<string>();
-                // Another test run on this machine may hold the output's fixed port for a while.
-                var deadline = System.DateTime.UtcNow.AddMinutes(1);
-                while (!PortIsFree(WebSocketOutput.Port) && System.DateTime.UtcNow < deadline)
-                    System.Threading.Thread.Sleep(200);
-                foreach (var each in output.Outputs)
-                    each.Enabled = true;
-                using var client = new WebSocketSharp.WebSocket("ws://127.0.0.1:7887/GameHub");
-                client.OnMessage += (_, e) => received.Enqueue(e.Data);
-                client.Connect();
+            _h.StandIn("EYETRACKER_STANDIN", "0.5 0.5 20 0 0");
+            _h.Start();
+            var experiments = _h.Resolve<ExperimentsRepo>();
+            Assert.That(experiments.Enabled, Is.True);
+            var output = (ExtendedViewAPIViewModel)experiments.LoadAll().OfType<GameHubExtendedViewExperiment>().Single().Load();
+            var received = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            // Another test run on this machine may hold the output's fixed port for a while.
+            var deadline = System.DateTime.UtcNow.AddMinutes(1);
+            while (!PortIsFree(WebSocketOutput.Port) && System.DateTime.UtcNow < deadline)
+                System.Threading.Thread.Sleep(200);
+            foreach (var each in output.Outputs)
+                each.Enabled = true;
+            using var client = new WebSocketSharp.WebSocket("ws://127.0.0.1:7887/GameHub");
+            client.OnMessage += (_, e) => received.Enqueue(e.Data);
+            client.Connect();
 
-                output.Enabled = true;
+            output.Enabled = true;
 
-                AppHarness.Eventually(() => output.Yaw > 1f, "the head pose");
-                AppHarness.Eventually(() => received.Any(m => (float)Newtonsoft.Json.Linq.JObject.Parse(m)["yawDegrees"] > 1f), "the web socket message");
-                using var memory = System.IO.MemoryMappedFiles.MemoryMappedFile.OpenExisting(SharedMemoryOutput.DataFileName);
-                using var view = memory.CreateViewAccessor();
-                AppHarness.Eventually(() => { view.Read(0, out SharedMemoryExtendedViewData data); return data.Yaw > 1f; }, "the shared memory");
-                output.Enabled = false;
-                foreach (var each in output.Outputs)
-                    each.Enabled = false;
-            }
-            finally
-            {
-                System.Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
-            }
+            AppHarness.Eventually(() => output.Yaw > 1f, "the head pose");
+            AppHarness.Eventually(() => received.Any(m => (float)Newtonsoft.Json.Linq.JObject.Parse(m)["yawDegrees"] > 1f), "the web socket message");
+            using var memory = System.IO.MemoryMappedFiles.MemoryMappedFile.OpenExisting(SharedMemoryOutput.DataFileName);
+            using var view = memory.CreateViewAccessor();
+            AppHarness.Eventually(() => { view.Read(0, out SharedMemoryExtendedViewData data); return data.Yaw > 1f; }, "the shared memory");
+            output.Enabled = false;
+            foreach (var each in output.Outputs)
+                each.Enabled = false;
         }
 
         [Test]
@@ -405,20 +387,11 @@ namespace Tobii.GameHub.Tests.App
             _h = new AppHarness();
             _h.Toggles["ForceD2CFeatureToggle"] = "true";
             _h.Toggles["ForceHorizonFeatureToggle"] = "true";
-            var tracker = Path.Combine(_h.Root, "tracker.txt");
-            File.WriteAllLines(tracker, new[] { "0.5 0.5 0 0 0" });
-            System.Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", tracker);
-            try
-            {
-                _h.Start();
+            _h.StandIn("EYETRACKER_STANDIN", "0.5 0.5 0 0 0");
+            _h.Start();
 
-                Assert.That(_h.WaitFor(s => s.TrackerStatus.IsAnyTrackerConnected).TrackerStatus.Capability, Is.EqualTo(TrackerCapability.D2C), "the first forced type");
-                Assert.That(File.Exists(Path.Combine(_h.Root, "cache", "lastKnownTrackerCapability.json")), Is.False);
-            }
-            finally
-            {
-                System.Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
-            }
+            Assert.That(_h.WaitFor(s => s.TrackerStatus.IsAnyTrackerConnected).TrackerStatus.Capability, Is.EqualTo(TrackerCapability.D2C), "the first forced type");
+            Assert.That(File.Exists(Path.Combine(_h.Root, "cache", "lastKnownTrackerCapability.json")), Is.False);
         }
 
         private static bool PortIsFree(int port)

@@ -30,7 +30,6 @@ namespace Tobii.GameHub.Tests.Domain
         public readonly FakeTrackerController TrackerController = new();
         public readonly FakeConfigurationTool ConfigurationTool = new();
         public readonly IProgram<State, Message, Command> Program;
-        private readonly List<string> _shipped = new();
         private readonly EventLoopScheduler _scheduler = new();
         private IContainer _container;
         private CommandHandler _commandHandler;
@@ -73,24 +72,6 @@ namespace Tobii.GameHub.Tests.Domain
             return builder.Build();
         }
 
-        /// <summary>
-        /// Writes a file the app ships beside its executable; it (or the first folder made for it)
-        /// is deleted on dispose.
-        /// </summary>
-        public string Shipped(string directory, string content, params string[] parts)
-        {
-            var path = directory;
-            foreach (var part in parts)
-            {
-                path = Path.Combine(path, part);
-                if (!System.IO.File.Exists(path) && !Directory.Exists(path) && !_shipped.Any(p => path.StartsWith(p + Path.DirectorySeparatorChar)))
-                    _shipped.Add(path);
-            }
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            System.IO.File.WriteAllText(path, content);
-            return path;
-        }
-
         public override void Dispose()
         {
             try
@@ -101,8 +82,6 @@ namespace Tobii.GameHub.Tests.Domain
             }
             finally
             {
-                foreach (var path in _shipped)
-                    if (Directory.Exists(path)) Directory.Delete(path, true); else System.IO.File.Delete(path);
                 base.Dispose();
             }
         }

@@ -42,15 +42,6 @@ namespace Tobii.GameHub.Tests.Infrastructure
 
         public State WaitFor(Func<State, bool> until) => Program.States.Where(until).FirstAsync().Timeout(Wait).Wait();
 
-        /// <summary>Writes a stand-in input file and points the environment variable at it.</summary>
-        public string StandIn(string variable, params string[] lines)
-        {
-            var path = Path.Combine(Root, variable + ".txt");
-            System.IO.File.WriteAllLines(path, lines);
-            Environment.SetEnvironmentVariable(variable, path);
-            return path;
-        }
-
         private IContainer Build()
         {
             _commandHandler = CommandHandler(Program, new FakeEndpoint(), Root, _scheduler);
@@ -70,8 +61,6 @@ namespace Tobii.GameHub.Tests.Infrastructure
 
         public override void Dispose()
         {
-            Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
-            Environment.SetEnvironmentVariable("XINPUT_STANDIN", null);
             _container?.Dispose();
             _commandHandler?.Dispose();
             _scheduler.Dispose();

@@ -79,11 +79,7 @@ namespace Tobii.GameHub.Tests.Infrastructure
         {
             if (!File.Exists("/bin/sleep"))
                 Assert.Ignore("needs a program to run as the game");
-            var plugin = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "xplane");
-            var shipped = !Directory.Exists(plugin);
-            var pluginFile = Path.Combine(plugin, "TobiiPlugin", "64", "win.xpl");
-            Directory.CreateDirectory(Path.GetDirectoryName(pluginFile));
-            File.WriteAllText(pluginFile, "plugin");
+            _h.Shipped(AppDomain.CurrentDomain.BaseDirectory, "plugin", "xplane", "TobiiPlugin", "64", "win.xpl");
             var exe = _h.File("", "games", "X-Plane 12", "X-Plane.exe");
             File.Copy("/bin/sleep", exe, true);
             _h.Registry(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\InfraTestsXPlane", ("DisplayName", "X-Plane 12"), ("InstallLocation", Path.GetDirectoryName(exe)));
@@ -116,7 +112,6 @@ namespace Tobii.GameHub.Tests.Infrastructure
             finally
             {
                 if (game != null && !game.HasExited) game.Kill();
-                if (shipped) Directory.Delete(plugin, true);
             }
         }
 
