@@ -11,8 +11,7 @@ namespace Caliburn.Micro
 {
     /// <summary>
     /// Builds an Autofac container holding the view models and views of the selected assemblies,
-    /// a window manager and an event aggregator, plus what ConfigureContainer adds; at start-up it
-    /// shows the root view model.
+    /// plus what ConfigureContainer adds; at start-up it shows the root view model.
     /// </summary>
     public class AutofacBootstrapper<TRootViewModel> : BootstrapperBase
     {
@@ -42,16 +41,13 @@ namespace Caliburn.Micro
                 .AsSelf()
                 .InstancePerDependency();
 
-            builder.Register<IWindowManager>(c => new WindowManager()).InstancePerLifetimeScope();
-            builder.Register<IEventAggregator>(c => new EventAggregator()).InstancePerLifetimeScope();
-
             ConfigureContainer(builder);
 
             Container = builder.Build();
         }
 
         /// <summary>
-        /// Adds the application's registrations; they override the defaults above.
+        /// Adds the application's registrations (the window manager and event aggregator among them).
         /// </summary>
         protected virtual void ConfigureContainer(ContainerBuilder builder)
         {
@@ -59,19 +55,12 @@ namespace Caliburn.Micro
 
         protected override object GetInstance(Type service, string key)
         {
-            if (string.IsNullOrWhiteSpace(key))
+            if (Container.IsRegistered(service))
             {
-                if (Container.IsRegistered(service))
-                {
-                    return Container.Resolve(service);
-                }
-            }
-            else if (Container.IsRegisteredWithName(key, service))
-            {
-                return Container.ResolveNamed(key, service);
+                return Container.Resolve(service);
             }
 
-            throw new Exception($"Could not locate any instances of contract {key ?? service.Name}.");
+            throw new Exception($"Could not locate any instances of contract {service.Name}.");
         }
 
         protected override IEnumerable<object> GetAllInstances(Type service)

@@ -20,21 +20,19 @@ namespace Caliburn.Micro
     /// </summary>
     public class BindableCollection<T> : ObservableCollection<T>, IObservableCollection<T>
     {
+        private bool _isNotifying = true;
+
         public BindableCollection()
         {
-            IsNotifying = true;
         }
 
         public BindableCollection(IEnumerable<T> collection) : base(collection)
         {
-            IsNotifying = true;
         }
-
-        public bool IsNotifying { get; set; }
 
         public virtual void NotifyOfPropertyChange(string propertyName)
         {
-            if (IsNotifying)
+            if (_isNotifying)
             {
                 Execute.OnUIThread(() => OnPropertyChanged(new PropertyChangedEventArgs(propertyName)));
             }
@@ -72,7 +70,7 @@ namespace Caliburn.Micro
 
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
-            if (IsNotifying)
+            if (_isNotifying)
             {
                 base.OnCollectionChanged(e);
             }
@@ -80,7 +78,7 @@ namespace Caliburn.Micro
 
         protected override void OnPropertyChanged(PropertyChangedEventArgs e)
         {
-            if (IsNotifying)
+            if (_isNotifying)
             {
                 base.OnPropertyChanged(e);
             }
@@ -90,15 +88,15 @@ namespace Caliburn.Micro
         {
             Execute.OnUIThread(() =>
             {
-                var previousNotificationSetting = IsNotifying;
-                IsNotifying = false;
+                var previousNotificationSetting = _isNotifying;
+                _isNotifying = false;
                 var index = Count;
                 foreach (var item in items.ToList())
                 {
                     base.InsertItem(index++, item);
                 }
 
-                IsNotifying = previousNotificationSetting;
+                _isNotifying = previousNotificationSetting;
                 OnPropertyChanged(new PropertyChangedEventArgs("Count"));
                 OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
                 OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
@@ -109,8 +107,8 @@ namespace Caliburn.Micro
         {
             Execute.OnUIThread(() =>
             {
-                var previousNotificationSetting = IsNotifying;
-                IsNotifying = false;
+                var previousNotificationSetting = _isNotifying;
+                _isNotifying = false;
                 foreach (var item in items.ToList())
                 {
                     var index = IndexOf(item);
@@ -120,7 +118,7 @@ namespace Caliburn.Micro
                     }
                 }
 
-                IsNotifying = previousNotificationSetting;
+                _isNotifying = previousNotificationSetting;
                 OnPropertyChanged(new PropertyChangedEventArgs("Count"));
                 OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
                 OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));

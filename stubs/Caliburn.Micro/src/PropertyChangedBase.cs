@@ -8,26 +8,17 @@ namespace Caliburn.Micro
 {
     public interface INotifyPropertyChangedEx : INotifyPropertyChanged
     {
-        bool IsNotifying { get; set; }
-
         void NotifyOfPropertyChange(string propertyName);
 
         void Refresh();
     }
 
     /// <summary>
-    /// Raises PropertyChanged on the UI thread (through Execute) while IsNotifying is set.
+    /// Raises PropertyChanged on the UI thread (through Execute).
     /// </summary>
     public class PropertyChangedBase : INotifyPropertyChangedEx
     {
-        public PropertyChangedBase()
-        {
-            IsNotifying = true;
-        }
-
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public bool IsNotifying { get; set; }
 
         public virtual void Refresh()
         {
@@ -36,7 +27,7 @@ namespace Caliburn.Micro
 
         public virtual void NotifyOfPropertyChange([CallerMemberName] string propertyName = null)
         {
-            if (IsNotifying && PropertyChanged != null)
+            if (PropertyChanged != null)
             {
                 Execute.OnUIThread(() => OnPropertyChanged(new PropertyChangedEventArgs(propertyName)));
             }
