@@ -11,20 +11,19 @@ namespace Autofac.Extras.AttributeMetadata
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Field)]
     public sealed class WithMetadataAttribute : ParameterFilterAttribute
     {
+        private readonly string _key;
+        private readonly object _value;
+
         public WithMetadataAttribute(string key, object value)
         {
-            Key = key;
-            Value = value;
+            _key = key;
+            _value = value;
         }
-
-        public string Key { get; }
-
-        public object Value { get; }
 
         private IComponentRegistration Find(ParameterInfo parameter, IComponentContext context)
         {
             return context.ComponentRegistry.RegistrationsFor(new TypedService(parameter.ParameterType))
-                .FirstOrDefault(r => r.Metadata.TryGetValue(Key, out var value) && Equals(value, Value));
+                .FirstOrDefault(r => r.Metadata.TryGetValue(_key, out var value) && Equals(value, _value));
         }
 
         public override object ResolveParameter(ParameterInfo parameter, IComponentContext context)
