@@ -43,7 +43,7 @@ namespace PluginHost
                 }
             }
 
-            foreach (var line in StandIn.Log.Where(l => !l.StartsWith("Log:")).Distinct())
+            foreach (var line in StandIn.Log.Distinct())
             {
                 Console.WriteLine(line);
             }

@@ -62,7 +62,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider?.transform;
@@ -149,10 +148,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = -5;
 
         public static bool Raycast(Ray ray, out RaycastHit hit) => Cast(ray, 0, float.MaxValue, DefaultRaycastLayers, out hit);
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Cast(ray, 0, maxDistance, DefaultRaycastLayers, out hit);
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) => Cast(ray, 0, maxDistance, layerMask, out hit);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) =>
-            Cast(new Ray(origin, direction), 0, maxDistance, DefaultRaycastLayers, out hit);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask) =>
             Cast(new Ray(origin, direction), 0, maxDistance, layerMask, out hit);
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask) =>
@@ -167,7 +163,7 @@ namespace UnityEngine
                 if (!c.enabled || (layerMask & 1 << c.gameObject.layer) == 0) continue;
                 if (!c.Cast(ray, radius, out var d) || d > maxDistance || d >= best) continue;
                 best = d;
-                hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
+                hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
             }
             return hit.collider != null;
         }

@@ -57,15 +57,12 @@ namespace UnityEngine
             StandIn.Drawn.Add($"texture {image?.name} at {position} alpha {color.a:F2}");
 
         public static void Box(Rect position, string text) => StandIn.Drawn.Add("box " + text);
-        public static void Box(Rect position, GUIContent content) => Box(position, content?.text);
 
         public static bool Button(Rect position, string text)
         {
             StandIn.Drawn.Add("button " + text);
             return false;
         }
-
-        public static void Label(Rect position, string text) => StandIn.Drawn.Add("label " + text);
     }
 
     public static class GUILayoutUtility
@@ -81,8 +78,6 @@ namespace UnityEngine
         public static void Label(string text, params GUILayoutOption[] o) => StandIn.Drawn.Add("label " + text);
         public static void Label(GUIContent content, params GUILayoutOption[] o) => Label(content?.text);
         public static void Label(Texture image, params GUILayoutOption[] o) => Label(image?.name);
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] o) => Label(text);
-        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] o) => Label(content?.text);
 
         public static bool Button(string text, params GUILayoutOption[] o)
         {
@@ -92,12 +87,10 @@ namespace UnityEngine
 
         public static bool Button(GUIContent content, params GUILayoutOption[] o) => Button(content?.text);
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] o) => Button(text);
-        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] o) => Button(content?.text);
 
         public static void Box(string text, params GUILayoutOption[] o) => StandIn.Drawn.Add("box " + text);
         public static void Box(GUIContent content, params GUILayoutOption[] o) => Box(content?.text);
         public static void Box(Texture image, params GUILayoutOption[] o) => Box(image?.name);
-        public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] o) => Box(content?.text);
 
         public static bool Toggle(bool value, string text, params GUILayoutOption[] o)
         {
@@ -115,8 +108,6 @@ namespace UnityEngine
         public static void BeginVertical(params GUILayoutOption[] o) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] o) { }
         public static void EndVertical() { }
-        public static void BeginArea(Rect screenRect) { }
-        public static void BeginArea(Rect screenRect, GUIStyle style) { }
         public static void BeginArea(Rect screenRect, string text, GUIStyle style) { }
         public static void EndArea() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] o) => scrollPosition;

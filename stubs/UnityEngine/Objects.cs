@@ -57,8 +57,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         private bool _active = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -66,12 +64,6 @@ namespace UnityEngine
             StandIn.Objects.Add(this);
         }
 
-        public GameObject(string name, params Type[] types) : this(name)
-        {
-            foreach (var t in types) AddComponent(t);
-        }
-
-        public GameObject gameObject => this;
         public Transform transform => (Transform)components[0];
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
@@ -96,10 +88,8 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
 
-        public static GameObject Find(string name) => StandIn.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 
     public class Component : Object
@@ -111,7 +101,6 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.CompareTag(t);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
@@ -185,7 +174,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
 
         public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
 
@@ -193,7 +181,6 @@ namespace UnityEngine
         public void LookAt(Transform t) => LookAt(t.position);
         public Vector3 TransformPoint(Vector3 p) => position + rotation * p;
 
-        public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
     }
 
     public class Behaviour : Component
@@ -225,14 +212,6 @@ namespace UnityEngine
             // Runs at once up to its first yield, as Unity does.
             if (StandIn.Advance(c)) coroutines.Add(c);
             return c;
-        }
-
-        public void Invoke(string method, float time) => StartCoroutine(InvokeLater(method, time));
-
-        private IEnumerator InvokeLater(string method, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Send(method);
         }
 
         internal void Send(string message)

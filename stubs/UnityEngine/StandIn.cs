@@ -15,7 +15,7 @@ namespace UnityEngine
         /// <summary>What OnGUI drew in the last frame: labels, buttons, boxes and textures (with GUI.color's alpha).</summary>
         public static readonly List<string> Drawn = new List<string>();
 
-        /// <summary>Debug.Log lines.</summary>
+        /// <summary>Debug.LogException lines (the exceptions behaviours threw).</summary>
         public static readonly List<string> Log = new List<string>();
 
         public static void SetKey(KeyCode key, bool down)
@@ -105,8 +105,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode k) => StandIn.Held.Contains(k) && !StandIn.Previous.Contains(k);
         public static bool GetKeyUp(KeyCode k) => !StandIn.Held.Contains(k) && StandIn.Previous.Contains(k);
         public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
-        public static bool GetButton(string name) => false;
-        public static bool GetButtonDown(string name) => false;
     }
 
     public static class Screen
@@ -125,20 +123,10 @@ namespace UnityEngine
         public static string unityVersion => "5.6.0f3";
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
-        public static void Log(object m) => Write(m, LogType.Log);
-        public static void LogWarning(object m) => Write(m, LogType.Warning);
-        public static void LogError(object m) => Write(m, LogType.Error);
-        public static void LogException(System.Exception e) => Write(e, LogType.Exception);
+        public static void LogException(System.Exception e) => StandIn.Log.Add("Exception: " + e);
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color c) { }
-
-        private static void Write(object m, LogType t)
-        {
-            StandIn.Log.Add(t + ": " + m);
-        }
     }
 }
