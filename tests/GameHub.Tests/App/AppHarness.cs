@@ -187,9 +187,10 @@ namespace Tobii.GameHub.Tests.App
             return types.Where(Loads).ToArray();
         });
 
+        /// <summary>Asking what a type implements loads it; a type built on WPF fails to.</summary>
         private static bool Loads(Type type)
         {
-            try { return typeof(IDisposable).IsAssignableFrom(type) || true; }
+            try { _ = typeof(IDisposable).IsAssignableFrom(type); return true; }
             catch (TypeLoadException) { return false; }
             catch (FileNotFoundException) { return false; }
         }

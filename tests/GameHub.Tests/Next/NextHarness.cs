@@ -32,7 +32,7 @@ namespace Tobii.GameHub.Tests.Next
     {
         public static readonly GameId Game = new(21479);
         public static readonly GameId OtherGame = new(21662);
-        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+        private static readonly TimeSpan Wait = Harness.Wait;
 
         public readonly string Root = Path.Combine(Path.GetTempPath(), "next-" + Path.GetRandomFileName());
         public readonly VirtualScheduler Scheduler = new();
