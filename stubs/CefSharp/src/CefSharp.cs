@@ -101,7 +101,7 @@ namespace CefSharp
 
     public class CefSettings
     {
-        public List<CefCustomScheme> CefCustomSchemes { get; } = new List<CefCustomScheme>();
+        internal List<CefCustomScheme> CefCustomSchemes { get; } = new List<CefCustomScheme>();
 
         public void RegisterScheme(CefCustomScheme scheme)
         {
