@@ -30,7 +30,8 @@ namespace Tobii.Oem.Gaming.GameHub.Tests.Gui
             public T Last<T>() => Messages.OfType<T>().Last();
         }
 
-        [TearDown]
+        // The test starts without a tracker, whatever tests before it left, and leaves none.
+        [SetUp, TearDown]
         public void NoTracker()
         {
             Environment.SetEnvironmentVariable("EYETRACKER_STANDIN", null);
