@@ -21,7 +21,7 @@ namespace Tobii.GameHub.Games.SupportedApplications
     /// <summary>
     /// Head pose goes to the simulator through the SimConnect helper process.
     /// </summary>
-    public class FlightSimulatorX : SupportedHidApplication
+    public class FlightSimulatorX : SimConnectApplication
     {
         public FlightSimulatorX(ExtendedViewFeature.Factory extendedViewFeatureFactory,
             Func<SimConnectHid.OverrideSimConnectLibraryPathDelegate, SimConnectHid> simConnectFactory,
@@ -34,12 +34,8 @@ namespace Tobii.GameHub.Games.SupportedApplications
             IApplicationUninstallRegistry uninstallRegistry,
             IStateSubject<State> stateSubject,
             IMessageDispatcher<Message> messageDispatcher)
-            : base(processEventSource, installedApplicationsRepository, statisticsRecorder, logger, "Flight Simulator X", 21878, trackerStatusAdapter, applicationActivationTracker, uninstallRegistry, stateSubject, messageDispatcher)
+            : base(extendedViewFeatureFactory, simConnectFactory, processEventSource, installedApplicationsRepository, statisticsRecorder, logger, trackerStatusAdapter, applicationActivationTracker, uninstallRegistry, stateSubject, messageDispatcher, "Flight Simulator X", 21878)
         {
-            // The helper loads SimConnect.dll from the installed assemblies.
-            var simConnectHid = simConnectFactory(SimConnectHid.DontOverrideSimConnectLibraryPath);
-
-            ExtendedViewFeature = extendedViewFeatureFactory(simConnectHid, defaultConfig => defaultConfig);
         }
 
         public override Guid Guid => new Guid("27DD9D2A-3532-4E9F-8B0A-F223DFB8D08A");
@@ -49,27 +45,11 @@ namespace Tobii.GameHub.Games.SupportedApplications
         public override IEnumerable<string> ProcessNames => new[] { "fsx" };
 
         /// <summary>
-        /// No game configuration file is changed for the SimConnect output.
-        /// </summary>
-        public override bool IsConfigFileAvailable => true;
-
-        /// <summary>
         /// Also searched under the Steam Edition's name, which it is installed under.
         /// </summary>
         protected override DirectoryInfo[] DetectInstallLocation()
         {
             return _installedApplicationsRepository.DetectInstallLocation(new NameQuery(GameInfo.Title, WindowsRegistryUninstallDisplayName));
-        }
-
-        protected override bool IsInstallLocationValid(ref DirectoryInfo directory)
-        {
-            if (!base.IsInstallLocationValid(ref directory))
-            {
-                return false;
-            }
-
-            // The folder must hold the first process name plus ".exe", here fsx.exe.
-            return directory.ExistsNow() && File.Exists(Path.Combine(directory.FullName, ProcessNames.FirstOrDefault() + ".exe"));
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Tobii.GameHub.Games.SupportedApplications
     /// <summary>
     /// Head pose goes to the simulator through the SimConnect helper process.
     /// </summary>
-    public class Prepar3D : SupportedHidApplication
+    public class Prepar3D : SimConnectApplication
     {
         public Prepar3D(ExtendedViewFeature.Factory extendedViewFeatureFactory,
             Func<SimConnectHid.OverrideSimConnectLibraryPathDelegate, SimConnectHid> simConnectFactory,
@@ -34,12 +34,8 @@ namespace Tobii.GameHub.Games.SupportedApplications
             IApplicationUninstallRegistry uninstallRegistry,
             IStateSubject<State> stateSubject,
             IMessageDispatcher<Message> messageDispatcher)
-            : base(processEventSource, installedApplicationsRepository, statisticsRecorder, logger, "Prepar3D", 29347, trackerStatusAdapter, applicationActivationTracker, uninstallRegistry, stateSubject, messageDispatcher)
+            : base(extendedViewFeatureFactory, simConnectFactory, processEventSource, installedApplicationsRepository, statisticsRecorder, logger, trackerStatusAdapter, applicationActivationTracker, uninstallRegistry, stateSubject, messageDispatcher, "Prepar3D", 29347)
         {
-            // The helper loads SimConnect.dll from the installed assemblies.
-            var simConnectHid = simConnectFactory(SimConnectHid.DontOverrideSimConnectLibraryPath);
-
-            ExtendedViewFeature = extendedViewFeatureFactory(simConnectHid, defaultConfig => defaultConfig);
         }
 
         public override Guid Guid => new Guid("DEB8F4D2-5578-4DF6-A6B5-3F41F9EB8C17");
@@ -47,21 +43,5 @@ namespace Tobii.GameHub.Games.SupportedApplications
         protected override string WindowsRegistryUninstallDisplayName => "Prepar3D";
 
         public override IEnumerable<string> ProcessNames => new[] { "Prepar3D" };
-
-        /// <summary>
-        /// No game configuration file is changed for the SimConnect output.
-        /// </summary>
-        public override bool IsConfigFileAvailable => true;
-
-        protected override bool IsInstallLocationValid(ref DirectoryInfo directory)
-        {
-            if (!base.IsInstallLocationValid(ref directory))
-            {
-                return false;
-            }
-
-            // The folder must hold the first process name plus ".exe", here Prepar3D.exe.
-            return directory.ExistsNow() && File.Exists(Path.Combine(directory.FullName, ProcessNames.FirstOrDefault() + ".exe"));
-        }
     }
 }
