@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using AbreVinci.Embryo.App;
 using Tobii.GameHub.Core.Process;
 using Tobii.GameHub.Core.Registry;

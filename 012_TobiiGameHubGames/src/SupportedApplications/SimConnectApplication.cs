@@ -5,7 +5,6 @@ using System.Linq;
 using AbreVinci.Embryo.App;
 using Tobii.GameHub.Core.Process;
 using Tobii.GameHub.Core.Registry;
-using Tobii.GameHub.Domain;
 using Tobii.GameHub.Domain.GameInstallDetection;
 using Tobii.GameHub.Domain.Hids;
 using Tobii.GameHub.Domain.Interfaces;
