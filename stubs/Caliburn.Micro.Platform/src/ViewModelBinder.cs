@@ -70,10 +70,19 @@ namespace Caliburn.Micro
                     continue;
                 }
 
-                var property = viewModelType.GetProperty(element.Name, BindingFlags.Public | BindingFlags.Instance);
+                // '_' in a name is a property path: Parent_Child binds Parent.Child.
+                var parts = element.Name.Trim('_').Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
+                var ownerType = viewModelType;
+                var property = ownerType.GetProperty(parts[0], BindingFlags.Public | BindingFlags.Instance);
+                for (var i = 1; i < parts.Length && property != null; i++)
+                {
+                    ownerType = property.PropertyType;
+                    property = ownerType.GetProperty(parts[i], BindingFlags.Public | BindingFlags.Instance);
+                }
+
                 if (property != null)
                 {
-                    BindProperty(element, property, viewModelType);
+                    BindProperty(element, string.Join(".", parts), property, ownerType);
                 }
             }
         }
@@ -146,20 +155,20 @@ namespace Caliburn.Micro
             return name.EndsWith("s") ? name.Substring(0, name.Length - 1) : name;
         }
 
-        private static void BindProperty(FrameworkElement element, PropertyInfo property, Type viewModelType)
+        private static void BindProperty(FrameworkElement element, string name, PropertyInfo property, Type viewModelType)
         {
-            var name = property.Name;
+            var owner = name.Substring(0, name.Length - property.Name.Length);
             var writable = property.CanWrite && property.GetSetMethod() != null;
             switch (element)
             {
                 case Selector selector:
                     SetBinding(selector, ItemsControl.ItemsSourceProperty, name);
-                    var singular = Singularize(name);
+                    var singular = Singularize(property.Name);
                     var selected = new[] { "Active" + singular, "Selected" + singular, "Current" + singular }
                         .Select(viewModelType.GetProperty).FirstOrDefault(p => p != null);
                     if (selected != null)
                     {
-                        SetBinding(selector, Selector.SelectedItemProperty, selected.Name, BindingMode.TwoWay);
+                        SetBinding(selector, Selector.SelectedItemProperty, owner + selected.Name, BindingMode.TwoWay);
                     }
 
                     if (selector is TabControl tabControl)
