@@ -493,6 +493,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
                 SupportedApplicationHidMapperNotReadyConfigureHidError = null;
                 IsConfigurationNeededForBlockingHid = message.IsNeeded;
             }
+            CanConfigureBlockingHidButton = message.IsNeeded;
             Refresh();
         }
 

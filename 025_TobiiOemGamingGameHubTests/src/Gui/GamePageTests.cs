@@ -77,6 +77,19 @@ namespace Tobii.Oem.Gaming.GameHub.Tests.Gui
             Assert.That(_published.Messages.OfType<GameSettingsChangedMessage>().Count(), Is.EqualTo(1));
         }
 
+        // The HID status reporter tells the page (its presenter) whether the blocking device needs configuring; a
+        // HID game's page holds WPF brushes, which Mono cannot load, so a Unity game's page takes the messages.
+        [Test]
+        public void ConfigurationNeeded_EnablesTheConfigureButtonUntilConfigured()
+        {
+            var page = Page(GuiContainer.UnityGame(_container, "Hid Game", "AimAtGaze"));
+
+            page.Handle(new HidConfigurationNeededMessage { IsNeeded = true });
+            Assert.That(page.CanConfigureBlockingHidButton, Is.True);
+            page.Handle(new HidConfigurationNeededMessage { IsNeeded = false });
+            Assert.That(page.CanConfigureBlockingHidButton, Is.False);
+        }
+
         [Test]
         public void NotInstalledGame_DetectFindsNothing_DisablesItAndShowsAnAlert()
         {
