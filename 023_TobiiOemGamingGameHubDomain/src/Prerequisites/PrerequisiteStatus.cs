@@ -4,6 +4,7 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Prerequisites
     {
         Ok,
         VJoyNotInstalled,
-        MissingPrerequisites
+        // The game page reads the missing driver under this name.
+        MissingPrerequisites = VJoyNotInstalled
     }
 }

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Autofac;
 using NUnit.Framework;
+using Tobii.Oem.Gaming.GameHub.Domain.GameInstallDetection;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
+using Tobii.Oem.Gaming.GameHub.Domain.Prerequisites;
 using Tobii.Oem.Gaming.InfiniteScreen.Core;
 using Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications;
 using Tobii.Oem.Gaming.InfiniteScreen.Gui.ApplicationStatusCheck;
@@ -28,6 +30,14 @@ namespace Tobii.Oem.Gaming.GameHub.Tests.Gui
             public void Handle(HidConfigurationNeededMessage message) => Messages.Add(message);
 
             public T Last<T>() => Messages.OfType<T>().Last();
+        }
+
+        private class VJoyDriver : IVJoyDriverInstallationDetector
+        {
+            public event EventHandler<VJoyDriverInstallationDetectionEventArgs> Detected;
+            public bool IsInstalled { get; private set; }
+
+            public void Install() => Detected?.Invoke(this, new VJoyDriverInstallationDetectionEventArgs(IsInstalled = true));
         }
 
         // The test starts without a tracker, whatever tests before it left, and leaves none.
@@ -70,6 +80,24 @@ namespace Tobii.Oem.Gaming.GameHub.Tests.Gui
                 Assert.That(presenter.Last<HidConfigurationNeededMessage>().IsNeeded, Is.False);
                 Assert.That(presenter.Last<HidConfigurationNeededMessage>().FailedAttemptTest, Is.Null);
                 reporter.Shutdown();
+            }
+        }
+
+        // The page shows its missing-driver note and hides the settings on MissingPrerequisites.
+        [Test]
+        public void VJoyGame_WithoutTheDriver_MissesItsPrerequisite_UntilTheDriverIsFound()
+        {
+            var driver = new VJoyDriver();
+            using (var container = TestHost.Build(builder => builder.RegisterInstance(driver).As<IVJoyDriverInstallationDetector>()))
+            {
+                var game = container.Resolve<IEnumerable<ISupportedApplication>>().OfType<EuroTruckSimulator2>().Single();
+                Assert.That(game.PrerequisiteStatus, Is.EqualTo(PrerequisiteStatus.MissingPrerequisites));
+                var changed = false;
+                game.PrerequisiteStatusChanged += () => changed = true;
+
+                driver.Install();
+
+                Assert.That(game.PrerequisiteStatus == PrerequisiteStatus.Ok && changed, Is.True);
             }
         }
     }
