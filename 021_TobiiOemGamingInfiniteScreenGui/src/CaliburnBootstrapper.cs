@@ -108,6 +108,13 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui
 
             // Naming conventions are set before the base call, which displays the root view.
             base.OnStartup(sender, startupEventArgs);
+
+            // Started with -hidden (as at logon), only the tray icon shows; its open item or a
+            // double-click shows the window.
+            if (CommandLineArguments.HideAtStartup)
+            {
+                Application.MainWindow.Hide();
+            }
         }
     }
 }
