@@ -22,7 +22,9 @@ using Tobii.GameHub.Infrastructure.Input.Hotkeys;
 using Tobii.GameHub.Next.Core;
 using Tobii.GameHub.Next.Core.Model;
 using Message = Tobii.GameHub.Next.Core.Message;
+using Tobii.Gaming.Common.Net;
 using Tobii.Gaming.Common.Net.Abstractions;
+using Tobii.Gaming.Common.Net.Extensions;
 using Tobii.GameHub.Domain.HidApis;
 using Tobii.GameHub.Next.Infrastructure.Input;
 using Resources = app::Tobii.GameHub.Properties.Resources;
@@ -61,6 +63,16 @@ namespace Tobii.GameHub.Tests.App
 
             AppHarness.Eventually(() => opened.Count == 1, "the open message");
             Assert.That(opened.Single().TopMost, Is.False);
+        }
+
+        [Test]
+        public void TheSingleInstanceCheckIsNamedAfterTheExesGuid()
+        {
+            // As EntryPoint.Main: the GUID read from the exe names the mutex a second copy finds taken.
+            var guid = typeof(app::Tobii.GameHub.EntryPoint).Assembly.GetAssemblyGuid();
+            using var first = new SingleInstanceApplicationMutex(guid);
+            using var second = new SingleInstanceApplicationMutex(guid);
+            Assert.That((first.IsFirstInstance, second.IsFirstInstance), Is.EqualTo((true, false)));
         }
 
         [Test]
