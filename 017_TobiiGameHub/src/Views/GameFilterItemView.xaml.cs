@@ -9,7 +9,7 @@ namespace Tobii.GameHub.Views
     public partial class GameFilterItemView : UserControl
     {
         /// <summary>
-        /// The XAML holds only an empty Grid, so no named element gets bound.
+        /// One filter: its switch, its name and how many games it matches.
         /// </summary>
         public GameFilterItemView()
         {

@@ -9,11 +9,10 @@ namespace Tobii.GameHub.Views
     public partial class GameFilterListView : UserControl
     {
         /// <summary>
-        /// The XAML holds only an empty Grid, so no conventions apply here.
+        /// The list's header, expanded at first as the view model says, over its filter items.
         /// </summary>
         public GameFilterListView()
         {
-            // Loads the XAML tree; nothing in this view is named for binding.
             InitializeComponent();
         }
     }

@@ -9,11 +9,10 @@ namespace Tobii.GameHub.Views
     public partial class SearchBarView : UserControl
     {
         /// <summary>
-        /// The XAML holds only an empty Grid, with no named elements.
+        /// The placeholder text and the search box, bound by name to SearchBarViewModel.
         /// </summary>
         public SearchBarView()
         {
-            // Loads the XAML tree; nothing here is bound by convention.
             InitializeComponent();
         }
     }
