@@ -9,7 +9,8 @@ namespace Tobii.GameHub.Views
     public partial class HotkeyRelayView : UserControl
     {
         /// <summary>
-        /// The Border named HasHotkeyWarning binds its visibility to a view-model boolean.
+        /// The prompt, the captured key, its warning (shown by HasHotkeyWarning) and Apply, Unassign
+        /// and Cancel, bound by name to HotkeyRelayViewModel.
         /// </summary>
         public HotkeyRelayView()
         {
