@@ -9,8 +9,6 @@ namespace Tobii.GameHub.Views.Features
     {
         public UnityExtendedViewFeatureView()
         {
-            // InitializeComponent loads the markup, an empty user control with no named parts, so
-            // nothing here needs to be bound.
             InitializeComponent();
         }
     }

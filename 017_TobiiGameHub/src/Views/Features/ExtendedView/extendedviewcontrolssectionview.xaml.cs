@@ -9,8 +9,7 @@ namespace Tobii.GameHub.Views.Features.ExtendedView
     {
         public ExtendedViewControlsSectionView()
         {
-            // InitializeComponent loads the markup; the control is empty and exposes no named
-            // parts for binding.
+            // The two hotkeys, each with its assign button, the hotkey mode and centre-on-disable.
             InitializeComponent();
         }
     }

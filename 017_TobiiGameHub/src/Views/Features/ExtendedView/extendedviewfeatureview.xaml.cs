@@ -9,8 +9,8 @@ namespace Tobii.GameHub.Views.Features.ExtendedView
     {
         public ExtendedViewFeatureView()
         {
-            // The three named content controls are stacked gaze, head, then controls, and that
-            // order is the order shown.
+            // The feature's switch, title and description, then the gaze, head and controls
+            // sections in that order.
             InitializeComponent();
         }
     }

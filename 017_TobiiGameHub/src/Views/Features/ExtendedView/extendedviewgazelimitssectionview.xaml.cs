@@ -9,8 +9,7 @@ namespace Tobii.GameHub.Views.Features.ExtendedView
     {
         public ExtendedViewGazeLimitsSectionView()
         {
-            // InitializeComponent loads the markup; the gaze limits control is empty and exposes
-            // no named parts.
+            // The yaw and pitch limits, pitch mirroring and the section's reset.
             InitializeComponent();
         }
     }

@@ -9,8 +9,7 @@ namespace Tobii.GameHub.Views.Features.ExtendedView
     {
         public ExtendedViewGazeSectionView()
         {
-            // The single named content control GazeLimitsSection is the only slot this section
-            // hosts.
+            // Gaze on/off and responsiveness, then the GazeLimitsSection slot and the reset.
             InitializeComponent();
         }
     }

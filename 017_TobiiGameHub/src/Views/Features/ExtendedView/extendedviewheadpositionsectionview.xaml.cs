@@ -9,7 +9,7 @@ namespace Tobii.GameHub.Views.Features.ExtendedView
     {
         public ExtendedViewHeadPositionSectionView()
         {
-            // The X, Y and Z axis slots are stacked in that order.
+            // The position switches, then the X, Y and Z axis slots as tabs in that order.
             InitializeComponent();
         }
     }

@@ -9,7 +9,7 @@ namespace Tobii.GameHub.Views.Features.ExtendedView
     {
         public ExtendedViewHeadRotationSectionView()
         {
-            // The yaw, pitch and roll slots are stacked in that order.
+            // The yaw, pitch and roll slots are tabs in that order.
             InitializeComponent();
         }
     }

@@ -9,7 +9,7 @@ namespace Tobii.GameHub.Views.Features.ExtendedView
     {
         public ExtendedViewHeadSectionView()
         {
-            // Rotation is stacked above position.
+            // The head switches, then rotation stacked above position.
             InitializeComponent();
         }
     }
