@@ -9,7 +9,8 @@ namespace Tobii.GameHub.Views
     public partial class EulaOnboardingFragmentView : UserControl
     {
         /// <summary>
-        /// Close lies outside the EulaIsVisible grid, so it stays visible when that grid hides.
+        /// The licence text, Agree and Decline (shown by ShowAcceptDecline, so not once accepted)
+        /// and Close, which stays visible.
         /// </summary>
         public EulaOnboardingFragmentView()
         {
