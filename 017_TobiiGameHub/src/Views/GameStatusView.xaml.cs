@@ -9,7 +9,8 @@ namespace Tobii.GameHub.Views
     public partial class GameStatusView : UserControl
     {
         /// <summary>
-        /// The BrowseForGame and Setup buttons bind by name to view-model methods.
+        /// The browse and setup buttons, the setup description, progress and error, and the
+        /// configuration, Unity and note messages, each shown as the view model says.
         /// </summary>
         public GameStatusView()
         {

@@ -9,7 +9,8 @@ namespace Tobii.GameHub.Views
     public partial class PrerequisiteView : UserControl
     {
         /// <summary>
-        /// The Browse and Ok buttons bind by name to view-model methods.
+        /// The missing-runtime message, and the Browse and Ok buttons, bound by name to view-model
+        /// methods.
         /// </summary>
         public PrerequisiteView()
         {
