@@ -132,11 +132,8 @@ public class FPSCameraLookController : MonoBehaviour
 
 public class MarkerPanel : MonoBehaviour
 {
-    /// <summary>The main camera's forward while the panel placed its markers.</summary>
-    public Vector3 LastCameraForward;
-
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void Update() => LastCameraForward = Camera.main.transform.forward;
+    private void Update() { }
 }
 
 public class ElectricArc : MonoBehaviour

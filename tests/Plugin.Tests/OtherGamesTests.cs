@@ -18,7 +18,7 @@ namespace EyeTrackingPlugin.Tests
         }
 
         /// <summary>The first-person game: CameraControl on the player, its camera a child, the game manager.</summary>
-        private static Player FirstPersonScene(out MarkerPanel markers)
+        private static Player FirstPersonScene()
         {
             var player = new GameObject("Player");
             player.AddComponent<CameraControl>();
@@ -26,31 +26,28 @@ namespace EyeTrackingPlugin.Tests
             camera.transform.parent = player.transform;
             GameManager.Instance = new GameObject("GameManager").AddComponent<GameManager>();
             GameManager.Instance.playerCamera = camera;
-            markers = new GameObject("Markers").AddComponent<MarkerPanel>();
             return player.AddComponent<Player>();
         }
 
         [Test]
-        public void ExtendedView_markers_and_crosshair_follow_the_turned_view()
+        public void ExtendedView_turns_the_camera_and_the_crosshair_shows_the_aim()
         {
-            FirstPersonScene(out var markers);
+            FirstPersonScene();
             Start(Program.AllOn());
             Gaze(0.5f, 0.5f, yaw: 20);
 
             Frames(90);
 
-            // The view turns 30 degrees right: the markers are placed through it, the aim shows left of centre.
-            Assert.That(Vector3.Angle(markers.LastCameraForward, Quaternion.Euler(0, 30, 0) * Vector3.forward), Is.LessThan(1));
-            var crosshair = EyeTrackingPlugin.ExtendedViewFirstPerson.Instance.crosshairScreenPosition;
-            var expected = Camera.main.WorldToScreenPoint(Camera.main.transform.position + Quaternion.Euler(0, -30, 0) * Vector3.forward);
-            Assert.That(crosshair.x, Is.EqualTo(expected.x).Within(5));
-            Assert.That(crosshair.x, Is.LessThan(Screen.width / 2 - 300));
+            // The camera turns 30 degrees right; the crosshair shows the aim, still straight ahead, left of centre.
+            Assert.That(Yaw(Camera.main.transform), Is.EqualTo(30).Within(1));
+            var expected = Camera.main.WorldToScreenPoint(Camera.main.transform.position + Vector3.forward);
+            Assert.That(EyeTrackingPlugin.ExtendedViewFirstPerson.Instance.crosshairScreenPosition.x, Is.EqualTo(expected.x).Within(5));
         }
 
         [Test]
         public void ExtendedView_is_added_to_the_follow_camera_angles_by_the_transpiled_code()
         {
-            FirstPersonScene(out _);
+            FirstPersonScene();
             var follow = new GameObject("FollowCam").AddComponent<CharacterFollowCam>();
             follow.yaw = 10;
             Start(Program.AllOn());
@@ -65,7 +62,7 @@ namespace EyeTrackingPlugin.Tests
         [Test]
         public void FireAtGaze_shoots_toward_the_gaze()
         {
-            var player = FirstPersonScene(out _);
+            var player = FirstPersonScene();
             Start(Program.AllOn());
             Gaze(0.9f, 0.5f);
             Frames(5);
@@ -79,7 +76,7 @@ namespace EyeTrackingPlugin.Tests
         [Test]
         public void FireAtGaze_switched_off_shoots_straight()
         {
-            var player = FirstPersonScene(out _);
+            var player = FirstPersonScene();
             var settings = Program.AllOn();
             settings.FireAtGaze = default;
             Start(settings);

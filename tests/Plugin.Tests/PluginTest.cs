@@ -27,6 +27,7 @@ namespace EyeTrackingPlugin.Tests
             GameManager.Instance = MonoSingleton<GameManager>.instance = null;
             Realmforge.Client.GlobalsGame.GodsCamera = null;
             AssetManager.MainCamera = null;
+            CameraControlMoveCameraPatch.LastYaw = CameraControlMoveCameraPatch.LastPitch = 0;
             _folder = Path.Combine(Path.GetTempPath(), "PluginTests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_folder);
             Gaze(0.5f, 0.5f);

@@ -15,7 +15,7 @@ namespace EyeTrackingPlugin
 
         public static bool Prefix(CameraControl __instance)
         {
-            var extendedView = EyeTrackingPluginManager.ExtendedView;
+            var extendedView = EyeTrackingPluginManager.ExtendedViewFirstPerson;
             if (extendedView != null)
             {
                 var currentInputVelocity = Utils.GetPrivateField<Vector3>(__instance, "inputVelocity");

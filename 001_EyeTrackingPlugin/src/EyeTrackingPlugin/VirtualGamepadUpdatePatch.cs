@@ -8,7 +8,7 @@ namespace EyeTrackingPlugin
     {
         public static void Postfix(VirtualGamepad __instance)
         {
-            var extendedView = EyeTrackingPluginManager.ExtendedView;
+            var extendedView = EyeTrackingPluginManager.ExtendedViewFirstPerson;
             if (extendedView != null && Utils.GetPrivateField<bool>(__instance, "readPlayerInput"))
             {
                 var playerInput = PlayerInput.ProcessMovementInput();
