@@ -244,8 +244,13 @@ public class UI_PowerWheel : MonoBehaviour
 
 public class EnemyUIElements : MonoBehaviour
 {
+    /// <summary>The main camera's forward while the markers were placed.</summary>
+    public Vector3 LastCameraForward;
+
+    private void Update() => UpdateUI();
+
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void UpdateUI() { }
+    private void UpdateUI() => LastCameraForward = Camera.main.transform.forward;
 }
 
 public class ObjectiveUI : MonoBehaviour

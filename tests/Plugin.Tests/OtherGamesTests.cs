@@ -110,6 +110,23 @@ namespace EyeTrackingPlugin.Tests
         }
 
         [Test]
+        public void ExtendedView_of_the_power_wheel_game_turns_its_enemy_markers()
+        {
+            var manager = MonoSingleton<GameManager>.instance = new GameObject("GameManager").AddComponent<GameManager>();
+            manager.player = new GameObject("Player");
+            manager.player.AddComponent<PlayerController>().cameraController = NewCamera("Camera", Vector3.zero, Quaternion.identity).gameObject;
+            var markers = new GameObject("Enemy").AddComponent<EnemyUIElements>();
+            Start(Program.AllOn());
+            Gaze(0.5f, 0.5f, yaw: 20);
+
+            Frames(90);
+
+            // Placed through the camera turned 30 degrees right (forward x is sin 30), which is turned back after.
+            Assert.That(markers.LastCameraForward.x, Is.EqualTo(0.5f).Within(0.01));
+            Assert.That(Yaw(Camera.main.transform), Is.EqualTo(0).Within(0.01));
+        }
+
+        [Test]
         public void MapNavigation_zooms_out_while_the_key_is_held_then_centres_at_the_gaze()
         {
             var camera = NewCamera("GodsCamera", new Vector3(0, 30, -30), Quaternion.Euler(45, 0, 0));

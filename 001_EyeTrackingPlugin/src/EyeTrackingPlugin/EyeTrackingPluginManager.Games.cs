@@ -37,6 +37,13 @@ namespace EyeTrackingPlugin
                 camera.gameObject.AddComponent<ExtendedViewFirstPerson>();
             }
 
+            // Power wheel: the third-person view on the player's camera controller.
+            if (MonoSingleton<GameManager>.instance?.player?.GetComponent<PlayerController>()?.cameraController is GameObject controller &&
+                controller.GetComponent<ExtendedViewThirdPerson>() == null)
+            {
+                controller.AddComponent<ExtendedViewThirdPerson>();
+            }
+
             // Head look: the character looks back at the player.
             if (GetComponent<GazeAwareManager>() == null && FindObjectOfType<MotherHeadLook>() != null)
             {
