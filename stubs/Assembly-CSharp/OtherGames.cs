@@ -26,7 +26,11 @@ public class StateEffect
 
 public class AttackBehaviour : MonoBehaviour
 {
-    public void Attack(GameObject hitbox, Teams team, Vector3 position, Quaternion rotation, float damage, StateEffect effect) { }
+    /// <summary>The rotation of the last attack.</summary>
+    public Quaternion LastRotation;
+
+    public void Attack(GameObject hitbox, Teams team, Vector3 position, Quaternion rotation, float damage, StateEffect effect) =>
+        LastRotation = rotation;
 }
 
 public class PlayerLogicScript : MonoBehaviour
@@ -359,6 +363,8 @@ public class SimpleMouseRotator : MonoBehaviour
     public Rigidbody rb;
     public Quaternion originalRotation = Quaternion.identity;
     private Vector3 followVelocity;
+
+    private void Update() => UpdateCameraRotation(followAngles);
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void UpdateCameraRotation(Vector2 modAngles) { }

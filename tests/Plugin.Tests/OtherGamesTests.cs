@@ -89,6 +89,54 @@ namespace EyeTrackingPlugin.Tests
         }
 
         [Test]
+        public void FireAtGaze_of_the_shooter_fires_toward_the_gaze_and_labels_follow_its_view()
+        {
+            var move = new GameObject("Player").AddComponent<PlayerMoveScript>();
+            move.cameraObject = NewCamera("Camera", Vector3.zero, Quaternion.identity).gameObject;
+            (StageScript.Instance = new GameObject("Stage").AddComponent<StageScript>()).PlayerMove = move;
+            var weapon = move.CurrentWeapon = move.gameObject.AddComponent<WeaponScript>();
+            var attack = move.gameObject.AddComponent<AttackBehaviour>();
+            var logic = move.gameObject.AddComponent<PlayerLogicScript>();
+            foreach (var (field, value) in new (string, object)[] { ("attackBehaviour", attack), ("playerMoveScript", move), ("playerLogicScript", logic) })
+                typeof(WeaponScript).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(weapon, value);
+            var label = new GameObject("Label").AddComponent<UIFollowTarget>();
+            Start(Program.AllOn());
+            Gaze(0.9f, 0.5f);
+            Frames(5);
+
+            weapon.Fire(WeaponScript.WeaponAttackType.primary);
+
+            var expected = Camera.main.ScreenPointToRay(new Vector3(0.9f * Screen.width, 0.5f * Screen.height)).direction;
+            Assert.That(Vector3.Angle(attack.LastRotation * Vector3.forward, expected), Is.LessThan(0.5f));
+            Assert.That(label.gameCamera, Is.SameAs(move.cameraObject.GetComponent<ExtendedViewFirstPerson>().CameraWithExtendedView));
+        }
+
+        [Test]
+        public void ExtendedView_of_the_survival_game_turns_its_camera()
+        {
+            var camera = TheForest.Utils.LocalPlayer.MainCam = NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            camera.gameObject.AddComponent<SimpleMouseRotator>().cameraRotator = true;
+            Start(Program.AllOn());
+            Gaze(0.5f, 0.5f, yaw: 20);
+
+            Frames(90);
+
+            Assert.That(Yaw(camera.transform), Is.EqualTo(30).Within(1));
+        }
+
+        [Test]
+        public void ExtendedView_of_the_hacking_game_places_its_overlay_through_the_view()
+        {
+            var camera = PluginUtilities.WorldManager.s_worldCamera = NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            var overlay = new GameObject("Overlay").AddComponent<PluginUtilities.InternetBastardUI>();
+            Start(Program.AllOn());
+
+            Frames(2);
+
+            Assert.That(Private<Camera>(overlay, "m_mainCam"), Is.SameAs(camera.GetComponent<ExtendedViewFirstPerson>().CameraWithExtendedView));
+        }
+
+        [Test]
         public void RadialMenus_point_the_power_wheel_at_the_gaze()
         {
             var manager = new GameObject("GameManager").AddComponent<GameManager>();

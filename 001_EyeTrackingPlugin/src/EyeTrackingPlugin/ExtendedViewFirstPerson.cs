@@ -39,9 +39,10 @@ namespace EyeTrackingPlugin
         protected override void UpdateTransform()
         {
             // Disabled while paused or when the parent CameraControl is inactive, so the view
-            // offset only applies in first person.
-            IsEnabled = SettingsManager.GetSettings().ExtendedView.Enabled && !GameManager.Instance.GamePaused &&
-                        CameraControl.isActiveAndEnabled;
+            // offset only applies in first person; the games with neither (shooter, survival,
+            // hacking) skip those checks.
+            IsEnabled = SettingsManager.GetSettings().ExtendedView.Enabled && !(GameManager.Instance != null && GameManager.Instance.GamePaused) &&
+                        (CameraControl == null || CameraControl.isActiveAndEnabled);
         }
 
         private void OnPreCull()

@@ -37,6 +37,12 @@ namespace EyeTrackingPlugin
                 camera.gameObject.AddComponent<ExtendedViewFirstPerson>();
             }
 
+            // Shooter, survival and hacking games: the first-person view on the player's camera.
+            if (ExtendedViewFirstPerson == null && PlayerCamera() is GameObject playerCamera)
+            {
+                playerCamera.AddComponent<ExtendedViewFirstPerson>();
+            }
+
             // Power wheel: the third-person view on the player's camera controller.
             if (MonoSingleton<GameManager>.instance?.player?.GetComponent<PlayerController>()?.cameraController is GameObject controller &&
                 controller.GetComponent<ExtendedViewThirdPerson>() == null)
@@ -62,5 +68,10 @@ namespace EyeTrackingPlugin
                 gameObject.AddComponent<RadialMenu>();
             }
         }
+
+        private static GameObject PlayerCamera() =>
+            StageScript.Instance != null && StageScript.Instance.PlayerMove != null ? StageScript.Instance.PlayerMove.cameraObject :
+            TheForest.Utils.LocalPlayer.MainCam != null ? TheForest.Utils.LocalPlayer.MainCam.gameObject :
+            PluginUtilities.WorldManager.s_worldCamera != null ? PluginUtilities.WorldManager.s_worldCamera.gameObject : null;
     }
 }

@@ -386,14 +386,14 @@ namespace EyeTrackingPlugin
 
         /// <summary>
         /// The name must be that of the field behind a field-like event. Unlike the helpers above,
-        /// this throws if the field is missing or has no subscribers.
+        /// this throws if the field is missing; null when the event has no subscribers.
         /// </summary>
         public static Delegate[] GetEvent(this object onMe, string invokeMe, params object[] eventParams)
         {
             MulticastDelegate eventDelegate = 
                 (MulticastDelegate) onMe.GetType().GetField
                     (invokeMe, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(onMe);
-            return eventDelegate.GetInvocationList();
+            return eventDelegate?.GetInvocationList();
         }
 
         // Fire event
