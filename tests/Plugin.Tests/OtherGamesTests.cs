@@ -47,7 +47,7 @@ namespace EyeTrackingPlugin.Tests
         [Test]
         public void ExtendedView_is_added_to_the_follow_camera_angles_by_the_transpiled_code()
         {
-            FirstPersonScene();
+            PandoraSingleton<CameraManager>.Instance = new GameObject("CameraManager").AddComponent<CameraManager>();
             var follow = new GameObject("FollowCam").AddComponent<CharacterFollowCam>();
             follow.yaw = 10;
             Start(Program.AllOn());

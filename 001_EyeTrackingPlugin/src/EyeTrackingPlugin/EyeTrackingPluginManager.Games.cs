@@ -13,10 +13,10 @@ namespace EyeTrackingPlugin
         /// <summary>The first-person view the camera patches read.</summary>
         public static ExtendedViewFirstPerson ExtendedViewFirstPerson => global::EyeTrackingPlugin.ExtendedViewFirstPerson.Instance;
 
-        /// <summary>Called by the transpiled camera code (found by name).</summary>
-        public static float extendedViewYaw() => ExtendedViewFirstPerson != null ? ExtendedViewFirstPerson.Yaw : 0f;
+        /// <summary>Called by the follow-camera game's transpiled camera code (found by name).</summary>
+        public static float extendedViewYaw() => ExtendedView != null ? ExtendedView.Yaw : 0f;
 
-        public static float extendedViewPitch() => ExtendedViewFirstPerson != null ? ExtendedViewFirstPerson.Pitch : 0f;
+        public static float extendedViewPitch() => ExtendedView != null ? ExtendedView.Pitch : 0f;
 
         partial void AttachFeatures()
         {
@@ -41,6 +41,12 @@ namespace EyeTrackingPlugin
             if (ExtendedViewFirstPerson == null && PlayerCamera() is GameObject playerCamera)
             {
                 playerCamera.AddComponent<ExtendedViewFirstPerson>();
+            }
+
+            // Follow-camera game: the third-person view on its CameraManager.
+            if (ExtendedView == null && PandoraSingleton<CameraManager>.Instance != null)
+            {
+                ExtendedView = PandoraSingleton<CameraManager>.Instance.gameObject.AddComponent<ExtendedViewThirdPerson>();
             }
 
             // Power wheel: the third-person view on the player's camera controller.
