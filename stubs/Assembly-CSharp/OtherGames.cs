@@ -180,7 +180,8 @@ public class Toques
 public class Singleton : MonoBehaviour
 {
     public static Singleton Instance;
-    public Toques GetTouches() => null;
+    public Toques touches;
+    public Toques GetTouches() => touches;
 }
 
 public class CrossImage : MonoBehaviour

@@ -137,6 +137,27 @@ namespace EyeTrackingPlugin.Tests
         }
 
         [Test]
+        public void ExtendedView_of_the_PlayerMovement_game_draws_its_crosshair_at_the_aim_in_the_turned_view()
+        {
+            var camera = NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            camera.transform.parent = new GameObject("Player").AddComponent<PlayerMovement>().transform;
+            var mira = new GameObject("Crosshair").AddComponent<GUITexture>();
+            mira.texture = new Texture2D(1, 1) { name = "Mira" };
+            mira.pixelInset = new Rect(0, 0, 20, 20);
+            var touches = new Toques { mira = mira, mira_default = mira.texture };
+            (Singleton.Instance = new GameObject("Singleton").AddComponent<Singleton>()).touches = touches;
+            Start(Program.AllOn());
+            Gaze(0.5f, 0.5f, yaw: 20);
+
+            Frames(90);
+
+            // The game's crosshair is hidden; the plug-in's is drawn where straight ahead shows in the view turned 30 degrees.
+            var aim = camera.WorldToScreenPoint(Quaternion.Euler(0, -30, 0) * Vector3.forward);
+            Assert.That(mira.texture, Is.Null);
+            Assert.That(StandIn.Drawn, Has.Some.StartsWith($"texture Mira at (x:{aim.x - 10:F0}"));
+        }
+
+        [Test]
         public void RadialMenus_point_the_power_wheel_at_the_gaze()
         {
             var manager = new GameObject("GameManager").AddComponent<GameManager>();

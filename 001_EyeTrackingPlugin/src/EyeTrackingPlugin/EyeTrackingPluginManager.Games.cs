@@ -43,6 +43,13 @@ namespace EyeTrackingPlugin
                 playerCamera.AddComponent<ExtendedViewFirstPerson>();
             }
 
+            // Game of PlayerMovement: its own first-person view (global namespace) on the player's camera.
+            if (FindObjectOfType<PlayerMovement>() is PlayerMovement movement && movement.GetComponentInChildren<Camera>() is Camera movementCamera &&
+                movementCamera.GetComponent<global::ExtendedViewFirstPerson>() == null)
+            {
+                movementCamera.gameObject.AddComponent<global::ExtendedViewFirstPerson>();
+            }
+
             // Follow-camera game: the third-person view on its CameraManager.
             if (ExtendedView == null && PandoraSingleton<CameraManager>.Instance != null)
             {
