@@ -26,7 +26,11 @@ public class StateEffect
 
 public class AttackBehaviour : MonoBehaviour
 {
-    public void Attack(GameObject hitbox, Teams team, Vector3 position, Quaternion rotation, float damage, StateEffect effect) { }
+    /// <summary>The rotation of the last attack.</summary>
+    public Quaternion LastRotation;
+
+    public void Attack(GameObject hitbox, Teams team, Vector3 position, Quaternion rotation, float damage, StateEffect effect) =>
+        LastRotation = rotation;
 }
 
 public class PlayerLogicScript : MonoBehaviour
@@ -132,11 +136,8 @@ public class FPSCameraLookController : MonoBehaviour
 
 public class MarkerPanel : MonoBehaviour
 {
-    /// <summary>The main camera's forward while the panel placed its markers.</summary>
-    public Vector3 LastCameraForward;
-
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void Update() => LastCameraForward = Camera.main.transform.forward;
+    private void Update() { }
 }
 
 public class ElectricArc : MonoBehaviour
@@ -179,7 +180,8 @@ public class Toques
 public class Singleton : MonoBehaviour
 {
     public static Singleton Instance;
-    public Toques GetTouches() => null;
+    public Toques touches;
+    public Toques GetTouches() => touches;
 }
 
 public class CrossImage : MonoBehaviour
@@ -247,8 +249,13 @@ public class UI_PowerWheel : MonoBehaviour
 
 public class EnemyUIElements : MonoBehaviour
 {
+    /// <summary>The main camera's forward while the markers were placed.</summary>
+    public Vector3 LastCameraForward;
+
+    private void Update() => UpdateUI();
+
     [MethodImpl(MethodImplOptions.NoInlining)]
-    private void UpdateUI() { }
+    private void UpdateUI() => LastCameraForward = Camera.main.transform.forward;
 }
 
 public class ObjectiveUI : MonoBehaviour
@@ -357,6 +364,8 @@ public class SimpleMouseRotator : MonoBehaviour
     public Rigidbody rb;
     public Quaternion originalRotation = Quaternion.identity;
     private Vector3 followVelocity;
+
+    private void Update() => UpdateCameraRotation(followAngles);
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void UpdateCameraRotation(Vector2 modAngles) { }

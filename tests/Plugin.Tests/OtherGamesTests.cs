@@ -18,7 +18,7 @@ namespace EyeTrackingPlugin.Tests
         }
 
         /// <summary>The first-person game: CameraControl on the player, its camera a child, the game manager.</summary>
-        private static Player FirstPersonScene(out MarkerPanel markers)
+        private static Player FirstPersonScene()
         {
             var player = new GameObject("Player");
             player.AddComponent<CameraControl>();
@@ -26,31 +26,28 @@ namespace EyeTrackingPlugin.Tests
             camera.transform.parent = player.transform;
             GameManager.Instance = new GameObject("GameManager").AddComponent<GameManager>();
             GameManager.Instance.playerCamera = camera;
-            markers = new GameObject("Markers").AddComponent<MarkerPanel>();
             return player.AddComponent<Player>();
         }
 
         [Test]
-        public void ExtendedView_markers_and_crosshair_follow_the_turned_view()
+        public void ExtendedView_turns_the_camera_and_the_crosshair_shows_the_aim()
         {
-            FirstPersonScene(out var markers);
+            FirstPersonScene();
             Start(Program.AllOn());
             Gaze(0.5f, 0.5f, yaw: 20);
 
             Frames(90);
 
-            // The view turns 30 degrees right: the markers are placed through it, the aim shows left of centre.
-            Assert.That(Vector3.Angle(markers.LastCameraForward, Quaternion.Euler(0, 30, 0) * Vector3.forward), Is.LessThan(1));
-            var crosshair = EyeTrackingPlugin.ExtendedViewFirstPerson.Instance.crosshairScreenPosition;
-            var expected = Camera.main.WorldToScreenPoint(Camera.main.transform.position + Quaternion.Euler(0, -30, 0) * Vector3.forward);
-            Assert.That(crosshair.x, Is.EqualTo(expected.x).Within(5));
-            Assert.That(crosshair.x, Is.LessThan(Screen.width / 2 - 300));
+            // The camera turns 30 degrees right; the crosshair shows the aim, still straight ahead, left of centre.
+            Assert.That(Yaw(Camera.main.transform), Is.EqualTo(30).Within(1));
+            var expected = Camera.main.WorldToScreenPoint(Camera.main.transform.position + Vector3.forward);
+            Assert.That(EyeTrackingPlugin.ExtendedViewFirstPerson.Instance.crosshairScreenPosition.x, Is.EqualTo(expected.x).Within(5));
         }
 
         [Test]
         public void ExtendedView_is_added_to_the_follow_camera_angles_by_the_transpiled_code()
         {
-            FirstPersonScene(out _);
+            PandoraSingleton<CameraManager>.Instance = new GameObject("CameraManager").AddComponent<CameraManager>();
             var follow = new GameObject("FollowCam").AddComponent<CharacterFollowCam>();
             follow.yaw = 10;
             Start(Program.AllOn());
@@ -65,7 +62,7 @@ namespace EyeTrackingPlugin.Tests
         [Test]
         public void FireAtGaze_shoots_toward_the_gaze()
         {
-            var player = FirstPersonScene(out _);
+            var player = FirstPersonScene();
             Start(Program.AllOn());
             Gaze(0.9f, 0.5f);
             Frames(5);
@@ -79,7 +76,7 @@ namespace EyeTrackingPlugin.Tests
         [Test]
         public void FireAtGaze_switched_off_shoots_straight()
         {
-            var player = FirstPersonScene(out _);
+            var player = FirstPersonScene();
             var settings = Program.AllOn();
             settings.FireAtGaze = default;
             Start(settings);
@@ -89,6 +86,75 @@ namespace EyeTrackingPlugin.Tests
             player.Fire(Vector3.forward);
 
             Assert.That(player.LastShot, Is.EqualTo(Vector3.forward));
+        }
+
+        [Test]
+        public void FireAtGaze_of_the_shooter_fires_toward_the_gaze_and_labels_follow_its_view()
+        {
+            var move = new GameObject("Player").AddComponent<PlayerMoveScript>();
+            move.cameraObject = NewCamera("Camera", Vector3.zero, Quaternion.identity).gameObject;
+            (StageScript.Instance = new GameObject("Stage").AddComponent<StageScript>()).PlayerMove = move;
+            var weapon = move.CurrentWeapon = move.gameObject.AddComponent<WeaponScript>();
+            var attack = move.gameObject.AddComponent<AttackBehaviour>();
+            var logic = move.gameObject.AddComponent<PlayerLogicScript>();
+            foreach (var (field, value) in new (string, object)[] { ("attackBehaviour", attack), ("playerMoveScript", move), ("playerLogicScript", logic) })
+                typeof(WeaponScript).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(weapon, value);
+            var label = new GameObject("Label").AddComponent<UIFollowTarget>();
+            Start(Program.AllOn());
+            Gaze(0.9f, 0.5f);
+            Frames(5);
+
+            weapon.Fire(WeaponScript.WeaponAttackType.primary);
+
+            var expected = Camera.main.ScreenPointToRay(new Vector3(0.9f * Screen.width, 0.5f * Screen.height)).direction;
+            Assert.That(Vector3.Angle(attack.LastRotation * Vector3.forward, expected), Is.LessThan(0.5f));
+            Assert.That(label.gameCamera, Is.SameAs(move.cameraObject.GetComponent<ExtendedViewFirstPerson>().CameraWithExtendedView));
+        }
+
+        [Test]
+        public void ExtendedView_of_the_survival_game_turns_its_camera()
+        {
+            var camera = TheForest.Utils.LocalPlayer.MainCam = NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            camera.gameObject.AddComponent<SimpleMouseRotator>().cameraRotator = true;
+            Start(Program.AllOn());
+            Gaze(0.5f, 0.5f, yaw: 20);
+
+            Frames(90);
+
+            Assert.That(Yaw(camera.transform), Is.EqualTo(30).Within(1));
+        }
+
+        [Test]
+        public void ExtendedView_of_the_hacking_game_places_its_overlay_through_the_view()
+        {
+            var camera = PluginUtilities.WorldManager.s_worldCamera = NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            var overlay = new GameObject("Overlay").AddComponent<PluginUtilities.InternetBastardUI>();
+            Start(Program.AllOn());
+
+            Frames(2);
+
+            Assert.That(Private<Camera>(overlay, "m_mainCam"), Is.SameAs(camera.GetComponent<ExtendedViewFirstPerson>().CameraWithExtendedView));
+        }
+
+        [Test]
+        public void ExtendedView_of_the_PlayerMovement_game_draws_its_crosshair_at_the_aim_in_the_turned_view()
+        {
+            var camera = NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            camera.transform.parent = new GameObject("Player").AddComponent<PlayerMovement>().transform;
+            var mira = new GameObject("Crosshair").AddComponent<GUITexture>();
+            mira.texture = new Texture2D(1, 1) { name = "Mira" };
+            mira.pixelInset = new Rect(0, 0, 20, 20);
+            var touches = new Toques { mira = mira, mira_default = mira.texture };
+            (Singleton.Instance = new GameObject("Singleton").AddComponent<Singleton>()).touches = touches;
+            Start(Program.AllOn());
+            Gaze(0.5f, 0.5f, yaw: 20);
+
+            Frames(90);
+
+            // The game's crosshair is hidden; the plug-in's is drawn where straight ahead shows in the view turned 30 degrees.
+            var aim = camera.WorldToScreenPoint(Quaternion.Euler(0, -30, 0) * Vector3.forward);
+            Assert.That(mira.texture, Is.Null);
+            Assert.That(StandIn.Drawn, Has.Some.StartsWith($"texture Mira at (x:{aim.x - 10:F0}"));
         }
 
         [Test]
@@ -110,6 +176,23 @@ namespace EyeTrackingPlugin.Tests
             Gaze(0.9f, 0.525f);
             Frames(1);
             Assert.That(Private<Vector2>(manager.uiPowerWheel, "powerWheelDirection"), Is.EqualTo(Vector2.zero));
+        }
+
+        [Test]
+        public void ExtendedView_of_the_power_wheel_game_turns_its_enemy_markers()
+        {
+            var manager = MonoSingleton<GameManager>.instance = new GameObject("GameManager").AddComponent<GameManager>();
+            manager.player = new GameObject("Player");
+            manager.player.AddComponent<PlayerController>().cameraController = NewCamera("Camera", Vector3.zero, Quaternion.identity).gameObject;
+            var markers = new GameObject("Enemy").AddComponent<EnemyUIElements>();
+            Start(Program.AllOn());
+            Gaze(0.5f, 0.5f, yaw: 20);
+
+            Frames(90);
+
+            // Placed through the camera turned 30 degrees right (forward x is sin 30), which is turned back after.
+            Assert.That(markers.LastCameraForward.x, Is.EqualTo(0.5f).Within(0.01));
+            Assert.That(Yaw(Camera.main.transform), Is.EqualTo(0).Within(0.01));
         }
 
         [Test]

@@ -13,10 +13,10 @@ namespace EyeTrackingPlugin
         /// <summary>The first-person view the camera patches read.</summary>
         public static ExtendedViewFirstPerson ExtendedViewFirstPerson => global::EyeTrackingPlugin.ExtendedViewFirstPerson.Instance;
 
-        /// <summary>Called by the transpiled camera code (found by name).</summary>
-        public static float extendedViewYaw() => ExtendedViewFirstPerson != null ? ExtendedViewFirstPerson.Yaw : 0f;
+        /// <summary>Called by the follow-camera game's transpiled camera code (found by name).</summary>
+        public static float extendedViewYaw() => ExtendedView != null ? ExtendedView.Yaw : 0f;
 
-        public static float extendedViewPitch() => ExtendedViewFirstPerson != null ? ExtendedViewFirstPerson.Pitch : 0f;
+        public static float extendedViewPitch() => ExtendedView != null ? ExtendedView.Pitch : 0f;
 
         partial void AttachFeatures()
         {
@@ -37,6 +37,32 @@ namespace EyeTrackingPlugin
                 camera.gameObject.AddComponent<ExtendedViewFirstPerson>();
             }
 
+            // Shooter, survival and hacking games: the first-person view on the player's camera.
+            if (ExtendedViewFirstPerson == null && PlayerCamera() is GameObject playerCamera)
+            {
+                playerCamera.AddComponent<ExtendedViewFirstPerson>();
+            }
+
+            // Game of PlayerMovement: its own first-person view (global namespace) on the player's camera.
+            if (FindObjectOfType<PlayerMovement>() is PlayerMovement movement && movement.GetComponentInChildren<Camera>() is Camera movementCamera &&
+                movementCamera.GetComponent<global::ExtendedViewFirstPerson>() == null)
+            {
+                movementCamera.gameObject.AddComponent<global::ExtendedViewFirstPerson>();
+            }
+
+            // Follow-camera game: the third-person view on its CameraManager.
+            if (ExtendedView == null && PandoraSingleton<CameraManager>.Instance != null)
+            {
+                ExtendedView = PandoraSingleton<CameraManager>.Instance.gameObject.AddComponent<ExtendedViewThirdPerson>();
+            }
+
+            // Power wheel: the third-person view on the player's camera controller.
+            if (MonoSingleton<GameManager>.instance?.player?.GetComponent<PlayerController>()?.cameraController is GameObject controller &&
+                controller.GetComponent<ExtendedViewThirdPerson>() == null)
+            {
+                controller.AddComponent<ExtendedViewThirdPerson>();
+            }
+
             // Head look: the character looks back at the player.
             if (GetComponent<GazeAwareManager>() == null && FindObjectOfType<MotherHeadLook>() != null)
             {
@@ -55,5 +81,10 @@ namespace EyeTrackingPlugin
                 gameObject.AddComponent<RadialMenu>();
             }
         }
+
+        private static GameObject PlayerCamera() =>
+            StageScript.Instance != null && StageScript.Instance.PlayerMove != null ? StageScript.Instance.PlayerMove.cameraObject :
+            TheForest.Utils.LocalPlayer.MainCam != null ? TheForest.Utils.LocalPlayer.MainCam.gameObject :
+            PluginUtilities.WorldManager.s_worldCamera != null ? PluginUtilities.WorldManager.s_worldCamera.gameObject : null;
     }
 }
