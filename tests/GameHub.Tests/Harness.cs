@@ -77,7 +77,7 @@ namespace Tobii.GameHub.Tests
         }
 
         /// <summary>
-        /// Writes a file the app ships beside its executable; it (or the first folder made for it)
+        /// Writes a file outside the root (a game's documents); it (or the first folder made for it)
         /// is deleted on dispose.
         /// </summary>
         public string Shipped(string directory, string content, params string[] parts)

@@ -98,8 +98,6 @@ namespace Tobii.GameHub.Tests.Domain
             var profile = _h.Shipped(documents, "class freeTrackClass\n{\n\tenabled=0;\n\townSettings=0;\n};\n", "Arma 3", "player.Arma3Profile");
             var vars = _h.Shipped(documents, "x=1;\n", "Arma 3", "player.vars.Arma3Profile");
             var other = _h.Shipped(documents, "", "Arma 3 - Other Profiles", "Other", "other.Arma3Profile");
-            _h.Shipped(AppDirectory, "client", "FreeTrackClient.dll");
-            _h.Shipped(AppDirectory, "client64", "FreeTrackClient64.dll");
             _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0", ("", ""));
             _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x64", ("Installed", 1));
             _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x86", ("Installed", 1));
@@ -121,7 +119,7 @@ namespace Tobii.GameHub.Tests.Domain
             var output = game.ExtendedViewFeature.BlockingHid;
             Assert.That(output, Is.InstanceOf<FreeTrackHid>());
             Assert.That(output.Configure(), Is.EqualTo(HidConfigureResult.Success));
-            Assert.That(File.ReadAllText(Path.Combine(_h.FreeTrackPath, "FreeTrackClient64.dll")), Is.EqualTo("client64"));
+            Assert.That(File.ReadAllText(Path.Combine(_h.FreeTrackPath, "FreeTrackClient64.dll")), Is.EqualTo(File.ReadAllText(Path.Combine(AppDirectory, "FreeTrackClient64.dll"))));
             Assert.That(game.ExtendedViewFeature.BlockingHid, Is.Null);
 
             _h.Processes.Stop(_h.Processes.GetProcessInfo("arma3"));
@@ -132,18 +130,16 @@ namespace Tobii.GameHub.Tests.Domain
         [Test]
         public void DcsGetsItsHeadTrackerAndXPlaneItsPluginCopiedIntoTheGame()
         {
-            _h.Shipped(AppDirectory, "head tracker", "HeadTracker.dll");
-            _h.Shipped(AppDirectory, "plugin", "xplane", "TobiiPlugin", "64", "win.xpl");
             var dcs = Installed("DCS World", "bin", "DCS.exe");
             var xplane = Installed("X-Plane 12", "X-Plane.exe");
 
             _h.Refresh();
 
-            Assert.That(File.ReadAllText(Path.Combine(dcs, "bin", "HeadTracker.dll")), Is.EqualTo("head tracker"));
+            Assert.That(File.ReadAllText(Path.Combine(dcs, "bin", "HeadTracker.dll")), Is.EqualTo(File.ReadAllText(Path.Combine(AppDirectory, "HeadTracker.dll"))));
             var plugin = _h.Game<XPlane12>().ExtendedViewFeature.BlockingHid;
             Assert.That(plugin, Is.InstanceOf<XPlaneHid>());
             Assert.That(plugin.Configure(), Is.EqualTo(HidConfigureResult.Success));
-            Assert.That(File.ReadAllText(Path.Combine(xplane, "Resources", "plugins", "TobiiPlugin", "64", "win.xpl")), Is.EqualTo("plugin"));
+            Assert.That(File.ReadAllText(Path.Combine(xplane, "Resources", "plugins", "TobiiPlugin", "64", "win.xpl")), Is.EqualTo(File.ReadAllText(Path.Combine(AppDirectory, "xplane", "TobiiPlugin", "64", "win.xpl"))));
         }
 
         [Test]
@@ -154,8 +150,7 @@ namespace Tobii.GameHub.Tests.Domain
             if (!Directory.Exists("/sys"))
                 Assert.Ignore("needs a folder that denies writing");
             _h.FreeTrackPath = "/sys";
-            var client = _h.Shipped(AppDirectory, "client", "FreeTrackClient.dll");
-            _h.Shipped(AppDirectory, "client64", "FreeTrackClient64.dll");
+            var client = Path.Combine(AppDirectory, "FreeTrackClient.dll");
             _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0", ("", ""));
             _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x64", ("Installed", 1));
             _h.Registry(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x86", ("Installed", 1));

@@ -79,7 +79,6 @@ namespace Tobii.GameHub.Tests.Infrastructure
         {
             if (!File.Exists("/bin/sleep"))
                 Assert.Ignore("needs a program to run as the game");
-            _h.Shipped(AppDomain.CurrentDomain.BaseDirectory, "plugin", "xplane", "TobiiPlugin", "64", "win.xpl");
             var exe = _h.File("", "games", "X-Plane 12", "X-Plane.exe");
             File.Copy("/bin/sleep", exe, true);
             _h.Registry(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\InfraTestsXPlane", ("DisplayName", "X-Plane 12"), ("InstallLocation", Path.GetDirectoryName(exe)));
