@@ -126,6 +126,12 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
             var map = File.ReadAllText(Path.Combine(input, "current.map"));
             Assert.That(map, Does.Contain("action(\"bc_head_yaw_p\",\"State\",\"" + joy + "axis_w\");").And.Contain("bc_fire").And.Not.Contain("joy3_axis_x"));
             Assert.That(File.ReadAllText(Path.Combine(input, "current.actions")), Does.Contain("bc_head_pitch,").And.Contain(joy + "axis_s"));
+
+            // Without both files the game gets the pair shipped beside the app, rewritten alike.
+            File.Delete(Path.Combine(input, "current.actions"));
+            StartGame<IL2SturmovikBattleOfStalingrad>();
+            Assert.That(File.ReadAllText(Path.Combine(input, "current.map")), Does.Not.Contain("bc_fire").And.Contain("\"" + joy + "axis_w\");"));
+            Assert.That(File.ReadAllText(Path.Combine(input, "current.actions")), Does.StartWith("&actions=action,command,invert|").And.Contain(joy + "axis_s"));
         }
 
         [Test]
