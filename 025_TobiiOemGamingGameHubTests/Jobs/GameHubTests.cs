@@ -40,7 +40,7 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
 
                 var games = hub.SupportedApplications.ToDictionary(g => g.Title);
                 Assert.That(games.Values.OfType<SupportedApplication>().Count(g => !(g is SupportedUnityApplication)), Is.EqualTo(13));
-                Assert.That(games["Unity Test Game"], Is.InstanceOf<SupportedUnityApplication>());
+                Assert.That(games["Adventure Game"], Is.InstanceOf<SupportedUnityApplication>());
                 Assert.That(games["Assassin's Creed Origins"], Is.InstanceOf<UnsupportedApplication>());
                 Assert.That(TestHost.WaitFor(() => games["Euro Truck Simulator 2"].IsInstalled && games["Arma 3"].IsInstalled, 20), Is.True);
                 Assert.That(games["Euro Truck Simulator 2"].InstallDirectoryPath, Is.EqualTo(ets2));

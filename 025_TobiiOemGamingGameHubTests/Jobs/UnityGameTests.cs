@@ -18,15 +18,15 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
         [Test]
         public void ARunningUnityGameGetsItsFeatureSettingsThroughSharedMemoryAndTheLauncherItsProcessId()
         {
-            // The mods folder: a launcher that writes down its argument, and the game's plug-in
-            // configuration; the game's executable needs Unity's files beside it.
+            // The mods folder: a launcher that writes down its argument, and the plug-in configuration
+            // of the game shipped beside the app; the game's executable needs Unity's files beside it.
             var mods = TestHost.TempPath("unity/mods");
             var launched = Path.Combine(mods, "launched.txt");
             var launcher = Path.Combine(mods, "LauncherX64.exe");
             File.WriteAllText(launcher, "#!/bin/sh\necho \"$1\" > \"" + launched + "\"\n");
             Process.Start("chmod", "+x \"" + launcher + "\"").WaitForExit();
-            File.WriteAllText(Path.Combine(TestHost.TempPath("unity/mods/oemunitygame"), "plugin.json"), "{ \"ProcessName\": \"oemunitygame\", \"IsX64\": true }");
-            File.WriteAllText(Path.Combine(TestHost.TempPath("processes/oemunitygame_Data/Managed"), "UnityEngine.dll"), "");
+            File.Copy(Path.Combine(TestContext.CurrentContext.TestDirectory, "AdventureGame", "plugin.json"), Path.Combine(TestHost.TempPath("unity/mods/AdventureGame"), "plugin.json"));
+            File.WriteAllText(Path.Combine(TestHost.TempPath("processes/PluginHost_Data/Managed"), "UnityEngine.dll"), "");
             Environment.SetEnvironmentVariable("UNITYGAMEMODLAUNCHER_FOLDER", mods);
             using (var container = TestHost.Build())
             {
@@ -34,26 +34,26 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
                 Environment.SetEnvironmentVariable("UNITYGAMEMODLAUNCHER_FOLDER", null);
                 hub.Start();
                 Assert.That(hub.WaitForDataInitializedAsync().Wait(20000), Is.True);
-                var game = (SupportedUnityApplication)hub.SupportedApplications.Single(g => g.Title == "Unity Test Game");
+                var game = (SupportedUnityApplication)hub.SupportedApplications.Single(g => g.Title == "Adventure Game");
                 var cleanUi = game.SupportedFeatures.Single(f => f.Name == "Clean UI");
                 var folder = TestHost.TempPath("unity/game");
-                File.WriteAllText(Path.Combine(folder, "oemunitygame.exe"), "");
-                Directory.CreateDirectory(Path.Combine(folder, "oemunitygame_Data"));
+                File.WriteAllText(Path.Combine(folder, "PluginHost.exe"), "");
+                Directory.CreateDirectory(Path.Combine(folder, "PluginHost_Data"));
                 Assert.That(game.TrySetInstallLocation(new DirectoryInfo(folder)), Is.True);
                 game.IsEnabled = true;
                 cleanUi.Enable();
                 container.Resolve<IProcessEventSource>().Start();
 
-                var process = TestHost.StartGameProcess("oemunitygame");
+                var process = TestHost.StartGameProcess("PluginHost");
 
                 // The monitor activates the game before it counts the process as running. The shared
                 // memory block is named after the game's plug-in folder.
                 Assert.That(TestHost.WaitFor(() => game.IsProcessRunning), Is.True);
-                Assert.That(ReadSettings("TestUnityGame").CleanUi.Enabled, Is.True);
+                Assert.That(ReadSettings("AdventureGame").CleanUi.Enabled, Is.True);
                 Assert.That(TestHost.WaitFor(() => File.Exists(launched) && File.ReadAllText(launched).Trim() == process.Id.ToString()), Is.True);
                 cleanUi.Disable();
-                Assert.That(ReadSettings("TestUnityGame").CleanUi.Enabled, Is.False);
-                Assert.That(ReadSettings("TestUnityGame").ExtendedView.Enabled, Is.False);
+                Assert.That(ReadSettings("AdventureGame").CleanUi.Enabled, Is.False);
+                Assert.That(ReadSettings("AdventureGame").ExtendedView.Enabled, Is.False);
             }
         }
 
