@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Autofac;
 using NUnit.Framework;
@@ -87,6 +88,15 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
                 Assert.That(movesWhileHeld, Is.True);
                 Assert.That(centredOnRelease, Is.True);
             }
+        }
+
+        [Test]
+        public void TheHotkeyModeComboShowsEachModeByItsDescription()
+        {
+            // The view's combo shows its EnableMode items through the enum's type converter.
+            var converter = TypeDescriptor.GetConverter(typeof(EnableMode));
+            Assert.That(new[] { EnableMode.Toggle, EnableMode.HoldToEnable, EnableMode.HoldToDisable }.Select(m => converter.ConvertToString(m)),
+                Is.EqualTo(new[] { "Toggle", "Hold to enable", "Hold to disable" }));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 
 namespace Tobii.Oem.Gaming.InfiniteScreen.Core
 {
@@ -18,8 +19,9 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core
 		{
 			if (destinationType == typeof(string) && value != null)
 			{
-				var field = value.GetType().GetField(value.ToString());
-				var description = field?.GetCustomAttributes(typeof(DescriptionAttribute), false).Cast<DescriptionAttribute>().FirstOrDefault();
+				// By value: a member with a second name may ToString as either name.
+				var description = value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => value.Equals(f.GetValue(null)))
+					.SelectMany(f => f.GetCustomAttributes(typeof(DescriptionAttribute), false).Cast<DescriptionAttribute>()).FirstOrDefault();
 				if (description != null)
 				{
 					return description.Description;
