@@ -188,9 +188,10 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
 
         public void Handle(DeactivateMessage message)
         {
-            // The item stays in Items; only the selection is dropped.
+            // The item stays in Items and as ActiveItem; the lists read their selection (SelectedAllGame) again, now none.
             DeactivateItem(ActiveItem, false);
             NoItemSelected = true;
+            NotifyOfPropertyChange(null);
         }
 
         public void Handle(GameSettingsChangedMessage message)
