@@ -37,6 +37,9 @@ public abstract class ExtendedViewBase : MonoBehaviour
 
     public bool IsAiming { get; protected set; }
 
+    /// <summary>Set where no game code turns the camera the view sits on: the view turns it as it draws.</summary>
+    public bool TurnsCamera;
+
     /// <summary>A copy of the game camera as turned by the extended view (for projecting gaze and markers).</summary>
     public Camera CameraWithExtendedView => _cameraWithExtendedView != null ? _cameraWithExtendedView : _cameraWithExtendedView = CreateCamera("CameraWithExtendedView");
 
@@ -139,6 +142,14 @@ public abstract class ExtendedViewBase : MonoBehaviour
     {
         var main = Camera.main;
         if (main != null) main.transform.rotation = _mainCameraRotation;
+    }
+
+    /// <summary>When TurnsCamera, turns the camera by Yaw and Pitch before it draws and puts it back after the frame.</summary>
+    protected void TurnCameraForFrame()
+    {
+        if (!TurnsCamera) return;
+        StartCoroutine(ResetCameraLocal(transform.localRotation));
+        Rotate(transform);
     }
 
     protected IEnumerator ResetCameraLocal(Quaternion rotation, Transform target = null)

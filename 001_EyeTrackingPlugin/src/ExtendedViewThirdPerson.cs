@@ -70,6 +70,10 @@ public class ExtendedViewThirdPerson : ExtendedView {
         }
     }
 
+    private void OnPreCull() {
+        TurnCameraForFrame();
+    }
+
     /// <summary>
     /// Pauses the view while the player reads subtitles: true only with a recent gaze point in the
     /// bottom fifth of the viewport and at least one visible subtitle label.

@@ -17,6 +17,13 @@ namespace EyeTrackingPlugin.Tests
             return go.AddComponent<Camera>();
         }
 
+        /// <summary>A copy of the main camera as the frame draws it: after every OnPreCull, before the frame's end.</summary>
+        private class Drawn : MonoBehaviour
+        {
+            public readonly Camera View = new GameObject("Drawn").AddComponent<Camera>();
+            private void OnGUI() => View.CopyFrom(Camera.main);
+        }
+
         /// <summary>The first-person game: CameraControl on the player, its camera a child, the game manager.</summary>
         private static Player FirstPersonScene()
         {
@@ -100,13 +107,17 @@ namespace EyeTrackingPlugin.Tests
             foreach (var (field, value) in new (string, object)[] { ("attackBehaviour", attack), ("playerMoveScript", move), ("playerLogicScript", logic) })
                 typeof(WeaponScript).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(weapon, value);
             var label = new GameObject("Label").AddComponent<UIFollowTarget>();
+            var drawn = new GameObject("Recorder").AddComponent<Drawn>().View;
             Start(Program.AllOn());
-            Gaze(0.9f, 0.5f);
-            Frames(5);
+            Gaze(0.9f, 0.5f, yaw: 20);
+            Frames(90);
 
             weapon.Fire(WeaponScript.WeaponAttackType.primary);
 
-            var expected = Camera.main.ScreenPointToRay(new Vector3(0.9f * Screen.width, 0.5f * Screen.height)).direction;
+            // The frame draws the camera turned by the head (30 degrees) and the gaze at the edge (12); the shot goes
+            // toward the gaze on that view.
+            Assert.That(Yaw(drawn.transform), Is.EqualTo(42).Within(1));
+            var expected = drawn.ScreenPointToRay(new Vector3(0.9f * Screen.width, 0.5f * Screen.height)).direction;
             Assert.That(Vector3.Angle(attack.LastRotation * Vector3.forward, expected), Is.LessThan(0.5f));
             Assert.That(label.gameCamera, Is.SameAs(move.cameraObject.GetComponent<ExtendedViewFirstPerson>().CameraWithExtendedView));
         }
@@ -129,10 +140,14 @@ namespace EyeTrackingPlugin.Tests
         {
             var camera = PluginUtilities.WorldManager.s_worldCamera = NewCamera("Camera", Vector3.zero, Quaternion.identity);
             var overlay = new GameObject("Overlay").AddComponent<PluginUtilities.InternetBastardUI>();
+            var drawn = new GameObject("Recorder").AddComponent<Drawn>().View;
             Start(Program.AllOn());
+            Gaze(0.5f, 0.5f, yaw: 20);
 
-            Frames(2);
+            Frames(90);
 
+            // The frame draws the camera turned 30 degrees right, and the overlay is placed through that view.
+            Assert.That(Yaw(drawn.transform), Is.EqualTo(30).Within(1));
             Assert.That(Private<Camera>(overlay, "m_mainCam"), Is.SameAs(camera.GetComponent<ExtendedViewFirstPerson>().CameraWithExtendedView));
         }
 
@@ -185,14 +200,15 @@ namespace EyeTrackingPlugin.Tests
             manager.player = new GameObject("Player");
             manager.player.AddComponent<PlayerController>().cameraController = NewCamera("Camera", Vector3.zero, Quaternion.identity).gameObject;
             var markers = new GameObject("Enemy").AddComponent<EnemyUIElements>();
+            var drawn = new GameObject("Recorder").AddComponent<Drawn>().View;
             Start(Program.AllOn());
             Gaze(0.5f, 0.5f, yaw: 20);
 
             Frames(90);
 
-            // Placed through the camera turned 30 degrees right (forward x is sin 30), which is turned back after.
-            Assert.That(markers.LastCameraForward.x, Is.EqualTo(0.5f).Within(0.01));
-            Assert.That(Yaw(Camera.main.transform), Is.EqualTo(0).Within(0.01));
+            // The frame draws the camera turned 30 degrees right, and the markers are placed through that view.
+            Assert.That(Yaw(drawn.transform), Is.EqualTo(30).Within(1));
+            Assert.That(Vector3.Angle(markers.LastCameraForward, drawn.transform.forward), Is.LessThan(0.5f));
         }
 
         [Test]

@@ -48,9 +48,11 @@ namespace EyeTrackingPlugin
         private void OnPreCull()
         {
             var cam = GetComponent<Camera>();
-            // The un-turned camera is refreshed first, then its yaw is reduced by Yaw before the
-            // extended camera is built from it. This happens before culling each frame so
-            // rendering uses the turned view while aiming stays put.
+            // The camera is turned by the game's patch, or here where none turns it; the un-turned
+            // camera is refreshed from it, then its yaw is reduced by Yaw before the extended
+            // camera is built. This happens before culling each frame so rendering uses the
+            // turned view while aiming stays put.
+            TurnCameraForFrame();
             UpdateCameraWithoutExtendedView(cam);
             var eulerAnglesFpCamera = CameraWithoutExtendedView.transform.rotation.eulerAngles;
             eulerAnglesFpCamera.y -= Yaw;

@@ -37,10 +37,11 @@ namespace EyeTrackingPlugin
                 camera.gameObject.AddComponent<ExtendedViewFirstPerson>();
             }
 
-            // Shooter, survival and hacking games: the first-person view on the player's camera.
+            // Shooter, survival and hacking games: the first-person view on the player's camera. The survival game's
+            // mouse rotator turns its camera; the view turns the others'.
             if (ExtendedViewFirstPerson == null && PlayerCamera() is GameObject playerCamera)
             {
-                playerCamera.AddComponent<ExtendedViewFirstPerson>();
+                playerCamera.AddComponent<ExtendedViewFirstPerson>().TurnsCamera = TheForest.Utils.LocalPlayer.MainCam == null;
             }
 
             // Game of PlayerMovement: its own first-person view (global namespace) on the player's camera.
@@ -56,11 +57,11 @@ namespace EyeTrackingPlugin
                 ExtendedView = PandoraSingleton<CameraManager>.Instance.gameObject.AddComponent<ExtendedViewThirdPerson>();
             }
 
-            // Power wheel: the third-person view on the player's camera controller.
+            // Power wheel: the third-person view on the player's camera controller; no game code turns it, the view does.
             if (MonoSingleton<GameManager>.instance?.player?.GetComponent<PlayerController>()?.cameraController is GameObject controller &&
                 controller.GetComponent<ExtendedViewThirdPerson>() == null)
             {
-                controller.AddComponent<ExtendedViewThirdPerson>();
+                controller.AddComponent<ExtendedViewThirdPerson>().TurnsCamera = true;
             }
 
             // Head look: the character looks back at the player.
