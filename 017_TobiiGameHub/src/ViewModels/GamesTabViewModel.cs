@@ -312,6 +312,8 @@ namespace Tobii.GameHub.ViewModels
                 _messageDispatcher.DispatchMessage(new Message.GoBackFromGame());
                 SelectedGame = null;
                 FiltersSectionVisible = true;
+                InstalledGameList.SelectedGameId = null;
+                GameList.SelectedGameId = null;
             }
         }
 
