@@ -476,6 +476,8 @@ namespace Tobii.GameHub.ViewModels
 
                 ProfileListViewModel = _userInterface.GetProfileList(_supportedApplication.GameInfo.Id);
                 ToastViewModel = _userInterface.GetToast(_supportedApplication.GameInfo.Id);
+                NotifyOfPropertyChange(nameof(ProfileListViewModel));
+                NotifyOfPropertyChange(nameof(ToastViewModel));
             }
 
             _trackerStatusAdapter.TrackerCapabilityChanged += TrackerCapabilityChanged;

@@ -153,8 +153,11 @@ namespace Tobii.GameHub.Tests.App
             _h.Scan();
             var arma = _h.Resolve<ISupportedApplicationRepository>().GetAll().Single(g => g.GameInfo.Title == "Arma 3");
             var page = _h.Resolve<SupportedApplicationViewModel.Factory>()(arma);
+            var changed = new System.Collections.Generic.List<string>();
+            page.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
             ((IActivate)page).Activate();
 
+            Assert.That(changed, Does.Contain(nameof(page.ProfileListViewModel)).And.Contain(nameof(page.ToastViewModel)), "a view bound before activation shows them");
             Assert.That(page.ContentState, Is.EqualTo(DisplayableContent.Install));
             Assert.That(page.GameStatusViewModel.ShowBrowseForGameButton, Is.True, "not installed: browse for it");
             page.IsSupportedApplicationEnabled = !arma.IsEnabled;
