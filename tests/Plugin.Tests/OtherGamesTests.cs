@@ -209,6 +209,7 @@ namespace EyeTrackingPlugin.Tests
             // The frame draws the camera turned 30 degrees right, and the markers are placed through that view.
             Assert.That(Yaw(drawn.transform), Is.EqualTo(30).Within(1));
             Assert.That(Vector3.Angle(markers.LastCameraForward, drawn.transform.forward), Is.LessThan(0.5f));
+            Assert.That(Yaw(Camera.main.transform), Is.EqualTo(0).Within(0.01), "put back after the frame");
         }
 
         [Test]

@@ -1,4 +1,5 @@
 extern alias app;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Caliburn.Micro;
@@ -153,7 +154,7 @@ namespace Tobii.GameHub.Tests.App
             _h.Scan();
             var arma = _h.Resolve<ISupportedApplicationRepository>().GetAll().Single(g => g.GameInfo.Title == "Arma 3");
             var page = _h.Resolve<SupportedApplicationViewModel.Factory>()(arma);
-            var changed = new System.Collections.Generic.List<string>();
+            var changed = new List<string>();
             page.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
             ((IActivate)page).Activate();
 
