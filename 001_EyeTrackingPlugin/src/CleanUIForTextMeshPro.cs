@@ -27,8 +27,18 @@ public class CleanUIForTextMeshPro : CleanUI
 
     protected override Rect GetViewportBounds()
     {
-        var bounds = GetComponent<TextMeshPro>().bounds;
+        var bounds = ToScreenBounds(transform, GetComponent<TextMeshPro>().bounds);
         return CalculateViewportBounds(AdditionalEyetrackingMarginScale, bounds.min, bounds.max);
+    }
+
+    private static Bounds ToScreenBounds(Transform owner, Bounds localBounds)
+    {
+        var cam = Camera.main;
+        var a = cam.WorldToScreenPoint(owner.TransformPoint(localBounds.min));
+        var b = cam.WorldToScreenPoint(owner.TransformPoint(localBounds.max));
+        var screenBounds = new Bounds();
+        screenBounds.SetMinMax(Vector3.Min(a, b), Vector3.Max(a, b));
+        return screenBounds;
     }
 
     private static Rect CalculateViewportBounds(float additionalEyetrackingMarginScale,
@@ -72,7 +82,7 @@ public class CleanUIForTextMeshPro : CleanUI
 
         foreach (var obj in objects)
         {
-            var bounds = obj.GetComponent<TextMeshPro>().bounds;
+            var bounds = ToScreenBounds(obj.transform, obj.GetComponent<TextMeshPro>().bounds);
             if (bounds.min.x < worldSpaceMin.x)
             {
                 worldSpaceMin.x = bounds.min.x;
