@@ -22,7 +22,7 @@ public class ExtendedViewFirstPerson : ExtendedView
         if (Touches?.mira != null) // if the crosshair exists
         {
             _crosshairTexture = Touches.mira.texture != null ? Touches.mira.texture : Touches.mira_default; // get current (or default) crosshair texture
-            Touches.mira.texture = null; // make it not exist
+            Touches.mira.texture = IsEnabled ? null : _crosshairTexture; // hide it only while the view draws its own
         }
     }
 
