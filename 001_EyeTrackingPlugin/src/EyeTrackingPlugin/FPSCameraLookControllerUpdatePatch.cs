@@ -13,6 +13,7 @@ namespace EyeTrackingPlugin
     {
         static Quaternion _previousRotation;
         static bool _hasRotated;
+        static FPSCameraLookController _previousController;
         
         /// <summary>
         /// Adds the extended view component on first use and shifts its horizontal limits by the
@@ -36,7 +37,7 @@ namespace EyeTrackingPlugin
 
                 // Puts back the rotation without the gaze offset before the original Update runs,
                 // so the gaze offset does not build up from frame to frame.
-                if (_hasRotated)
+                if (_hasRotated && _previousController == __instance)
                 {
                     __instance.targetCamera.transform.rotation = _previousRotation;
                 }
@@ -60,6 +61,11 @@ namespace EyeTrackingPlugin
                 script.Rotate(__instance.targetCamera, 1f, default(Vector3), true);
                 
                 _hasRotated = true;
+                _previousController = __instance;
+            }
+            else
+            {
+                _hasRotated = false;
             }
         }
     }
