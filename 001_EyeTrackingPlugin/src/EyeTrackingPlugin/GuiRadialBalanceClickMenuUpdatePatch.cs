@@ -183,7 +183,7 @@ namespace EyeTrackingPlugin {
                         return;
 
                     case 1:
-                        target.Interactions[0].Do();
+                        target.Interactions.First(i => i != null).Do();
                         break;
                 }
             }
