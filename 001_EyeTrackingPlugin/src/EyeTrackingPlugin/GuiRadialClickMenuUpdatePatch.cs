@@ -194,12 +194,12 @@ namespace EyeTrackingPlugin
 
                 switch (target.Interactions.Count(i => i != null))
                 {
-                    // Interactions are counted without nulls, but index 0 is used with a single
-                    // one.
+                    // Interactions are counted without nulls, and the single non-null one is used
+                    // when there is only one.
                     case 0:
                         return;
                     case 1:
-                        target.Interactions[0].Do();
+                        target.Interactions.First(i => i != null).Do();
                         break;
                     default:
                         if (guiRadial.GetPrivateField<bool>("_collapsed") && GuiPopupCursor2.Instance.IsOnScreen)
