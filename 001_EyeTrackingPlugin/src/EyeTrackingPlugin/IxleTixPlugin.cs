@@ -158,7 +158,9 @@ namespace EyeTrackingPlugin
             // replaced by the camera-forward path below.
             if (IsEnabled)
             {
-                camera = ExtendedView.CameraWithExtendedView.gameObject;
+                camera = ExtendedView == null
+                    ? null
+                    : ExtendedView.CameraWithExtendedView.gameObject;
                 if (camera == null)
                 {
                     // No custom camera (likely in a cutscene)
