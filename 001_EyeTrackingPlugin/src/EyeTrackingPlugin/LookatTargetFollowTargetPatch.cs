@@ -60,7 +60,7 @@ namespace EyeTrackingPlugin
                 RaycastHit hit;
                 int playerLayer = PlayerController.instance.gameObject.layer;
                 // The player's layer is masked out so the ray does not stop on the player.
-                int hitMask = (int)ObserverController.instance.hitMask & ~playerLayer;
+                int hitMask = (int)ObserverController.instance.hitMask & ~(1 << playerLayer);
                 if (Physics.Raycast(ray, out hit, 1000, hitMask))
                     newFlashlightPosition = hit.point;
             }
