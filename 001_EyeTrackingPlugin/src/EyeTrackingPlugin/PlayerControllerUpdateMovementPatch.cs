@@ -13,6 +13,8 @@ namespace EyeTrackingPlugin
 
         public static bool Prefix(PlayerController __instance)
         {
+            if (GameCamera.Instance == null)
+                return true;
             // Saved before changing so the postfix can restore the camera after movement reads it.
             _rot = GameCamera.Instance.transform.rotation;
 
