@@ -402,6 +402,7 @@ namespace EyeTrackingPlugin
             MulticastDelegate eventDelegate =
                 (MulticastDelegate)onMe.GetType().GetField
                     (invokeMe, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(onMe);
+            if (eventDelegate == null) return;
             var delegates = eventDelegate.GetInvocationList();
 
             foreach(Delegate del in delegates)
