@@ -91,7 +91,7 @@ namespace EyeTrackingPlugin {
             AttackBehaviour attackBehaviour = null;
             if(__instance.AttackTransform == null)
             {
-                attackBehaviour = Utils.GetPrivateField<AttackBehaviour>(__instance, "attackBehaviour");
+                attackBehaviour = !isAlternate ? Utils.GetPrivateField<AttackBehaviour>(__instance, "attackBehaviour") : Utils.GetPrivateField<AttackBehaviour>(__instance, "alternateAttackBehaviour");
                 attackBehaviour.Attack(
                     Utils.GetPrivateField<PlayerMoveScript>(__instance, "playerMoveScript").hitbox,
                     Teams.Player, 
