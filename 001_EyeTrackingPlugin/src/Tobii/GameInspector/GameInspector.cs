@@ -831,8 +831,8 @@ namespace Tobii.GameInspector
                             case "Camera":
                                 Camera fieldHomeCameraValue = (Camera)f.GetValue(c);
                                 // If the target has no Camera, the right side is null. A null
-                                // field then compares null to null and counts as a match.
-                                if (fieldHomeCameraValue?.GetInstanceID() == _findReferencesObject.GetComponent<Camera>()?.GetInstanceID())
+                                // field is skipped so it never counts as a match.
+                                if (fieldHomeCameraValue != null && fieldHomeCameraValue.GetInstanceID() == _findReferencesObject.GetComponent<Camera>()?.GetInstanceID())
                                     isMatch = true;
                                 break;
                             default:
@@ -866,7 +866,7 @@ namespace Tobii.GameInspector
                                 break;
                             case "Camera":
                                 Camera fieldHomeCameraValue = (Camera)p.GetValue(c, null);
-                                if (fieldHomeCameraValue?.GetInstanceID() == _findReferencesObject.GetComponent<Camera>()?.GetInstanceID())
+                                if (fieldHomeCameraValue != null && fieldHomeCameraValue.GetInstanceID() == _findReferencesObject.GetComponent<Camera>()?.GetInstanceID())
                                     isMatch = true;
                                 break;
                             default:
