@@ -756,6 +756,7 @@ namespace Tobii.GameInspector
                         graph.Apply();
 
                         GUILayout.Label(new GUIContent(graph));
+                        GameObject.Destroy(graph);
 
                     }
                     break;
@@ -774,10 +775,8 @@ namespace Tobii.GameInspector
                             {
                                 valueObj = _build.targetedGameObject.GetComponent<Camera>();
                                 boolean = true;
+                                Event.current.Use();
                             }
-                            // The event is consumed whenever the insert button is shown, not only
-                            // when it is clicked.
-                            Event.current.Use();
                         }
                         break;
                     }
@@ -1005,17 +1004,18 @@ namespace Tobii.GameInspector
                 GUILayout.Label("IList");
             }
 
-            // Expansion state is keyed by the collection's hash code. For arrays and lists this is
-            // the reference hash, so a getter that returns a new array each read, such as
-            // materials, looks like a new collection on every frame.
-            if (!_fieldExpand.ContainsKey(valueObj.GetHashCode()))
+            // Expansion state is keyed by the member name when one is given, otherwise by the
+            // collection's hash code. For arrays and lists this is the reference hash, so an
+            // unnamed collection returned fresh on each read looks new on every frame.
+            object expandKey = fieldName != null ? (object)fieldName : valueObj.GetHashCode();
+            if (!_fieldExpand.ContainsKey(expandKey))
             {
-                _fieldExpand.Add(valueObj.GetHashCode(), false);
+                _fieldExpand.Add(expandKey, false);
             }
 
-            if (GUILayout.Button(_fieldExpand[valueObj.GetHashCode()] ? "-" : "+", GUILayout.Width(20)))
+            if (GUILayout.Button(_fieldExpand[expandKey] ? "-" : "+", GUILayout.Width(20)))
             {
-                _fieldExpand[valueObj.GetHashCode()] = !_fieldExpand[valueObj.GetHashCode()];
+                _fieldExpand[expandKey] = !_fieldExpand[expandKey];
                 Event.current.Use();
             }
 
@@ -1028,7 +1028,7 @@ namespace Tobii.GameInspector
             GUILayout.Label($"Size: {collection.Count}");
             GUILayout.EndHorizontal();
 
-            if (_fieldExpand[valueObj.GetHashCode()])
+            if (_fieldExpand[expandKey])
             {
                 for (int i = 0; i < collection.Count; i++)
                 {
