@@ -78,7 +78,9 @@ namespace Tobii.GameInspector
             DrawFunctions.DrawTitle("Layer:", true);
 
             var layers = new List<string>();
-            var curLay = 0;
+            // Beyond every popup entry until the object's layer is found, so an unnamed layer shows
+            // no entry and a click on the first one still counts as a change.
+            var curLay = 32;
 
             // Unity has exactly 32 layers, and unnamed ones return an empty string and are left
             // out, so popup indices differ from layer numbers.
@@ -94,8 +96,9 @@ namespace Tobii.GameInspector
 
             // Maps the chosen name back to its layer number, because popup index 3 may stand for
             // layer 8.
-            var lay = layers[_layerPopup.List(curLay, layers.ToArray(), GUI.skin.box, GUI.skin.label)];
-            _gameObject.layer = LayerMask.NameToLayer(lay);
+            var selLay = _layerPopup.List(curLay, layers.ToArray(), GUI.skin.box, GUI.skin.label);
+            if (selLay != curLay)
+                _gameObject.layer = LayerMask.NameToLayer(layers[selLay]);
 
             GUILayout.EndHorizontal();
 
