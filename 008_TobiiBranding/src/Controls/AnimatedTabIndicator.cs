@@ -183,6 +183,10 @@ namespace Tobii.Branding.Controls
         var selectedItem = parentTabControl.SelectedItem as TabItem;
         if (selectedItem != null && selectedItem.IsLoaded && _canvas != null && _indicator != null)
         {
+          _indicator.BeginAnimation (FrameworkElement.WidthProperty, null);
+          _indicator.BeginAnimation (FrameworkElement.HeightProperty, null);
+          _indicator.BeginAnimation (Canvas.LeftProperty, null);
+          _indicator.BeginAnimation (Canvas.TopProperty, null);
           if (parentTabControl.TabStripPlacement == Dock.Left)
           {
             // For Left placement this control is a vertical strip: its width is the thickness and
