@@ -412,7 +412,7 @@ namespace Tobii.Branding.Controls
 
 			var minValue = Math.Min(Minimum, Maximum);
 			var maxValue = Math.Max(Minimum, Maximum);
-			var centerValue = CenterValue ?? Maximum;
+			var centerValue = CenterValue ?? maxValue;
 			// Values are clamped here without being written back, so out-of-range LowerValue or
 			// HigherValue stay stored as set and are shown clamped.
 			var currentLowerValue = Math.Min(Math.Max(LowerValue, minValue), centerValue);
