@@ -230,8 +230,8 @@ namespace Tobii.Branding.ThemesExtensions
         );
 
         /// <summary>
-        /// The binding from Text to NumericValue exists only while NumericValue is non-null;
-        /// setting it to null drops the binding, which leaves the current text as it is.
+        /// The binding from Text to NumericValue is created when NumericValue becomes non-null;
+        /// setting it to null while the text is not empty drops the binding, which clears the text.
         /// </summary>
         private static void OnNumericValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -258,7 +258,7 @@ namespace Tobii.Branding.ThemesExtensions
                     BindingOperations.SetBinding (tb, TextBox.TextProperty, b);
                     tb.SetValue (IsNumericValueBoundProperty, true);
                 }
-                else if (e.NewValue == null) // value -> null
+                else if (e.NewValue == null && !string.IsNullOrEmpty (tb.Text)) // value -> null
                 {
                     BindingOperations.ClearBinding (tb, TextBox.TextProperty);
                     tb.SetValue (IsNumericValueBoundProperty, false);
