@@ -43,9 +43,9 @@ namespace Tobii.Branding.Utils
 
         public bool IsOslanguageRightToLeft()
         {
-            // Reads the process default, so it only reflects the language after
-            // SetupApplicationLanguage has assigned it.
-            return CultureInfo.DefaultThreadCurrentUICulture.TextInfo.IsRightToLeft;
+            // Reads the process default once SetupApplicationLanguage has assigned it, and the
+            // current UI culture before that.
+            return (CultureInfo.DefaultThreadCurrentUICulture ?? CultureInfo.CurrentUICulture).TextInfo.IsRightToLeft;
         }
 
         /// <summary>
