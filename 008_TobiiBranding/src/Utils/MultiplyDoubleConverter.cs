@@ -8,7 +8,9 @@ namespace Tobii.Branding.Utils
     {
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Both values must be doubles; an unset or other value makes the cast throw.
+            // Both values must be doubles; an unset or other value yields UnsetValue so the binding falls back.
+            if (!(values[0] is double) || !(values[1] is double))
+                return System.Windows.DependencyProperty.UnsetValue;
             return ((double)values[0]) * ((double)values[1]);
         }
 
