@@ -15,9 +15,9 @@ namespace Tobii.GameHub.Domain.Filtering
                 return true;
             }
 
-            // Every term must match some field, though each may match a different one. Fields are
-            // lowercased but terms are not, so terms with upper-case letters never match.
-            return SearchTerms.All(searchFilter =>
+            // Every term must match some field, though each may match a different one. Fields and
+            // terms are both lowercased, so matching ignores case.
+            return SearchTerms.Select(term => term.ToLower()).All(searchFilter =>
             {
                 var titleMatch = (info.Title ?? string.Empty).ToLower().Contains(searchFilter);
 
