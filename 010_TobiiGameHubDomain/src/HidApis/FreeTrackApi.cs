@@ -143,7 +143,18 @@ namespace Tobii.GameHub.Domain.HidApis
             _freeTrackData = freeTrackData;
             // Waits at most 1 ms so a reader holding the mutex cannot stall the caller; that frame
             // is dropped and the next Write carries the newer pose.
-            if (!_mutex.WaitOne(TimeSpan.FromMilliseconds(1.0)))
+            bool acquired;
+            try
+            {
+                acquired = _mutex.WaitOne(TimeSpan.FromMilliseconds(1.0));
+            }
+            catch (AbandonedMutexException)
+            {
+                // Ownership passes to this thread when the previous owner exited without releasing.
+                acquired = true;
+            }
+
+            if (!acquired)
             {
                 return;
             }
