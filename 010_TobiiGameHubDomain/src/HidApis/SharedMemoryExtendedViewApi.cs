@@ -153,6 +153,7 @@ namespace Tobii.GameHub.Domain.HidApis
                     catch (AbandonedMutexException)
                     {
                         _infoMemoryMappedViewAccessor.Read(0, out _info);
+                        _infoMutex.ReleaseMutex();
                     }
                 }
                 else
@@ -197,8 +198,18 @@ namespace Tobii.GameHub.Domain.HidApis
 
             if (_useMutexes)
             {
-                // A 1 ms limit on waiting drops a frame rather than blocking the caller.
-                if (!_dataMutex.WaitOne(TimeSpan.FromMilliseconds(1.0)))
+                bool acquired;
+                try
+                {
+                    // A 1 ms limit on waiting drops a frame rather than blocking the caller.
+                    acquired = _dataMutex.WaitOne(TimeSpan.FromMilliseconds(1.0));
+                }
+                catch (AbandonedMutexException)
+                {
+                    acquired = true;
+                }
+
+                if (!acquired)
                 {
                     return;
                 }
