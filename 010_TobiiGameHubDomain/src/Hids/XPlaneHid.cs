@@ -25,6 +25,7 @@ namespace Tobii.GameHub.Domain.Hids
         private readonly Func<string> _getPluginSourcePath;
         private readonly Func<string> _getPluginTargetPath;
         private readonly ILogger _logger;
+        private bool _isDeactivating;
 
         public XPlaneHid(SharedMemoryExtendedViewApi.FactoryNoMutex sharedMemoryApiFactory, Func<string> getPluginSourcePath, Func<string> getPluginTargetPath, string xPlaneVersion, ILogger logger)
         {
@@ -101,9 +102,16 @@ namespace Tobii.GameHub.Domain.Hids
             YawDegrees = 0;
             PitchDegrees = 0;
             RollDegrees = 0;
-            // The Write inside calls CheckStatus, which may call Deactivate again while the shared
-            // memory still shows an error.
-            Write(interpolationFactor: 1f);
+            // The Write inside calls CheckStatus, which skips Deactivate while this one is running.
+            _isDeactivating = true;
+            try
+            {
+                Write(interpolationFactor: 1f);
+            }
+            finally
+            {
+                _isDeactivating = false;
+            }
             // Zeroes all axes directly, position included, since Write only eases position and
             // leaves it set.
             _sharedMemoryApi.Yaw = _sharedMemoryApi.Pitch = _sharedMemoryApi.Roll = 0;
@@ -173,7 +181,7 @@ namespace Tobii.GameHub.Domain.Hids
         /// </summary>
         private void CheckStatus()
         {
-            if (_sharedMemoryApi.Info.Status >= SharedMemoryStatus.ErrorStart)
+            if (!_isDeactivating && _sharedMemoryApi.Info.Status >= SharedMemoryStatus.ErrorStart)
             {
                 Deactivate();
             }
