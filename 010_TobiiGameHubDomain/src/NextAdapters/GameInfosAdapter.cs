@@ -28,7 +28,7 @@ namespace Tobii.GameHub.Domain.NextAdapters
             _subscription = messageSubject.Messages.OfType<Message.OnGameInfosLoaded>().Subscribe(message =>
             {
                 _gameInfos = message.GameInfos;
-                _activeRefreshOperation?.SetResult(true);
+                _activeRefreshOperation?.TrySetResult(true);
             });
         }
 
