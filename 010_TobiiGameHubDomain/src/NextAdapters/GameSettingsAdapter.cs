@@ -36,7 +36,7 @@ namespace Tobii.GameHub.Domain.NextAdapters
                 message =>
                 {
                     _gameSettings = message.GameSettings;
-                    _activeLoadSettingsOperation?.SetResult(true);
+                    _activeLoadSettingsOperation?.TrySetResult(true);
                 }));
             // Completion is signalled by the SetDefaultSettings message itself, not by a separate
             // completed reply.
