@@ -276,7 +276,7 @@ namespace Tobii.GameHub.Domain.SupportedHid
         /// <summary>
         /// Detaches the handlers from the old hotkeys before attaching new ones, so the same
         /// handler never fires twice. When a hotkey setting becomes null, the previous hotkey
-        /// object is kept and attached again.
+        /// object is dropped.
         /// </summary>
         public void RecreateHotkeys()
         {
@@ -285,11 +285,9 @@ namespace Tobii.GameHub.Domain.SupportedHid
                 if (_resetViewHotkey != null)
                 {
                     _resetViewHotkey.HotkeyTriggered -= ResetViewHotkeyTriggered;
+                    _resetViewHotkey.Enabled = false;
                 }
-                if (Settings.ResetViewHotkey != null)
-                {
-                    _resetViewHotkey = _hotkeyFactory.CreateHotkey(Settings.ResetViewHotkey);
-                }
+                _resetViewHotkey = Settings.ResetViewHotkey != null ? _hotkeyFactory.CreateHotkey(Settings.ResetViewHotkey) : null;
                 if (_resetViewHotkey != null)
                 {
                     _resetViewHotkey.HotkeyTriggered += ResetViewHotkeyTriggered;
@@ -298,11 +296,9 @@ namespace Tobii.GameHub.Domain.SupportedHid
                 if (_enableDisableHotkey != null)
                 {
                     _enableDisableHotkey.HotkeyTriggered -= EnableDisableHotkeyTriggered;
+                    _enableDisableHotkey.Enabled = false;
                 }
-                if (Settings.EnableDisableHotkey != null)
-                {
-                    _enableDisableHotkey = _hotkeyFactory.CreateHotkey(Settings.EnableDisableHotkey);
-                }
+                _enableDisableHotkey = Settings.EnableDisableHotkey != null ? _hotkeyFactory.CreateHotkey(Settings.EnableDisableHotkey) : null;
                 if (_enableDisableHotkey != null)
                 {
                     _enableDisableHotkey.HotkeyTriggered += EnableDisableHotkeyTriggered;
