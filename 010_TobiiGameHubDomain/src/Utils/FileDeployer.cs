@@ -40,8 +40,8 @@ namespace Tobii.GameHub.Domain.Utils
 
             var destinationFolder = Path.GetDirectoryName(destination);
 
-            // A destination with no directory part yields null and is copied as is.
-            if (destinationFolder != null && !Directory.Exists(destinationFolder))
+            // A destination with no directory part yields null or empty and is copied as is.
+            if (!string.IsNullOrEmpty(destinationFolder) && !Directory.Exists(destinationFolder))
                 Directory.CreateDirectory(destinationFolder);
 
             // Overwrite is allowed, though the old file has already been moved away at this point.
