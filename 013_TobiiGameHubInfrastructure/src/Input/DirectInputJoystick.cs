@@ -93,11 +93,14 @@ namespace Tobii.GameHub.Infrastructure.Input
             {
                 var buttons = new List<JoystickButton>();
 
-                foreach (var state in _previousJoystickStates)
+                lock (_directInputManager.DirectInputLock)
                 {
-                    foreach (var button in state.PressedButtons)
+                    foreach (var state in _previousJoystickStates)
                     {
-                        buttons.Add(new JoystickButton(state.JoystickId, state.JoystickName, button));
+                        foreach (var button in state.PressedButtons)
+                        {
+                            buttons.Add(new JoystickButton(state.JoystickId, state.JoystickName, button));
+                        }
                     }
                 }
 
