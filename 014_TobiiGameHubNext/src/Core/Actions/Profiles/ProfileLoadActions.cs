@@ -48,11 +48,11 @@ namespace Tobii.GameHub.Next.Core.Actions.Profiles
         {
             var state = context.State;
 
-            // AddRange throws on a key already in the dictionary, so a profile id that is already
-            // loaded, or repeated within the loaded list, makes this fail.
+            // SetItems replaces entries whose key is already in the dictionary; a profile id
+            // repeated within the loaded list still makes this fail.
             state = state with
                     {
-                        GameSettingsProfiles = state.GameSettingsProfiles.AddRange(
+                        GameSettingsProfiles = state.GameSettingsProfiles.SetItems(
                             profiles.ToImmutableDictionary(p => p.Id, p => p))
                     };
 
