@@ -44,6 +44,9 @@ public class FeatureSettingsComparer : IEqualityComparer<FeatureSettings>
 
     public int GetHashCode(FeatureSettings obj)
     {
+        // Hotkeys are left out of the hash so that values equal under this comparer hash alike.
+        if (obj is FeatureSettings.UnityCenterAtGaze unityCenterAtGaze) { return (unityCenterAtGaze with { Center = null }).GetHashCode(); }
+        if (obj is FeatureSettings.ExtendedView extendedView) { return (extendedView with { EnableDisableHotkey = null, ResetViewHotkey = null }).GetHashCode(); }
         return obj.GetHashCode();
     }
 }
