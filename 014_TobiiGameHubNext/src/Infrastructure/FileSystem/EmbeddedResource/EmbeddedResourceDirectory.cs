@@ -160,8 +160,9 @@ namespace Tobii.GameHub.Next.Infrastructure.FileSystem.EmbeddedResource
         /// </summary>
         private static bool IsContainedFilePath(string path, string resource)
         {
-            // The search starts just past the dot after the prefix. This assumes the resource is
-            // longer than the path; a shorter resource makes IndexOf throw before StartsWith runs.
+            if (!resource.StartsWith(path + ".")) { return false; }
+            // The search starts just past the dot after the prefix. The check above ensures the
+            // resource is longer than the path, so IndexOf stays within range.
             var secondDotIndex = resource.IndexOf(".", path.Length + 1, System.StringComparison.Ordinal);
             var lastDotIndex = resource.LastIndexOf(".", System.StringComparison.Ordinal);
             return resource.StartsWith(path + ".") && secondDotIndex >= 0 && secondDotIndex == lastDotIndex;
@@ -197,6 +198,7 @@ namespace Tobii.GameHub.Next.Infrastructure.FileSystem.EmbeddedResource
         /// </summary>
         private static string GetSubDirectoryPath(string path, string resource, string[] resourceNames)
         {
+            if (!resource.StartsWith(path + ".")) { return null; }
             var secondDotIndex = resource.IndexOf(".", path.Length + 1, System.StringComparison.Ordinal);
             var lastDotIndex = resource.LastIndexOf(".", System.StringComparison.Ordinal);
             if (resource.StartsWith(path + ".") && secondDotIndex >= 0 && secondDotIndex < lastDotIndex)
