@@ -38,7 +38,7 @@ namespace Tobii.GameHub.Next.Infrastructure.FileSystem.EmbeddedResource
         /// <returns>Returns true if a directory is found at the specified path, or false if not.</returns>
         public bool DirectoryExists(string directoryPath) => _resourceNames.Any((resourceName) =>
             resourceName.StartsWith(_rootPath + "." + directoryPath + ".")
-            && resourceName.IndexOf(".", System.StringComparison.Ordinal) < resourceName.LastIndexOf(".", System.StringComparison.Ordinal));
+            && resourceName.IndexOf(".", (_rootPath + "." + directoryPath + ".").Length, System.StringComparison.Ordinal) >= 0);
 
         /// <summary>
         /// Find an actually existing file at the provided path.
