@@ -232,6 +232,7 @@ namespace Tobii.GameHub.Next.Infrastructure.FileSystem.InMemory
                 var copy = new MemoryStream();
                 _inMemoryFileSystem._streamFileContents[Path].Position = 0;
                 _inMemoryFileSystem._streamFileContents[Path].CopyTo(copy);
+                copy.Position = 0;
                 return copy;
             }
 
