@@ -58,8 +58,8 @@ namespace Tobii.Gaming.Common.Net.Transforms
 
             var a = 1.0 / inflectionPoint;
             var b = a * x;
-            // With inflectionPoint at 1, a is 1 and c is infinite, but d is 0 for every x below 1,
-            // which selects the first branch.
+            // With inflectionPoint at 1, a is 1 and c is infinite, so the first branch is used for
+            // every x.
             var c = a / (a - 1.0);
 
             // d is 0 before the inflection point and 1 from it onward, and it selects one of the
@@ -68,8 +68,9 @@ namespace Tobii.Gaming.Common.Net.Transforms
 
             // Example: with exponent 2 and inflectionPoint 0.5, x = 0.25 gives 0.125 and x = 0.75
             // gives 0.875.
-            return (1.0 - d) * (System.Math.Pow(b, exponent) / a) + d * (1.0 -
-                                                                  System.Math.Pow(c * (1.0 - x), exponent) / c);
+            return d < 1.0 || a <= 1.0
+                ? System.Math.Pow(b, exponent) / a
+                : 1.0 - System.Math.Pow(c * (1.0 - x), exponent) / c;
         }
     }
 }
