@@ -113,8 +113,14 @@ namespace Tobii.GameHub.Behaviors
             // scheduled.
             _disptacher.BeginInvoke(() =>
             {
+                var element = AssociatedObject;
+                if (element == null)
+                {
+                    return;
+                }
+
                 var visibility = status.TrackerStatus.Capability.IsEyeXDevice ? EyeXVisibility : DefaultVisibility;
-                AssociatedObject.Visibility = visibility;
+                element.Visibility = visibility;
             });
         }
     }
