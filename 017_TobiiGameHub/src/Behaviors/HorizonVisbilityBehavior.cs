@@ -113,8 +113,13 @@ namespace Tobii.GameHub.Behaviors
             // scheduled.
             _disptacher.BeginInvoke(() =>
             {
+                var element = AssociatedObject;
+                if (element == null)
+                {
+                    return;
+                }
                 var visibility = status.TrackerStatus.Capability.IsHorizonDevice ? HorizonVisibility : DefaultVisibility;
-                AssociatedObject.Visibility = visibility;
+                element.Visibility = visibility;
             });
         }
     }
