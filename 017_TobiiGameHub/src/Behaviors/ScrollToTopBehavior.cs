@@ -46,7 +46,7 @@ namespace Tobii.GameHub.Behaviors
             // is null here.
             if (obj is ScrollToTopBehavior self && e.NewValue is bool scrollToTop && scrollToTop)
             {
-                self.AssociatedObject.ScrollToTop();
+                self.AssociatedObject?.ScrollToTop();
             }
         }
     }
