@@ -27,7 +27,7 @@ namespace Tobii.GameHub.Behaviors
 
         private static void OnSelectedValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is SelectedValueBehavior self)
+            if (d is SelectedValueBehavior self && self.AssociatedObject != null)
             {
                 // Reapplies only a value present in ItemsSource; otherwise null clears the
                 // selection.
@@ -63,12 +63,12 @@ namespace Tobii.GameHub.Behaviors
             {
                 var items = itemsSource.Cast<object>();
                 var currentValue = SelectedValue;
-                // SingleOrDefault throws if two items match; a null item or path value throws on
-                // Equals.
+                // FirstOrDefault takes the first match; a null item or path value compares as
+                // null.
                 return !string.IsNullOrWhiteSpace(AssociatedObject.SelectedValuePath)
                     ? items.Select(i => GetDeepPropertyValue(i, AssociatedObject.SelectedValuePath))
-                        .SingleOrDefault(o => o.Equals(currentValue))
-                    : items.SingleOrDefault(o => o.Equals(currentValue));
+                        .FirstOrDefault(o => Equals(o, currentValue))
+                    : items.FirstOrDefault(o => Equals(o, currentValue));
             }
 
             return null;
