@@ -9,7 +9,7 @@ namespace Tobii.GameHub.Experimental
 	[MetadataAttribute]
 	public class ExperimentalAttribute : System.Attribute
 	{
-		public ExperimentalAttribute() { }
+		public ExperimentalAttribute() { Phase = ExperimentalPhase.Experimental; }
 
 		public ExperimentalAttribute(ExperimentalPhase phase)
 		{
