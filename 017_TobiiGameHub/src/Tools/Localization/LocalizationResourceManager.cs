@@ -40,7 +40,7 @@ namespace Tobii.GameHub.Tools.Localization
             XmlDocument.Load(resourceFile);
 
             var nodes = XmlDocument.SelectNodes("//root/data");
-            foreach (XmlNode node in nodes)
+            foreach (XmlNode node in nodes.Cast<XmlNode>().ToList())
             {
                 
                 if (node.Attributes != null)
