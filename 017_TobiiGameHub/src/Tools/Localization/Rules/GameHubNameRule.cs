@@ -12,8 +12,8 @@ namespace Tobii.GameHub.Tools.Localization.Rules
             if (resource.Value.Contains(_gameHubName) || (oldText != null && newText != null && oldText.Contains(_gameHubName)))
             {
                 // A null newText reaches this line when only resource.Value matched, and it
-                // throws.
-                if (!newText.Contains(_gameHubName))
+                // is skipped.
+                if (newText != null && !newText.Contains(_gameHubName))
                 {
                     return new LocalizationWarning(component, language)
                     {
