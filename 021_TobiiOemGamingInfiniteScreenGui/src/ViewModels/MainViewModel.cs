@@ -314,9 +314,11 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
             NotifyOfPropertyChange(() => CanScanForGamesButton);
 
             // The scan runs on a worker thread and the task is discarded, so its exceptions are
-            // never observed and the button stays disabled if the scan throws.
+            // handled inside it and the button is enabled again whatever the outcome.
             _ = Task.Run(async () =>
             {
+              try
+              {
                 var sw = new Stopwatch();
                 sw.Start();
 
@@ -330,9 +332,17 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
                 {
                     System.Threading.Thread.Sleep(minScanningTimeMilliseconds - (int)sw.ElapsedMilliseconds); // Slow down the scaning to make the user feel better
                 }
-
+              }
+              catch (Exception ex)
+              {
+                this.LogInfo($"Manual scan for games failed: {ex}");
+                Execute.OnUIThread(() => Handle("Scanning for games failed"));
+              }
+              finally
+              {
                 CanScanForGamesButton = true;
                 NotifyOfPropertyChange(() => CanScanForGamesButton);
+              }
             });
         }
 
