@@ -198,6 +198,11 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
         {
             // Installed state may change with game settings, so the list is reconciled rather than
             // rebuilt.
+            if (InstalledGames == null)
+            {
+                return;
+            }
+
             UpdateInstalledGameList();
         }
 
