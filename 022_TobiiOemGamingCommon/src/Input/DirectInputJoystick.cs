@@ -100,11 +100,14 @@ namespace Tobii.Oem.Gaming.Common.Input
             {
                 var result = new List<DirectInputJoystickButton>();
 
-                foreach (var directInputJoystickState in _previousJoystickStates)
+                lock (ThreadLock)
                 {
-                    foreach (var button in directInputJoystickState.PressedButtons)
+                    foreach (var directInputJoystickState in _previousJoystickStates)
                     {
-                        result.Add(new DirectInputJoystickButton(directInputJoystickState.JoystickId, directInputJoystickState.JoystickName, button));
+                        foreach (var button in directInputJoystickState.PressedButtons)
+                        {
+                            result.Add(new DirectInputJoystickButton(directInputJoystickState.JoystickId, directInputJoystickState.JoystickName, button));
+                        }
                     }
                 }
 
@@ -190,14 +193,24 @@ namespace Tobii.Oem.Gaming.Common.Input
                     var currentJoystickState = new JoystickState();
                     try
                     {
-                        // A failed read is taken to mean the device is gone; the remaining
-                        // joysticks are skipped for this refresh because DevicePluggedOut may have
-                        // changed _joysticks mid-enumeration.
+                        // A failed read releases the device if it is gone, or re-acquires it if it
+                        // is still present; the remaining joysticks are skipped for this refresh
+                        // because DevicePluggedOut may have changed _joysticks mid-enumeration.
                         joystick.GetCurrentState(ref currentJoystickState);
                     }
                     catch
                     {
                         DevicePluggedOut();
+                        if (_joysticks.Contains(joystick))
+                        {
+                            try
+                            {
+                                joystick.Acquire();
+                            }
+                            catch (SharpDXException)
+                            {
+                            }
+                        }
                         return;
                     }
 
