@@ -106,6 +106,7 @@ namespace Tobii.Oem.Gaming.Common.Input
     {
         private readonly Mouse _mouse;
         private MouseState _previousMouseState;
+        private Vector2 _position;
 
         public event EventHandler<MouseButtonEventArgs> MouseDown = (a, b) => { };
         public event EventHandler<MouseButtonEventArgs> MouseUp = (a, b) => { };
@@ -174,8 +175,11 @@ namespace Tobii.Oem.Gaming.Common.Input
                 _previousMouseState = state;
             }
 
-            Vector2 vector = new Vector2(state.X, state.Y);
-            Vector2 vector2 = new Vector2(_previousMouseState.X, _previousMouseState.Y);
+            // In relative axis mode X and Y are the movement since the last poll, so the position
+            // is their running sum.
+            Vector2 vector2 = _position;
+            _position = new Vector2(_position.X + state.X, _position.Y + state.Y);
+            Vector2 vector = _position;
 
             var buttons = new List<MouseButton>();
             for (int i = 0; i < state.Buttons.Length; i++)
@@ -202,11 +206,11 @@ namespace Tobii.Oem.Gaming.Common.Input
                 MouseMove(this, new MouseMoveEventArgs(vector, vector - vector2));
             }
 
-            if (state.Z != _previousMouseState.Z)
+            if (state.Z != 0)
             {
                 // Wheel delta is the change in Z between polls, so several notches within one poll
                 // arrive as one summed event.
-                MouseWheel(this, new MouseWheelEventArgs(vector, state.Z - _previousMouseState.Z));
+                MouseWheel(this, new MouseWheelEventArgs(vector, state.Z));
             }
 
             // Stored after all events so every comparison in this poll uses the same earlier
