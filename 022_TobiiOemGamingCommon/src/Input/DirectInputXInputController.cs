@@ -300,10 +300,10 @@ namespace Tobii.Oem.Gaming.Common.Input
                 case XInputControllerButton.LeftTrigger:
                     // Both triggers share the Z axis, centred near 32767.5. Left counts as pressed
                     // above 39320.5, right below 26213.5, which are 20 percent of full travel
-                    // either side of centre. A Z of exactly 0 is treated as not pressed.
+                    // either side of centre. A Z of exactly 0 is a full right trigger press.
                     return (state.Z != 0 && state.Z > 39320.5);
                 case XInputControllerButton.RightTrigger:
-                    return (state.Z != 0 && state.Z < 26213.5);
+                    return (state.Z < 26213.5);
                 default:
                     // Buttons without a mapping give index -42 here, which throws.
                     return state.Buttons[DirectInputMapper.XInputControllerButtonToButtonIndex(button)];
