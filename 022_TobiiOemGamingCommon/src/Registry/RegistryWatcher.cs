@@ -121,10 +121,19 @@ namespace Tobii.Oem.Gaming.Common.Registry
             }
         }
 
+        private RegistryKey OpenWritableBaseSettingsKey()
+        {
+            using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32))
+            {
+                return baseKey.OpenSubKey(_rootKeyPath, true);
+            }
+        }
+
         private RegistryFolderAndKey GetKeyFrom(string key, bool createIfNotExists = false)
         {
             var keys = key.Split('.').Skip(1).Reverse().ToList();
-            return new RegistryFolderAndKey(keys.Count == 1 ? _rootKey : OpenSubKeyRecursive(_rootKey, new Stack<string>(keys.Skip(1)), createIfNotExists), keys.First());
+            var rootKey = createIfNotExists ? OpenWritableBaseSettingsKey() : _rootKey;
+            return new RegistryFolderAndKey(keys.Count == 1 ? rootKey : OpenSubKeyRecursive(rootKey, new Stack<string>(keys.Skip(1)), createIfNotExists), keys.First());
         }
 
         private bool KeyExists(string key)
@@ -135,7 +144,7 @@ namespace Tobii.Oem.Gaming.Common.Registry
         private RegistryKey OpenSubKeyRecursive(RegistryKey fromKey, Stack<string> subKeys, bool createNew = true)
         {
             var subKeyName = subKeys.Pop();
-            var folder = fromKey.OpenSubKey(subKeyName, true);
+            var folder = fromKey.OpenSubKey(subKeyName, createNew);
             if (folder == null & createNew)
             {
                 folder = fromKey.CreateSubKey(subKeyName);
