@@ -29,9 +29,9 @@ namespace Tobii.Oem.Gaming.Common
 
             var masterTypeSuffix = settingsType.Name.Remove(settingsType.Name.Length - SettingsSuffix.Length, SettingsSuffix.Length);
             var masterTypeGenericName = settingsType.Namespace + "." + masterTypeSuffix;
-            // Type.GetType without an assembly name looks only in the calling assembly and
-            // mscorlib.
-            var masterType = Type.GetType(masterTypeGenericName);
+            // Looks first in the assembly that defines the settings type, then in the calling
+            // assembly and mscorlib.
+            var masterType = settingsType.Assembly.GetType(masterTypeGenericName) ?? Type.GetType(masterTypeGenericName);
             if (masterType == null)
                 throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "Tried to create a master type that does not exist! {0}", masterTypeGenericName));
 
