@@ -39,6 +39,10 @@ namespace Tobii.Oem.Gaming.Common.TweenFunctions
             inflectionPoint = Math.Max(Math.Min(inflectionPoint, 1.0), double.Epsilon);
             double x = (normalizedValue - startPoint) / (endPoint - startPoint);
             x = Math.Min(Math.Max(x, 0.0), 1.0);
+            if (inflectionPoint >= 1.0)
+            {
+                return Math.Pow(x, exponent);
+            }
             double num = 1.0 / inflectionPoint;
             double num2 = num * x;
             double num3 = num / (num - 1.0);
