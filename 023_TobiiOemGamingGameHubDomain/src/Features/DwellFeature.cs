@@ -28,6 +28,7 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Features
                 var dwell = Settings.Dwell;
                 dwell.Delay = (float) value;
                 Settings.Dwell = dwell;
+                Committed?.Invoke();
             }
         }
 
