@@ -117,7 +117,16 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Persistence
                 // true.
                 if (version >= OldSettingsFile.LowestCompatibleVersion)
                 {
-                    OldSettingsFile oldSettings = JsonConvert.DeserializeObject<OldSettingsFile>(rawText);
+                    OldSettingsFile oldSettings;
+                    try
+                    {
+                        oldSettings = JsonConvert.DeserializeObject<OldSettingsFile>(rawText);
+                    }
+                    catch (Exception e)
+                    {
+                        this.LogError(string.Format("Could not parse settings file {0}", path), e);
+                        return null;
+                    }
 
                     return new SupportedApplicationSettings
                     {
