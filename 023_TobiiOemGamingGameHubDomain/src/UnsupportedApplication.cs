@@ -125,19 +125,27 @@ namespace Tobii.Oem.Gaming.GameHub.Domain
         }
 
         /// <summary>
-        /// This is async void, so callers cannot await the write and exceptions are not observed by
-        /// them. IsDirty is cleared before the write completes.
+        /// This is async void, so callers cannot await the write. A failed write is logged here and
+        /// leaves IsDirty set; IsDirty is cleared only after the write completes.
         /// </summary>
         public async void SaveSettings()
         {
-            // Only the install path is written; Enabled is not part of what gets saved.
+            // The install path and the Enabled state are written.
             var settings = new SupportedApplicationSettings
             {
-                GameExecutablePath = InstallDirectoryPath
+                GameExecutablePath = InstallDirectoryPath,
+                Enabled = IsEnabled
             };
 
-            IsDirty = false;
-            await _settingsPersistence.SaveAsync(_persistenceFolderName, settings);
+            try
+            {
+                await _settingsPersistence.SaveAsync(_persistenceFolderName, settings);
+                IsDirty = false;
+            }
+            catch (Exception ex)
+            {
+                this.LogInfo($"Saving settings for {Title} failed: {ex.Message}");
+            }
         }
 
         private bool IsInstallLocationValid(DirectoryInfo directory)
