@@ -57,8 +57,9 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
                 return false;
             }
 
-            // Only the first process name plus ".exe" must exist in the folder.
-            return System.IO.File.Exists(System.IO.Path.Combine(directory.FullName, this.ProcessNames.FirstOrDefault() + ".exe"));
+            // At least one process name plus ".exe" must exist in the folder.
+            var installDirectory = directory;
+            return this.ProcessNames.Any(processName => System.IO.File.Exists(System.IO.Path.Combine(installDirectory.FullName, processName + ".exe")));
         }
 
         private IEnumerable<DirectoryInfo> ConfigFileDirectories
