@@ -157,10 +157,17 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
             }
 
             //Check for the parent (most likely selected the subfolder 'bin' or 'data')
+            if (directory.Parent.ExistsNow() && IsValidGameDirectory(directory.Parent))
+            {
+                // One level up covers picking bin or data. The ref parameter is rewritten so the
+                // caller stores the game root and not the subfolder.
+                directory = directory.Parent;
+                return true;
+            }
+
+            // Two levels up covers picking bin\game.
             if (directory.Parent.ExistsNow() && IsValidGameDirectory(directory.Parent.Parent))
             {
-                // Two levels up covers picking bin\game. The ref parameter is rewritten so the
-                // caller stores the game root and not the subfolder.
                 directory = directory.Parent.Parent;
                 return true;
             }
