@@ -176,7 +176,9 @@ namespace EyeTrackingPlugin
             }
             else
             {
-                camera = ExtendedView.CameraWithoutExtendedView.gameObject;
+                camera = ExtendedView == null
+                    ? null
+                    : ExtendedView.CameraWithoutExtendedView.gameObject;
                 if (camera == null)
                 {
                     return;
