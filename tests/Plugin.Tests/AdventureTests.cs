@@ -64,6 +64,18 @@ namespace EyeTrackingPlugin.Tests
         }
 
         [Test]
+        public void Player_moves_before_the_game_camera_exists()
+        {
+            var scene = AdventureScene.Create();
+            Start(Program.AllOn());
+            Frames(5);
+            GameCamera.Instance = null;
+
+            var move = typeof(PlayerController).GetMethod("UpdateMovement", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Assert.DoesNotThrow(() => move.Invoke(PlayerController.Instance, null));
+        }
+
+        [Test]
         public void InteractAtGaze_targets_and_focuses_what_is_looked_at()
         {
             var scene = AdventureScene.Create();

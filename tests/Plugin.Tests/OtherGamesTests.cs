@@ -173,6 +173,102 @@ namespace EyeTrackingPlugin.Tests
         }
 
         [Test]
+        public void ExtendedView_of_the_PlayerMovement_game_switched_off_keeps_the_game_crosshair()
+        {
+            var camera = NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            camera.transform.parent = new GameObject("Player").AddComponent<PlayerMovement>().transform;
+            var mira = new GameObject("Crosshair").AddComponent<GUITexture>();
+            mira.texture = new Texture2D(1, 1) { name = "Mira" };
+            var touches = new Toques { mira = mira, mira_default = mira.texture };
+            (Singleton.Instance = new GameObject("Singleton").AddComponent<Singleton>()).touches = touches;
+            var settings = Program.AllOn();
+            settings.ExtendedView = default;
+            Start(settings);
+
+            Frames(10);
+
+            // The plug-in draws no crosshair of its own, so the game's stays.
+            Assert.That(mira.texture, Is.SameAs(touches.mira_default));
+        }
+
+        [Test]
+        public void ExtendedView_of_the_look_controller_keeps_the_view_a_forced_look_left()
+        {
+            var camera = NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            var look = camera.gameObject.AddComponent<FPSCameraLookController>();
+            look.targetCamera = camera;
+            Start(Program.AllOn());
+            Frames(10);
+
+            // The game turns the camera to look at something, then hands it back.
+            look.forceLook = true;
+            camera.transform.rotation = Quaternion.Euler(0, 90, 0);
+            Frames(10);
+            look.forceLook = false;
+            Frames(1);
+
+            Assert.That(Yaw(camera.transform), Is.EqualTo(90).Within(1));
+        }
+
+        [Test]
+        public void FireAtGaze_of_the_shooter_fires_the_alternate_attack_on_alternate_fire()
+        {
+            var move = new GameObject("Player").AddComponent<PlayerMoveScript>();
+            move.cameraObject = NewCamera("Camera", Vector3.zero, Quaternion.identity).gameObject;
+            (StageScript.Instance = new GameObject("Stage").AddComponent<StageScript>()).PlayerMove = move;
+            var weapon = move.CurrentWeapon = move.gameObject.AddComponent<WeaponScript>();
+            var primary = move.gameObject.AddComponent<AttackBehaviour>();
+            var alternate = move.gameObject.AddComponent<AttackBehaviour>();
+            foreach (var (field, value) in new (string, object)[] { ("attackBehaviour", primary), ("alternateAttackBehaviour", alternate),
+                         ("playerMoveScript", move), ("playerLogicScript", move.gameObject.AddComponent<PlayerLogicScript>()) })
+                typeof(WeaponScript).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(weapon, value);
+            Start(Program.AllOn());
+            Gaze(0.9f, 0.5f);
+            Frames(5);
+
+            weapon.Fire(WeaponScript.WeaponAttackType.alternate);
+
+            var view = move.cameraObject.GetComponent<ExtendedViewFirstPerson>().CameraWithExtendedView;
+            var expected = view.ScreenPointToRay(new Vector3(0.9f * Screen.width, 0.5f * Screen.height)).direction;
+            Assert.That(Vector3.Angle(alternate.LastRotation * Vector3.forward, expected), Is.LessThan(0.5f));
+            Assert.That(primary.LastRotation.w, Is.Zero, "no primary attack");
+        }
+
+        [Test]
+        public void Aiming_of_the_stealth_game_without_the_player_camera_aims_at_nobody()
+        {
+            // A cutscene: the aiming runs while no player camera (and so no view) exists.
+            var aiming = new GameObject("Player").AddComponent<AssassinationSystemsController>();
+            aiming.shadowSystemsController = aiming.gameObject.AddComponent<ShadowSystemsController>();
+            var update = typeof(AssassinationSystemsController).GetMethod("UpdateAimedEnemy", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var settings = Program.AllOn();
+            Start(settings);
+            Frames(5);
+
+            Assert.DoesNotThrow(() => update.Invoke(aiming, null), "aiming at the gaze");
+            settings.InteractAtGaze = default;
+            Write(settings);
+            Frames(5);
+            Assert.DoesNotThrow(() => update.Invoke(aiming, null), "aiming straight ahead");
+            Assert.That(aiming.aimedEnemy, Is.Null);
+        }
+
+        [Test]
+        public void CleanUi_keeps_TextMeshPro_text_opaque_while_looked_at()
+        {
+            NewCamera("Camera", Vector3.zero, Quaternion.identity);
+            var text = new GameObject("Text").AddComponent<TMPro.TextMeshPro>();
+            text.transform.position = new Vector3(0, 0, 10);
+            text.bounds = new Bounds(Vector3.zero, new Vector3(4, 2, 0));
+            text.gameObject.AddComponent<CleanUIForTextMeshPro>();
+            Start(Program.AllOn());
+
+            Frames(60);
+
+            Assert.That(text.color.a, Is.EqualTo(1));
+        }
+
+        [Test]
         public void RadialMenus_point_the_power_wheel_at_the_gaze()
         {
             var manager = new GameObject("GameManager").AddComponent<GameManager>();
