@@ -163,6 +163,20 @@ namespace Tobii.GameHub.Tests.Next
         }
 
         [Test]
+        public void ASecondProfileLoadOfTheSameGameReplacesTheLoadedProfiles()
+        {
+            using var h = new NextHarness();
+            var id = h.WriteProfile("Aim", aimAtGaze: false);
+            h.SelectGame(id);
+
+            // Another load of the game's profiles finishes later and reads the same file again.
+            var reloaded = new GameSettingsProfile(id, Game, "Aim", null, Settings(Game, aimAtGaze: false).FeatureSettings);
+            var state = h.Dispatch(new Message.OnLoadAllProfilesCompleted(Game, ImmutableArray.Create(reloaded), 0));
+            Assert.That(state.GameSettingsProfiles[id], Is.SameAs(reloaded));
+            Assert.That(state.GameSettings[Game].ProfileIds, Is.EqualTo(new[] { id }));
+        }
+
+        [Test]
         public void SelectingAGameAndGoingBack()
         {
             using var h = new NextHarness();
