@@ -30,7 +30,7 @@ namespace Tobii.GameHub.Domain.NextAdapters
             var subscription = new CompositeDisposable();
             subscription.Add(messageSubject.Messages.OfType<Message.OnRunMigrationsCompleted>().Subscribe(_ =>
             {
-                _activeMigrationOperation?.SetResult(true);
+                _activeMigrationOperation?.TrySetResult(true);
             }));
             subscription.Add(messageSubject.Messages.OfType<Message.OnLoadAllGameSettingsCompleted>().Subscribe(
                 message =>
@@ -42,7 +42,7 @@ namespace Tobii.GameHub.Domain.NextAdapters
             // completed reply.
             subscription.Add(messageSubject.Messages.OfType<Message.SetDefaultSettings>().Subscribe(_ =>
             {
-                _activeSetDefaultSettingsOperation?.SetResult(true);
+                _activeSetDefaultSettingsOperation?.TrySetResult(true);
             }));
             _subscription = subscription;
         }
