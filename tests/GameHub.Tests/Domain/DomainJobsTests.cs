@@ -1,12 +1,17 @@
 using System;
+using System.Collections.Immutable;
 using System.Diagnostics;
 using System.IO;
+using System.IO.MemoryMappedFiles;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
 using Autofac;
 using Microsoft.Win32;
 using NUnit.Framework;
 using Tobii.GameHub.Domain;
 using Tobii.GameHub.Domain.Filtering;
+using Tobii.GameHub.Domain.HidApis;
 using Tobii.GameHub.Domain.Hids;
 using Tobii.GameHub.Domain.Interfaces;
 using Tobii.GameHub.Domain.SupportedUnity;
@@ -14,6 +19,9 @@ using Tobii.GameHub.Domain.SupportedUnity.Settings;
 using Tobii.GameHub.Domain.Utils;
 using Tobii.GameHub.Games.SupportedApplications;
 using Tobii.GameHub.Next.Core.Model;
+using Tobii.GameHub.Next.Infrastructure.Input;
+using Tobii.GameHub.Next.Infrastructure.Statistics;
+using Tobii.GameHub.Tests.Next;
 using Tobii.Gaming.Common.Net.Abstractions;
 using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
 
@@ -291,6 +299,68 @@ namespace Tobii.GameHub.Tests.Domain
             Assert.That(tracker.RunningApplications, Is.EqualTo(new[] { _h.Game<DcsWorld>() }));
             Assert.That(_h.Game<DcsWorld>().IsActivated, Is.True);
             Assert.That(changes, Is.EqualTo(3));
+        }
+
+        [Test]
+        public void AnXPlanePluginErrorStopsTheOutputWithTheViewCentred()
+        {
+            var hid = _h.Container.Resolve<XPlaneHid.Factory>()(() => null, () => null, "errortest");
+            hid.Activate();
+            using var info = MemoryMappedFile.CreateOrOpen("TobiiXPlaneInfo_SharedMem_errortest", Marshal.SizeOf(typeof(SharedMemoryInfo)));
+            using var infoView = info.CreateViewAccessor();
+            var error = new SharedMemoryInfo { Status = SharedMemoryStatus.ErrorLoadingDll };
+            infoView.Write(0, ref error);
+            hid.YawDegrees = 30;
+
+            // Deactivate writes as well; the small stack makes an endless recursion overflow quickly.
+            Exception thrown = null;
+            var write = new Thread(() =>
+            {
+                try { hid.Write(interpolationFactor: 1); }
+                catch (Exception e) { thrown = e; }
+            }, 256 * 1024);
+            write.Start();
+            Assert.That(write.Join(DomainHarness.Wait), Is.True, "the write ended");
+            Assert.That(thrown, Is.Null);
+
+            using var data = MemoryMappedFile.CreateOrOpen("TobiiXPlaneData_SharedMem_errortest", Marshal.SizeOf(typeof(SharedMemoryExtendedViewData)));
+            using var dataView = data.CreateViewAccessor();
+            dataView.Read(0, out SharedMemoryExtendedViewData written);
+            Assert.That(written.GameHubStatus, Is.EqualTo(GameHubToSharedMemoryStatus.Stop));
+            Assert.That(written.Yaw, Is.EqualTo(0f));
+        }
+
+        [Test]
+        public void AUnityModFolderWithoutItsPluginFileIsSkippedAndTheOtherGamesListed()
+        {
+            _h.File(JsonString(new { ProcessName = "UnityGame", IsX64 = true }), "mods", "UnityGame", "plugin.json");
+            _h.File(JsonString(new { Identifier = "UnityGame", DisplayName = "Unity Game", Id = 424242, Settings = new object[] { "AimAtGaze" } }),
+                "mods", "UnityGame", "gamehub.json");
+            _h.File(JsonString(new { Identifier = "NoPlugin", DisplayName = "No Plugin", Id = 424243, Settings = new object[] { "AimAtGaze" } }),
+                "mods", "NoPlugin", "gamehub.json");
+
+            _h.Refresh();
+
+            Assert.That(_h.Games.GetAll().OfType<SupportedUnityApplication>().Select(g => g.GameInfo.Title), Is.EqualTo(new[] { "Unity Game" }));
+        }
+
+        [Test]
+        public void AClearedResetViewHotkeyNoLongerResetsTheView()
+        {
+            _h.Refresh();
+            var feature = _h.Game<Arma3>().ExtendedViewFeature;
+            var hotkeys = (FakeHotkeyFactory)_h.Container.Resolve<IHotkeyFactory>();
+            var statistics = (FakeStatisticsRecorder)_h.Container.Resolve<IStatisticsRecorder>();
+            var f1 = new HotkeySettings(ImmutableArray<HotkeyComponent>.Empty, new HotkeyComponent.Keyboard(KeyboardKey.F1), true, false, false);
+            feature.UpdateSettings(s => s with { ResetViewHotkey = f1 });
+            var hotkey = hotkeys.Live.Last(h => h.Settings == f1);
+            hotkey.Press();
+            Assert.That(statistics.Find("hotkey.resetHead.pressed"), Has.Length.EqualTo(1));
+
+            feature.UpdateSettings(s => s with { ResetViewHotkey = null });
+            hotkey.Press();
+
+            Assert.That(statistics.Find("hotkey.resetHead.pressed"), Has.Length.EqualTo(1));
         }
 
         internal static string JsonString(object value) => Newtonsoft.Json.JsonConvert.SerializeObject(value);
