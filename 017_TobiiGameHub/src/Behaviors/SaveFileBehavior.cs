@@ -95,7 +95,10 @@ namespace Tobii.GameHub.Behaviors
         {
             // Runs only on a CanExecuteChanged event, so the initial enabled state is not set from
             // the command.
-            AssociatedObject.IsEnabled = Command?.CanExecute(null) == true;
+            if (AssociatedObject != null)
+            {
+                AssociatedObject.IsEnabled = Command?.CanExecute(null) == true;
+            }
         }
     }
 }
