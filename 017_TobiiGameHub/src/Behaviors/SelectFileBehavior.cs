@@ -97,7 +97,10 @@ namespace Tobii.GameHub.Behaviors
         {
             // CanExecute is asked with null because the real parameter, the path, is only known
             // after the dialog.
-            AssociatedObject.IsEnabled = Command?.CanExecute(null) == true;
+            if (AssociatedObject != null)
+            {
+                AssociatedObject.IsEnabled = Command?.CanExecute(null) == true;
+            }
         }
     }
 }
