@@ -382,6 +382,31 @@ namespace Tobii.GameHub.Tests.App
         }
 
         [Test]
+        public void TheLocalizationToolReportsAMissingTranslationOfATextNamingGameHub()
+        {
+            _h = new AppHarness();
+            string Resx(string folder, string fileName, string data)
+            {
+                Directory.CreateDirectory(Path.Combine(_h.Root, folder));
+                var path = Path.Combine(_h.Root, folder, fileName);
+                File.WriteAllText(path, "<root>" + data + "</root>");
+                return path;
+            }
+            var original = Resx("original", "Resources.resx", "<data name=\"Title\"><value>Game Hub</value></data>");
+            Resx("old", "Resources.sv.resx", "");
+            Resx("translated", "Resources.sv.resx", "");
+
+            var report = new LocalizationTool { OutputFolder = Path.Combine(_h.Root, "out") }.Run(new LocalizationOptions
+            {
+                PathToOriginalResourceFile = original,
+                PathToOldResourceFiles = Path.Combine(_h.Root, "old"),
+                PathToTranslatedResourceFiles = Path.Combine(_h.Root, "translated"),
+            }, _h.Resolve<System.Collections.Generic.IEnumerable<app::Tobii.GameHub.Tools.Localization.Rules.ILocalizationRule>>());
+
+            Assert.That(report.Warnings.Select(w => (w.Type, w.Name)), Is.EqualTo(new[] { (LocalizationWarning.TextIsMissing, "Title") }));
+        }
+
+        [Test]
         public void TheTuningValuesExperimentKeepsAValueWithinItsRange()
         {
             _h = new AppHarness();
