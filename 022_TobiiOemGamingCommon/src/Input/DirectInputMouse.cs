@@ -134,9 +134,9 @@ namespace Tobii.Oem.Gaming.Common.Input
         {
             get
             {
-                // Reports the last polled values, which DirectInput gives as axis data rather than
+                // Reports the summed movement, which DirectInput gives as axis data rather than
                 // screen coordinates.
-                return new Vector2(_previousMouseState.X, _previousMouseState.Y);
+                return _position;
             }
         }
 
