@@ -131,8 +131,18 @@ namespace Tobii.Oem.Gaming.Common.Input
                 catch
                 {
                     // A failed read is treated as a possible unplug; the controller is released
-                    // only if it is no longer enumerated.
+                    // only if it is no longer enumerated, and re-acquired otherwise.
                     DevicePluggedOut();
+                    if (_joystick != null)
+                    {
+                        try
+                        {
+                            _joystick.Acquire();
+                        }
+                        catch (SharpDX.SharpDXException)
+                        {
+                        }
+                    }
                     return;
                 }
 
