@@ -84,6 +84,28 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
         }
 
         [Test]
+        public void AGazeCurveWithItsInflectionPointAtTheEndStillTurnsTheView()
+        {
+            TestHost.EyeTrackerSamples("0.9 0.5 0 0 0");
+            using (var container = TestHost.Build())
+            {
+                var vJoy = container.Resolve<VJoy>();
+                vJoy.Configure();
+                var game = container.Resolve<System.Collections.Generic.IEnumerable<ISupportedApplication>>().OfType<EuroTruckSimulator2>().Single();
+                var settings = game.InfiniteScreenFeature.Settings;
+                settings.GazeViewMode = GazeViewMode.HardLockedEyeView;
+                // A stored curve may hold 1, the largest inflection point the curve takes.
+                settings.GazeViewSensitivityGradient.InflectionPoint = 1.0;
+
+                game.Activate(null);
+                var turnsRight = TestHost.WaitFor(() => vJoy.Yaw.Value > vJoy.Yaw.Range.Center + 1000);
+                game.Deactivate(null);
+
+                Assert.That(turnsRight, Is.True);
+            }
+        }
+
+        [Test]
         public void AFreeTrackGamePublishesTheHeadPoseInTheFreeTrackSharedMemory()
         {
             TestHost.EyeTrackerSamples("0.5 0.5 30 0 0");
