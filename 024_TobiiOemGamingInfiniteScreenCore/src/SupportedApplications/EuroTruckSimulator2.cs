@@ -119,6 +119,12 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
             }
 
             //Check for the parent (most likely selected the subfolder 'bin' or 'data')
+            if (IsValidGameDirectory(directory.Parent))
+            {
+                directory = directory.Parent;
+                return true;
+            }
+
             if (directory.Parent.ExistsNow())
             {
                 // Accepts a selection one level below a subfolder of the root, such as
