@@ -182,8 +182,8 @@ namespace Tobii.Oem.Gaming.GameHub.Domain
         }
 
         /// <summary>
-        /// IsDirty is cleared before the awaited save, so a failed save still leaves the flag
-        /// false. The Select projections are lazy and are only evaluated when the persistence layer
+        /// IsDirty is cleared before the awaited save; a failed save is logged here and sets it
+        /// again. The Select projections are lazy and are only evaluated when the persistence layer
         /// enumerates them.
         /// </summary>
         public virtual async void SaveSettings()
@@ -206,7 +206,15 @@ namespace Tobii.Oem.Gaming.GameHub.Domain
             };
             
             IsDirty = false;
-            await _settingsPersistence.SaveAsync(_persistenceFolderName, settings);
+            try
+            {
+                await _settingsPersistence.SaveAsync(_persistenceFolderName, settings);
+            }
+            catch (Exception ex)
+            {
+                IsDirty = true;
+                this.LogInfo($"Saving settings for {Title} failed: {ex.Message}");
+            }
         }
 
         public async Task LoadSettingsAsync()
