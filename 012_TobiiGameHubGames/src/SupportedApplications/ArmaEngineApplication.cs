@@ -76,8 +76,9 @@ namespace Tobii.GameHub.Games.SupportedApplications
                 return false;
             }
 
-            // The folder is valid only if it holds the first process name plus ".exe".
-            return File.Exists(Path.Combine(directory.FullName, ProcessNames.FirstOrDefault() + ".exe"));
+            // The folder is valid if it holds any of the process names plus ".exe".
+            var installDirectory = directory;
+            return ProcessNames.Any(processName => File.Exists(Path.Combine(installDirectory.FullName, processName + ".exe")));
         }
 
         private IEnumerable<DirectoryInfo> ConfigFileDirectories
