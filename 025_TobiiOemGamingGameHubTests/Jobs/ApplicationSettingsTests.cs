@@ -75,6 +75,75 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
             }
         }
 
+        private static ISupportedApplication Unsupported(IContainer container, string title)
+        {
+            var hub = container.Resolve<IGameHub>();
+            hub.Start();
+            Assert.That(hub.WaitForDataInitializedAsync().Wait(20000), Is.True);
+            return hub.SupportedApplications.Single(g => g.Title == title);
+        }
+
+        private static string SettingsFile(string gameName) =>
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Tobii", "InfiniteScreenTests", "Settings", gameName, "settings.json");
+
+        [Test]
+        public void AnUnsupportedGameKeepsItsFolderAndItsEnabledStateInTheNextSession()
+        {
+            var folder = TestHost.TempPath("settings/origins");
+            using (var container = TestHost.Build())
+            {
+                var game = Unsupported(container, "Assassin's Creed Origins");
+                Assert.That(game.TrySetInstallLocation(new DirectoryInfo(folder)), Is.True);
+                game.IsEnabled = true;
+                game.SaveSettings();
+                Assert.That(TestHost.WaitFor(() => IsJson(SettingsFile("Assassin's Creed Origins"))), Is.True);
+            }
+
+            using (var container = TestHost.Build(keepData: true))
+            {
+                var game = Unsupported(container, "Assassin's Creed Origins");
+                Assert.That(game.InstallDirectoryPath, Is.EqualTo(folder));
+                Assert.That(game.IsEnabled, Is.True);
+            }
+        }
+
+        [Test]
+        public void APartlyWrittenSettingsFileCountsAsNoSettingsAndTheGamesStillLoad()
+        {
+            using (var container = TestHost.Build())
+            {
+                var file = SettingsFile("Deus Ex: Mankind Divided");
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, "{\n  \"GameExecutablePath\": \"C:\\\\Games\\\\Deus");
+
+                Assert.That(Unsupported(container, "Deus Ex: Mankind Divided").IsInstalled, Is.False);
+            }
+        }
+
+        [Test]
+        public void AGameFolderIsAcceptedWithAnyOfItsExecutablesOrFromTheBinOrDataSubfolderPicked()
+        {
+            var arma3 = TestHost.TempPath("folders/arma3");
+            File.WriteAllText(Path.Combine(arma3, "arma3_x64.exe"), "");
+            var il2 = TestHost.TempPath("folders/il2");
+            File.WriteAllText(Path.Combine(TestHost.TempPath(@"folders/il2/bin\game"), "Il-2.exe"), "");
+            var ets2 = TestHost.TempPath("folders/ets2");
+            File.WriteAllText(Path.Combine(TestHost.TempPath(@"folders/ets2/bin\win_x64"), "eurotrucks2.exe"), "");
+            using (var container = TestHost.Build())
+            {
+                var games = container.Resolve<IEnumerable<ISupportedApplication>>().ToList();
+
+                var arma = games.OfType<Arma3>().Single();
+                Assert.That(arma.TrySetInstallLocation(new DirectoryInfo(arma3)), Is.True);
+                var sturmovik = games.OfType<IL2SturmovikBattleOfStalingrad>().Single();
+                Assert.That(sturmovik.TrySetInstallLocation(new DirectoryInfo(TestHost.TempPath("folders/il2/data"))), Is.True);
+                Assert.That(sturmovik.InstallDirectoryPath, Is.EqualTo(il2));
+                var truck = Ets2(container);
+                Assert.That(truck.TrySetInstallLocation(new DirectoryInfo(TestHost.TempPath("folders/ets2/bin"))), Is.True);
+                Assert.That(truck.InstallDirectoryPath, Is.EqualTo(ets2));
+            }
+        }
+
         [Test]
         public void TheAutostartKeyStartsTheApplicationHiddenAtLogonUntilItIsTurnedOff()
         {
