@@ -28,7 +28,7 @@ namespace Tobii.GameHub.ElevatedExecution
 
             var path = Path.GetDirectoryName(destination);
 
-            if (path != null && !Directory.Exists(path))
+            if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
             {
                 Directory.CreateDirectory(path);
             }
