@@ -30,19 +30,19 @@ namespace Tobii.GameHub.Domain.NextAdapters
             var subscription = new CompositeDisposable();
             subscription.Add(messageSubject.Messages.OfType<Message.OnRunMigrationsCompleted>().Subscribe(_ =>
             {
-                _activeMigrationOperation?.SetResult(true);
+                _activeMigrationOperation?.TrySetResult(true);
             }));
             subscription.Add(messageSubject.Messages.OfType<Message.OnLoadAllGameSettingsCompleted>().Subscribe(
                 message =>
                 {
                     _gameSettings = message.GameSettings;
-                    _activeLoadSettingsOperation?.SetResult(true);
+                    _activeLoadSettingsOperation?.TrySetResult(true);
                 }));
             // Completion is signalled by the SetDefaultSettings message itself, not by a separate
             // completed reply.
             subscription.Add(messageSubject.Messages.OfType<Message.SetDefaultSettings>().Subscribe(_ =>
             {
-                _activeSetDefaultSettingsOperation?.SetResult(true);
+                _activeSetDefaultSettingsOperation?.TrySetResult(true);
             }));
             _subscription = subscription;
         }
