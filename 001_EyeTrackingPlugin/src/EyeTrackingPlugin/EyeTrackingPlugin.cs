@@ -29,12 +29,12 @@ namespace EyeTrackingPlugin
 			{
 				// Smoothing time is capped at 0.1 seconds; with MouseSmoothing 0.5, dampingTime
 				// 0.01 and no override, the damping time is 0.01 * 5 = 0.05.
-				float num = Mathf.Clamp(__instance.dampingTime * Mathf.Lerp(0f, 10f, PlayerPreferences.MouseSmoothing) + __instance.dampingOverride, 0f, 0.1f);
+				float smoothTime = Mathf.Clamp(__instance.dampingTime * Mathf.Lerp(0f, 10f, PlayerPreferences.MouseSmoothing) + __instance.dampingOverride, 0f, 0.1f);
 				// The velocity is read from the private field and written back so SmoothDamp keeps
 				// its state across frames.
-				Vector3 start = Utils.GetPrivateField<Vector3>(__instance, "followVelocity");
-				__instance.followAngles = Vector3.SmoothDamp(__instance.followAngles, modAngles, ref start, num);
-				Utils.SetPrivateField<Vector3>(__instance, "followVelocity", start);
+				Vector3 followVelocity = Utils.GetPrivateField<Vector3>(__instance, "followVelocity");
+				__instance.followAngles = Vector3.SmoothDamp(__instance.followAngles, modAngles, ref followVelocity, smoothTime);
+				Utils.SetPrivateField<Vector3>(__instance, "followVelocity", followVelocity);
 			}
 			if (__instance.stopInput)
 			{

@@ -159,8 +159,8 @@ namespace EyeTrackingPlugin {
         }
 
         private static void SetScaleX(Transform transform, float x) {
-            var vector3 = transform.localScale;
-            transform.localScale = new Vector3(x, vector3.y, vector3.z);
+            var scale = transform.localScale;
+            transform.localScale = new Vector3(x, scale.y, scale.z);
         }
 
         private static void UpdateClickInput(GuiRadialBalanceClickMenu __instance) {
