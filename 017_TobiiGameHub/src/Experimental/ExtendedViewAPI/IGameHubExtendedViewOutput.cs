@@ -1,28 +1,14 @@
 namespace Tobii.GameHub.Experimental.ExtendedViewAPI
 {
-	// IGameHubExtendedViewOutput itself is declared once, in IGameHubExtendedViewOutput.2.cs (the
-	// form its implementers fit).
+    /// <summary>
+    /// Receives the head pose as angles in degrees and position in millimetres.
+    /// </summary>
+    public interface IGameHubExtendedViewOutput
+    {
+        bool Enabled { get; set; }
+        string Description { get; }
 
-	/// <summary>
-	/// One head pose sample: rotation in degrees and position in millimetres.
-	/// </summary>
-	public struct GameHubExtendedViewMessage
-	{
-		public float yawDegrees;
-		public float pitchDegrees;
-		public float rollDegrees;
-		public float xMillimeter;
-		public float yMillimeter;
-		public float zMillimeter;
-
-		public GameHubExtendedViewMessage(float yawDegrees, float pitchDegrees, float rollDegrees, float xMillimeter, float yMillimeter, float zMillimeter)
-		{
-			this.yawDegrees = yawDegrees;
-			this.pitchDegrees = pitchDegrees;
-			this.rollDegrees = rollDegrees;
-			this.xMillimeter = xMillimeter;
-			this.yMillimeter = yMillimeter;
-			this.zMillimeter = zMillimeter;
-		}
-	}
+        void Write(float yawDegrees, float pitchDegrees, float rollDegrees, float xMillimeter,
+            float yMillimeter, float zMillimeter);
+    }
 }
