@@ -317,32 +317,32 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
             // handled inside it and the button is enabled again whatever the outcome.
             _ = Task.Run(async () =>
             {
-              try
-              {
-                var sw = new Stopwatch();
-                sw.Start();
-
-                await ScanForInstalledGamesAsync();
-
-                sw.Stop();
-                // Worked number: a scan finishing in 150 ms sleeps 450 ms more, so the button is
-                // disabled for at least 600 ms.
-                const int minScanningTimeMilliseconds = 600;
-                if (sw.ElapsedMilliseconds < minScanningTimeMilliseconds)
+                try
                 {
-                    System.Threading.Thread.Sleep(minScanningTimeMilliseconds - (int)sw.ElapsedMilliseconds); // Slow down the scaning to make the user feel better
+                    var sw = new Stopwatch();
+                    sw.Start();
+
+                    await ScanForInstalledGamesAsync();
+
+                    sw.Stop();
+                    // Worked number: a scan finishing in 150 ms sleeps 450 ms more, so the button is
+                    // disabled for at least 600 ms.
+                    const int minScanningTimeMilliseconds = 600;
+                    if (sw.ElapsedMilliseconds < minScanningTimeMilliseconds)
+                    {
+                        System.Threading.Thread.Sleep(minScanningTimeMilliseconds - (int)sw.ElapsedMilliseconds); // Slow down the scaning to make the user feel better
+                    }
                 }
-              }
-              catch (Exception ex)
-              {
-                this.LogInfo($"Manual scan for games failed: {ex}");
-                Execute.OnUIThread(() => Handle("Scanning for games failed"));
-              }
-              finally
-              {
-                CanScanForGamesButton = true;
-                NotifyOfPropertyChange(() => CanScanForGamesButton);
-              }
+                catch (Exception ex)
+                {
+                    this.LogInfo($"Manual scan for games failed: {ex}");
+                    Execute.OnUIThread(() => Handle("Scanning for games failed"));
+                }
+                finally
+                {
+                    CanScanForGamesButton = true;
+                    NotifyOfPropertyChange(() => CanScanForGamesButton);
+                }
             });
         }
 
