@@ -43,13 +43,13 @@ namespace Tobii.Oem.Gaming.Common.TweenFunctions
             {
                 return Math.Pow(x, exponent);
             }
-            double num = 1.0 / inflectionPoint;
-            double num2 = num * x;
-            double num3 = num / (num - 1.0);
-            double num4 = Math.Min(Math.Floor(num2), 1.0);
+            double a = 1.0 / inflectionPoint;
+            double b = a * x;
+            double c = a / (a - 1.0);
+            double d = Math.Min(Math.Floor(b), 1.0);
             // Power curve before the inflection, mirrored after it. Example: exponent 2,
             // inflection 0.5, range 0..1 gives 0.125 at 0.25 and 0.875 at 0.75.
-            return (1.0 - num4) * (Math.Pow(num2, exponent) / num) + num4 * (1.0 - Math.Pow(num3 * (1.0 - x), exponent) / num3);
+            return (1.0 - d) * (Math.Pow(b, exponent) / a) + d * (1.0 - Math.Pow(c * (1.0 - x), exponent) / c);
         }
     }
 }
