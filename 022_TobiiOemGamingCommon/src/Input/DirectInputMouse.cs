@@ -177,9 +177,9 @@ namespace Tobii.Oem.Gaming.Common.Input
 
             // In relative axis mode X and Y are the movement since the last poll, so the position
             // is their running sum.
-            Vector2 vector2 = _position;
+            Vector2 previousPosition = _position;
             _position = new Vector2(_position.X + state.X, _position.Y + state.Y);
-            Vector2 vector = _position;
+            Vector2 position = _position;
 
             var buttons = new List<MouseButton>();
             for (int i = 0; i < state.Buttons.Length; i++)
@@ -189,28 +189,28 @@ namespace Tobii.Oem.Gaming.Common.Input
                 if (state.Buttons[i]) { buttons.Add(button); }
                 if (state.Buttons[i] && (!_previousMouseState.Buttons[i]))
                 {
-                    MouseDown(this, new MouseButtonEventArgs(vector, button, true));
+                    MouseDown(this, new MouseButtonEventArgs(position, button, true));
                 }
                 if ((!state.Buttons[i]) && _previousMouseState.Buttons[i])
                 {
-                    MouseUp(this, new MouseButtonEventArgs(vector, button, false));
+                    MouseUp(this, new MouseButtonEventArgs(position, button, false));
                 }
             }
 
             PressedButtons = buttons;
 
-            if (vector != vector2)
+            if (position != previousPosition)
             {
                 // The event carries the new position and the delta, for example (10,5) after (7,5)
                 // gives delta (3,0).
-                MouseMove(this, new MouseMoveEventArgs(vector, vector - vector2));
+                MouseMove(this, new MouseMoveEventArgs(position, position - previousPosition));
             }
 
             if (state.Z != 0)
             {
                 // Wheel delta is the change in Z between polls, so several notches within one poll
                 // arrive as one summed event.
-                MouseWheel(this, new MouseWheelEventArgs(vector, state.Z));
+                MouseWheel(this, new MouseWheelEventArgs(position, state.Z));
             }
 
             // Stored after all events so every comparison in this poll uses the same earlier
