@@ -95,8 +95,7 @@ namespace Tobii.Gaming.Common.Net.Extensions
 
                     if (parseWasSuccessful)
                     {
-                        var value1 = (T)tryParseMethodParameters[1];
-                        return value1;
+                        return (T)tryParseMethodParameters[1];
                     }
                 }
             }
@@ -170,8 +169,7 @@ namespace Tobii.Gaming.Common.Net.Extensions
             {
                 // The parsed value is read back from the array after the call, because Invoke
                 // copies out arguments into it.
-                var value1 = (T) tryParseMethodParametersArray.Last();
-                return value1;
+                return (T) tryParseMethodParametersArray.Last();
             }
 
             return null;
