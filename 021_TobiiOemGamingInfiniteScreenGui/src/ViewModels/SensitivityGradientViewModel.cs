@@ -142,8 +142,8 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
                     {
                         // The curve is divided by the stored scale so that its y values fit the
                         // unit-high graph.
-                        var result2 = _sensitivityGradient.GetValue(rawValue) / _sensitivityGradient.Scale;
-                        result.Add(new LineSegment(new Point(rawValue, result2), true));
+                        var scaledValue = _sensitivityGradient.GetValue(rawValue) / _sensitivityGradient.Scale;
+                        result.Add(new LineSegment(new Point(rawValue, scaledValue), true));
                     }
                 }
                 result.Add(new LineSegment(new Point(1, 1), true));
