@@ -33,11 +33,11 @@ namespace EyeTrackingPlugin {
                 ? GameGUI.TargetModes.SCREEN_CENTER
                 : GameGUI.TargetModes.MOUSE;
 
-            var Target = __instance.GetPrivateProperty<Interactable>("Target");
+            var target = __instance.GetPrivateProperty<Interactable>("Target");
 
             // Hides marker, name and decision icon when there is no target, or the game state is
             // unavailable and no controller asks to show the popup.
-            if (Target == null || !NormalGameState.Instance.Available &&
+            if (target == null || !NormalGameState.Instance.Available &&
                 (__instance.GetPrivateProperty<IPopupCursorControl>("Controller") == null ||
                  !__instance.GetPrivateProperty<IPopupCursorControl>("Controller").ShowPopup)) {
                 __instance.GuiMarkerSprite.enabled = false;
@@ -56,12 +56,12 @@ namespace EyeTrackingPlugin {
                 ? (__instance.GetPrivateProperty<IPopupCursorControl>("Controller") == null ||
                    !__instance.GetPrivateProperty<IPopupCursorControl>("Controller").OverridingSprite
                     ? (!PlayerController.Instance.NoInteraction
-                        ? __instance.InvokePrivateMethod<Sprite>("SpriteForTarget", Target)
+                        ? __instance.InvokePrivateMethod<Sprite>("SpriteForTarget", target)
                         : (!PlayerController.Instance.NoMovement ? __instance.NoInteractionSprite : null))
                     : __instance.GetPrivateProperty<IPopupCursorControl>("Controller").OverridingSprite)
                 : __instance.OffscreenSprite;
 
-            Vector2 screenPos = GameCamera.Instance.Camera.WorldToScreenPoint(Target.HandlePosition)
+            Vector2 screenPos = GameCamera.Instance.Camera.WorldToScreenPoint(target.HandlePosition)
                 .RealScreenPosition();
             var unClampedScreenY = screenPos.y;
             // Y is kept 20 px below the top edge; any clamping means the target is treated as off
@@ -72,7 +72,7 @@ namespace EyeTrackingPlugin {
             __instance.SetPrivateField("_markerTarget", screenPos);
 
             if (__instance.GetPrivateField<bool>("_markerTransitioning")) {
-                var alpha = !Target ? 0f : 1f;
+                var alpha = !target ? 0f : 1f;
                 var _alphaVel = __instance.GetPrivateField<float>("_alphaVel");
                 var guiMarkerSprite = __instance.GuiMarkerSprite;
                 guiMarkerSprite.alpha =
@@ -85,14 +85,14 @@ namespace EyeTrackingPlugin {
                     __instance.GuiMarker.transform.localPosition = __instance.GetPrivateField<Vector2>("_markerTarget").Floor();
                     guiMarkerSprite.alpha = alpha;
                     __instance.SetPrivateField("_markerTransitioning", false);
-                    if ((bool) Target) {
+                    if ((bool) target) {
                         __instance.InvokePrivateMethod("PulseMarker");
                         if (!PlayerController.Instance.NoInteraction) {
                             __instance.GuiName.Show();
                         }
                     }
                 }
-            } else if (Target == __instance.GetPrivateField<Interactable>("_prevTarget")) {
+            } else if (target == __instance.GetPrivateField<Interactable>("_prevTarget")) {
                 __instance.GuiMarker.transform.localPosition = __instance.GetPrivateField<Vector2>("_markerTarget").Floor();
             } else {
                 // A new target starts a fade and hides the name until it finishes.
@@ -112,11 +112,11 @@ namespace EyeTrackingPlugin {
                     __instance.GuiMarkerSprite.height = __instance.GuiMarkerSprite.width = 36;
                 }
                 if (__instance.GuiMarkerSprite.sprite2D != __instance.DistanceSprite &&
-                    !__instance.GetPrivateField<bool>("_markerTransitioning") && (bool) Target) {
+                    !__instance.GetPrivateField<bool>("_markerTransitioning") && (bool) target) {
                     __instance.InvokePrivateMethod("PulseMarker");
                 }
-                if ((bool) Target) {
-                    var screenRect = GameGUI.ObjectToScreenRect(Target);
+                if ((bool) target) {
+                    var screenRect = GameGUI.ObjectToScreenRect(target);
                     __instance.GuiRect.transform.localPosition = screenRect.center;
                     __instance.GuiRect.transform.localScale = new Vector2(screenRect.width, screenRect.height);
                 }
@@ -125,10 +125,10 @@ namespace EyeTrackingPlugin {
                 }
             }
 
-            __instance.DecisionIcon.SetActive(Target.ActionIsDecision && Target.InInteractionRange);
+            __instance.DecisionIcon.SetActive(target.ActionIsDecision && target.InInteractionRange);
             
             // Stored so the next frame can tell whether the target changed.
-            __instance.SetPrivateField("_prevTarget", Target);
+            __instance.SetPrivateField("_prevTarget", target);
         }
     }
 }
