@@ -125,18 +125,18 @@ namespace EyeTrackingPlugin
                 selectionVector = mainAxes;
 
             // Clamped to length 1, as the game's own selection vector is.
-            var _selectionVector = Vector3.ClampMagnitude(selectionVector, 1);
+            var selectionVectorClamped = Vector3.ClampMagnitude(selectionVector, 1);
 
             // Rotation is updated only for a non-zero vector, so the wedge keeps its last angle.
-            if (_selectionVector.sqrMagnitude > 0)
+            if (selectionVectorClamped.sqrMagnitude > 0)
             {
-                var selectionRot = guiRadial.InvokePrivateMethod<float>("RotForVector", _selectionVector);
+                var selectionRot = guiRadial.InvokePrivateMethod<float>("RotForVector", selectionVectorClamped);
                 guiRadial.SetPrivateField("_selectionRot", selectionRot);
             }
 
             guiRadial.GuiWedge.transform.localRotation = Quaternion.Euler(0, 0, guiRadial.GetPrivateField<float>("_selectionRot"));
 
-            var selectionMagnitude = _selectionVector.magnitude;
+            var selectionMagnitude = selectionVectorClamped.magnitude;
             guiRadial.SetPrivateField("_selectionMagnitude", selectionMagnitude);
 
             if (selectionMagnitude < guiRadial.GetPrivateField<float>("_selectionMagnitudeThreshold"))
