@@ -799,7 +799,7 @@ namespace Tobii.GameInspector
                         GUILayout.EndHorizontal();
                         GUILayout.BeginHorizontal();
                         var valueMaterialColor = valueMaterial.color;
-                        bool valueMAterialBool = false;
+                        bool materialChanged = false;
 
                         if (DrawFunctions.VectorField(ref valueMaterialColor))
                         {
@@ -807,7 +807,7 @@ namespace Tobii.GameInspector
                             // value only tells the caller to assign it again. Reading .material on
                             // a renderer elsewhere gives an instance, not the shared asset.
                             valueMaterial.color = valueMaterialColor;
-                            valueMAterialBool = true;
+                            materialChanged = true;
                         }
 
                         GUILayout.EndHorizontal();
@@ -830,23 +830,23 @@ namespace Tobii.GameInspector
 
                         //offset
                         GUILayout.Label("Texture Offset");
-                        var valueMaterialOffsetColor = valueMaterial.mainTextureOffset;
-                        if (DrawFunctions.VectorField(ref valueMaterialOffsetColor))
+                        var valueMaterialOffset = valueMaterial.mainTextureOffset;
+                        if (DrawFunctions.VectorField(ref valueMaterialOffset))
                         {
-                            valueMaterial.mainTextureOffset = valueMaterialOffsetColor;
-                            valueMAterialBool = true;
+                            valueMaterial.mainTextureOffset = valueMaterialOffset;
+                            materialChanged = true;
                         }
                         //scale
 
                         GUILayout.Label("Texture Scale");
-                        var valueMaterialScaleColor = valueMaterial.mainTextureScale;
-                        if (DrawFunctions.VectorField(ref valueMaterialScaleColor))
+                        var valueMaterialScale = valueMaterial.mainTextureScale;
+                        if (DrawFunctions.VectorField(ref valueMaterialScale))
                         {
-                            valueMaterial.mainTextureScale = valueMaterialScaleColor;
-                            valueMAterialBool = true;
+                            valueMaterial.mainTextureScale = valueMaterialScale;
+                            materialChanged = true;
                         }
 
-                        if (valueMAterialBool)
+                        if (materialChanged)
                         {
                             valueObj = valueMaterial;
                             boolean = true;
@@ -993,9 +993,9 @@ namespace Tobii.GameInspector
             // first element is null, shows plain "IList".
             if (collection.Count > 0 && collection[0] != null)
             {
-                object sign = collection[0];
+                object firstElement = collection[0];
 
-                var arrayTypeName = $"IList<{sign.GetType().Name}>";
+                var arrayTypeName = $"IList<{firstElement.GetType().Name}>";
 
                 GUILayout.Label(arrayTypeName);
             }
