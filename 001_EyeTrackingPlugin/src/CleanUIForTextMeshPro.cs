@@ -34,10 +34,10 @@ public class CleanUIForTextMeshPro : CleanUI
     private static Bounds ToScreenBounds(Transform owner, Bounds localBounds)
     {
         var cam = Camera.main;
-        var a = cam.WorldToScreenPoint(owner.TransformPoint(localBounds.min));
-        var b = cam.WorldToScreenPoint(owner.TransformPoint(localBounds.max));
+        var projectedMin = cam.WorldToScreenPoint(owner.TransformPoint(localBounds.min));
+        var projectedMax = cam.WorldToScreenPoint(owner.TransformPoint(localBounds.max));
         var screenBounds = new Bounds();
-        screenBounds.SetMinMax(Vector3.Min(a, b), Vector3.Max(a, b));
+        screenBounds.SetMinMax(Vector3.Min(projectedMin, projectedMax), Vector3.Max(projectedMin, projectedMax));
         return screenBounds;
     }
 
