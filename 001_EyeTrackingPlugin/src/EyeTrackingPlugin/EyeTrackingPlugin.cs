@@ -63,15 +63,15 @@ namespace EyeTrackingPlugin
 	{
 		public static bool Prefix(TheForest.Buildings.World.LastBuiltLocation __instance, ref Camera __state)
 		{
-			ExtendedViewFirstPerson component = LocalPlayer.MainCam.GetComponent<ExtendedViewFirstPerson>();
+			ExtendedViewFirstPerson extendedView = LocalPlayer.MainCam.GetComponent<ExtendedViewFirstPerson>();
 			// The real camera is kept in __state so the Postfix restores it even when the swap
 			// happened.
 			__state = LocalPlayer.MainCam;
-			if (component != null)
+			if (extendedView != null)
 			{
 				// Swapping the camera makes the original LateUpdate work from the extended-view
 				// camera.
-				LocalPlayer.MainCam = component.CameraWithExtendedView;
+				LocalPlayer.MainCam = extendedView.CameraWithExtendedView;
 				LocalPlayer.MainCamTr = LocalPlayer.MainCam.transform;
 			}
 			return true;
@@ -90,11 +90,11 @@ namespace EyeTrackingPlugin
 	{
 		public static bool Prefix(ref Camera __state)
 		{
-			ExtendedViewFirstPerson component = LocalPlayer.MainCam.GetComponent<ExtendedViewFirstPerson>();
+			ExtendedViewFirstPerson extendedView = LocalPlayer.MainCam.GetComponent<ExtendedViewFirstPerson>();
 			__state = LocalPlayer.MainCam;
-			if (component != null)
+			if (extendedView != null)
 			{
-				LocalPlayer.MainCam = component.CameraWithExtendedView;
+				LocalPlayer.MainCam = extendedView.CameraWithExtendedView;
 				LocalPlayer.MainCamTr = LocalPlayer.MainCam.transform;
 			}
 			return true;

@@ -22,18 +22,18 @@ namespace EyeTrackingPlugin
         public static bool Prefix(FPSCameraLookController __instance, ref Vector2 __state)
         {
 
-            var script = __instance.gameObject.GetComponent<ExtendedViewFirstPerson>();
-            if (script == null)
+            var extendedView = __instance.gameObject.GetComponent<ExtendedViewFirstPerson>();
+            if (extendedView == null)
             {
-                script = __instance.gameObject.AddComponent<ExtendedViewFirstPerson>();
+                extendedView = __instance.gameObject.AddComponent<ExtendedViewFirstPerson>();
             }
             
             if (!__instance.forceLook && !Utils.GetPrivateField<bool>(__instance, "forceLooking"))
             {
-                script.MinimumRotationLocalAngles.y = __instance.minAngleH - _previousRotation.eulerAngles.y;
-                script.MaximumRotationLocalAngles.y = __instance.maxAngleH - _previousRotation.eulerAngles.y;
-                script.MinimumRotationWorldAnglesX = __instance.minAngleV;
-                script.MaximumRotationWorldAnglesX = __instance.maxAngleV;
+                extendedView.MinimumRotationLocalAngles.y = __instance.minAngleH - _previousRotation.eulerAngles.y;
+                extendedView.MaximumRotationLocalAngles.y = __instance.maxAngleH - _previousRotation.eulerAngles.y;
+                extendedView.MinimumRotationWorldAnglesX = __instance.minAngleV;
+                extendedView.MaximumRotationWorldAnglesX = __instance.maxAngleV;
 
                 // Puts back the rotation without the gaze offset before the original Update runs,
                 // so the gaze offset does not build up from frame to frame.
@@ -49,16 +49,16 @@ namespace EyeTrackingPlugin
         public static void Postfix(FPSCameraLookController __instance, Vector2 __state)
         {
             
-            var script = __instance.gameObject.GetComponent<ExtendedViewFirstPerson>();
+            var extendedView = __instance.gameObject.GetComponent<ExtendedViewFirstPerson>();
             
-            if (script == null) return;
+            if (extendedView == null) return;
             
             if (!__instance.forceLook && !Utils.GetPrivateField<bool>(__instance, "forceLooking")) {
                 
                 // The rotation before the gaze offset, saved for the next Prefix.
                 _previousRotation = __instance.targetCamera.transform.rotation;
                 
-                script.Rotate(__instance.targetCamera, 1f, default(Vector3), true);
+                extendedView.Rotate(__instance.targetCamera, 1f, default(Vector3), true);
                 
                 _hasRotated = true;
                 _previousController = __instance;

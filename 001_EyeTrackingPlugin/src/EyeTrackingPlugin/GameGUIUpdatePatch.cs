@@ -195,9 +195,9 @@ namespace EyeTrackingPlugin {
             RaycastHit rayhit;
             if (Physics.Raycast(ray, out rayhit, 1000f, GameGUI.InteractionLayerMask)) {
                 __instance.SetPrivateField("_debugCurrentCollider", rayhit.collider?.gameObject);
-                var component = rayhit.collider?.GetComponent<Interactable>();
-                if ((bool) component) {
-                    return component;
+                var interactable = rayhit.collider?.GetComponent<Interactable>();
+                if ((bool) interactable) {
+                    return interactable;
                 }
             } else {
                 __instance.SetPrivateField<GameObject>("_debugCurrentCollider", null);

@@ -114,14 +114,14 @@ namespace EyeTrackingPlugin {
                     requiredTarget = ((double) hit.distance <= 5.0 ? position + _fireRotation * Vector3.forward * 5f : hit.point);
                 }
                 attackBehaviour = !isAlternate ? Utils.GetPrivateField<AttackBehaviour>(__instance, "attackBehaviour") : Utils.GetPrivateField<AttackBehaviour>(__instance, "alternateAttackBehaviour");
-                Quaternion quaternion = Quaternion.LookRotation(requiredTarget - requiredPosition);
+                Quaternion attackRotation = Quaternion.LookRotation(requiredTarget - requiredPosition);
                 if (Utils.GetPrivateField<PlayerMoveScript>(__instance, "playerMoveScript").AutoAim)
                 {
                     // Auto-aim may change both the target and the rotation in place before the
                     // attack is made.
-                    __instance.AutoAim(attackBehaviour, requiredPosition, ref requiredTarget, ref quaternion);
+                    __instance.AutoAim(attackBehaviour, requiredPosition, ref requiredTarget, ref attackRotation);
                 }
-                attackBehaviour.Attack(Utils.GetPrivateField<PlayerMoveScript>(__instance, "playerMoveScript").hitbox, Teams.Player, requiredPosition, quaternion, (float)Utils.GetPrivateField<PlayerLogicScript>(__instance, "playerLogicScript").DamageBoost * (float)Utils.GetPrivateField<PlayerLogicScript>(__instance, "playerLogicScript").CategoryDamageBoost(__instance.weaponCategory), stateEffect);
+                attackBehaviour.Attack(Utils.GetPrivateField<PlayerMoveScript>(__instance, "playerMoveScript").hitbox, Teams.Player, requiredPosition, attackRotation, (float)Utils.GetPrivateField<PlayerLogicScript>(__instance, "playerLogicScript").DamageBoost * (float)Utils.GetPrivateField<PlayerLogicScript>(__instance, "playerLogicScript").CategoryDamageBoost(__instance.weaponCategory), stateEffect);
             }
             // The steps after the attack repeat the original bookkeeping: ammo, the fire event,
             // the move script, stats and the shot counter.
