@@ -115,7 +115,7 @@ namespace EyeTrackingPlugin {
 
             var selectionVectorClamped = Vector3.ClampMagnitude(selectionVector, 1f);
 
-            if ((double)selectionVectorClamped.sqrMagnitude > 0.0) {
+            if (selectionVectorClamped.sqrMagnitude > 0.0) {
                 __instance.SetPrivateField("_selectionRot",
                     __instance.InvokePrivateMethod<float>("RotForVector", selectionVectorClamped));
             }
@@ -210,7 +210,7 @@ namespace EyeTrackingPlugin {
 
             var actionSprite = __instance.GuiActionSprites[index];
             if (!actionSprite.enabled) {
-                __instance.GetPrivateField<Bloom>("_cameraBloom").bloomIntensity += (float) ((5.0 - (double) __instance.GetPrivateField<float>("_previousIntensity")) / 4.0);
+                __instance.GetPrivateField<Bloom>("_cameraBloom").bloomIntensity += (float) ((5.0 - __instance.GetPrivateField<float>("_previousIntensity")) / 4.0);
                 actionSprite.enabled = true;
                 __instance.InvokePrivateMethod("PlayAllTweens", actionSprite.gameObject, true, false);
                 __instance.InvokePrivateMethod("PlayAllTweens", __instance.GuiActions[index].gameObject, false, true);

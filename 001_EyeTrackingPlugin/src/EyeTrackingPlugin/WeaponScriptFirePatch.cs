@@ -111,7 +111,7 @@ namespace EyeTrackingPlugin {
                 {
                     // A level hit within 5 units is replaced by a point 5 units ahead. For
                     // example, a wall 2 units away gives a target 5 units out instead of 2.
-                    requiredTarget = ((double) hit.distance <= 5.0 ? position + _fireRotation * Vector3.forward * 5f : hit.point);
+                    requiredTarget = (hit.distance <= 5.0 ? position + _fireRotation * Vector3.forward * 5f : hit.point);
                 }
                 attackBehaviour = !isAlternate ? Utils.GetPrivateField<AttackBehaviour>(__instance, "attackBehaviour") : Utils.GetPrivateField<AttackBehaviour>(__instance, "alternateAttackBehaviour");
                 Quaternion attackRotation = Quaternion.LookRotation(requiredTarget - requiredPosition);
