@@ -19,12 +19,10 @@ namespace EyeTrackingPlugin {
                 }
 
                 // This might be iffy if the game version is updated and the structure changes
-                var gameMenu = JournalHandler.Instance
+                return _gameMenu = JournalHandler.Instance
                     ?.transform.parent
                     ?.parent
                     ?.GetComponent<UIPanel>();
-
-                return _gameMenu = gameMenu;
             }
         }
 

@@ -14,10 +14,7 @@ namespace EyeTrackingPlugin {
         private static ExtendedViewFirstPerson ExtendedView {
             get {
                 if (_extendedView == null) {
-                    var view = StageScript.Instance?.PlayerMove?.cameraObject?.GetComponent<ExtendedViewFirstPerson>();
-                    _extendedView = view;
-
-                    return view;
+                    return _extendedView = StageScript.Instance?.PlayerMove?.cameraObject?.GetComponent<ExtendedViewFirstPerson>();
                 }
 
                 return _extendedView;
