@@ -111,17 +111,17 @@ namespace EyeTrackingPlugin {
                 {
                     // A level hit within 5 units is replaced by a point 5 units ahead. For
                     // example, a wall 2 units away gives a target 5 units out instead of 2.
-                    requiredTarget = ((double) hit.distance <= 5.0 ? position + _fireRotation * Vector3.forward * 5f : hit.point);
+                    requiredTarget = (hit.distance <= 5.0 ? position + _fireRotation * Vector3.forward * 5f : hit.point);
                 }
                 attackBehaviour = !isAlternate ? Utils.GetPrivateField<AttackBehaviour>(__instance, "attackBehaviour") : Utils.GetPrivateField<AttackBehaviour>(__instance, "alternateAttackBehaviour");
-                Quaternion quaternion = Quaternion.LookRotation(requiredTarget - requiredPosition);
+                Quaternion attackRotation = Quaternion.LookRotation(requiredTarget - requiredPosition);
                 if (Utils.GetPrivateField<PlayerMoveScript>(__instance, "playerMoveScript").AutoAim)
                 {
                     // Auto-aim may change both the target and the rotation in place before the
                     // attack is made.
-                    __instance.AutoAim(attackBehaviour, requiredPosition, ref requiredTarget, ref quaternion);
+                    __instance.AutoAim(attackBehaviour, requiredPosition, ref requiredTarget, ref attackRotation);
                 }
-                attackBehaviour.Attack(Utils.GetPrivateField<PlayerMoveScript>(__instance, "playerMoveScript").hitbox, Teams.Player, requiredPosition, quaternion, (float)Utils.GetPrivateField<PlayerLogicScript>(__instance, "playerLogicScript").DamageBoost * (float)Utils.GetPrivateField<PlayerLogicScript>(__instance, "playerLogicScript").CategoryDamageBoost(__instance.weaponCategory), stateEffect);
+                attackBehaviour.Attack(Utils.GetPrivateField<PlayerMoveScript>(__instance, "playerMoveScript").hitbox, Teams.Player, requiredPosition, attackRotation, (float)Utils.GetPrivateField<PlayerLogicScript>(__instance, "playerLogicScript").DamageBoost * (float)Utils.GetPrivateField<PlayerLogicScript>(__instance, "playerLogicScript").CategoryDamageBoost(__instance.weaponCategory), stateEffect);
             }
             // The steps after the attack repeat the original bookkeeping: ammo, the fire event,
             // the move script, stats and the shot counter.
