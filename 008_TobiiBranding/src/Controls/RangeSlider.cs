@@ -517,18 +517,18 @@ namespace Tobii.Branding.Controls
 		/// </summary>
 		private static void OnLayoutAffectingPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var rangeLider = d as RangeSlider;
-			rangeLider?.UpdateView();
+			var rangeSlider = d as RangeSlider;
+			rangeSlider?.UpdateView();
 		}
 
 		private static void OnIsMirroredChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var rangeLider = d as RangeSlider;
+			var rangeSlider = d as RangeSlider;
 
-			if (rangeLider != null)
+			if (rangeSlider != null)
 			{
-				rangeLider.UpdateView();
-				rangeLider.UpdateVisualState(true);
+				rangeSlider.UpdateView();
+				rangeSlider.UpdateVisualState(true);
 			}
 		}
 	}
