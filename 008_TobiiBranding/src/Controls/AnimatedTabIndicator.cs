@@ -223,27 +223,27 @@ namespace Tobii.Branding.Controls
     /// </summary>
     private static void OnParentTabControlPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-      var _this = d as AnimatedTabIndicator;
-      if (_this != null)
+      var tabIndicator = d as AnimatedTabIndicator;
+      if (tabIndicator != null)
       {
         if (e.OldValue is TabControl oldParent)
         {
-          oldParent.SizeChanged -= _this.OnSizeChanged;
-          oldParent.Loaded -= _this.OnLoaded;
-          oldParent.SelectionChanged -= _this.OnTabControlSelectionChanged;
-          oldParent.MouseEnter -= _this.OnMouseEnter;
-          oldParent.MouseLeave -= _this.OnMouseLeave;
-          oldParent.MouseMove -= _this.OnMouseMove;
+          oldParent.SizeChanged -= tabIndicator.OnSizeChanged;
+          oldParent.Loaded -= tabIndicator.OnLoaded;
+          oldParent.SelectionChanged -= tabIndicator.OnTabControlSelectionChanged;
+          oldParent.MouseEnter -= tabIndicator.OnMouseEnter;
+          oldParent.MouseLeave -= tabIndicator.OnMouseLeave;
+          oldParent.MouseMove -= tabIndicator.OnMouseMove;
         }
 
         if (e.NewValue is TabControl newParent)
         {
-          newParent.MouseMove += _this.OnMouseMove;
-          newParent.MouseLeave += _this.OnMouseLeave;
-          newParent.MouseEnter += _this.OnMouseEnter;
-          newParent.SelectionChanged += _this.OnTabControlSelectionChanged;
-          newParent.Loaded += _this.OnLoaded;
-          newParent.SizeChanged += _this.OnSizeChanged;
+          newParent.MouseMove += tabIndicator.OnMouseMove;
+          newParent.MouseLeave += tabIndicator.OnMouseLeave;
+          newParent.MouseEnter += tabIndicator.OnMouseEnter;
+          newParent.SelectionChanged += tabIndicator.OnTabControlSelectionChanged;
+          newParent.Loaded += tabIndicator.OnLoaded;
+          newParent.SizeChanged += tabIndicator.OnSizeChanged;
         }
       }
     }
