@@ -53,11 +53,11 @@ namespace Tobii.Branding.Controls.Accordion
                 _expanders.Clear();
                 _customExpandables.Clear();
 
-                foreach (var obj in this.Items)
+                foreach (var item in this.Items)
                 {
                     // Items wrapped in an AccordionItem are tracked through their content; other
                     // content types are ignored.
-                    var child = obj is AccordionItem ai ? ai.Content : obj;
+                    var child = item is AccordionItem ai ? ai.Content : item;
 
                     if (child is Expander expander)
                     {
