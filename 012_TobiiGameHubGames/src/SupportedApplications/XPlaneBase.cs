@@ -91,8 +91,7 @@ namespace Tobii.GameHub.Games.SupportedApplications
             // xplane\TobiiPlugin\64\win.xpl, as the other shipped files do.
             var directoryName = AppDomain.CurrentDomain.BaseDirectory;
 
-            var pluginSourcePath = Path.Combine(directoryName, "xplane", "TobiiPlugin", "64", "win.xpl");
-            return pluginSourcePath;
+            return Path.Combine(directoryName, "xplane", "TobiiPlugin", "64", "win.xpl");
         }
 
         private string GetPluginTargetPath()
@@ -104,8 +103,7 @@ namespace Tobii.GameHub.Games.SupportedApplications
                 return null;
             }
 
-            var pluginTargetPath = Path.Combine(InstallDirectoryPaths[0], "Resources", "plugins", "TobiiPlugin", "64", "win.xpl");
-            return pluginTargetPath;
+            return Path.Combine(InstallDirectoryPaths[0], "Resources", "plugins", "TobiiPlugin", "64", "win.xpl");
         }
     }
 }
