@@ -23,8 +23,8 @@ namespace Tobii.GameHub.Games.SupportedApplications
     {
         private readonly List<int> _activeProcessIds;
 
-        public XPlaneBase(ExtendedViewFeature.Factory extendedViewFeatureFactory, ThirdPersonCameraFeature.Factory thirdPersonCameraFeatureFactory, XPlaneHid.Factory xplaneFactory, IProcessEventSource processEventSource, IInstalledApplicationsRepository installedApplicationsRepository, IStatisticsRecorder statisticsRecorder, ILogger logger, ITrackerStatusAdapter trackerStatusAdapter, IApplicationActivationTracker applicationActivationTracker, IApplicationUninstallRegistry uninstallRegistry, AbreVinci.Embryo.App.IStateSubject<State> stateSubject, AbreVinci.Embryo.App.IMessageDispatcher<Next.Core.Message> messageDispatcher, string processName, int algoliaId, string gameVersion)
-            : base(processEventSource, installedApplicationsRepository, statisticsRecorder, logger, processName, algoliaId, trackerStatusAdapter, applicationActivationTracker, uninstallRegistry, stateSubject, messageDispatcher)
+        public XPlaneBase(ExtendedViewFeature.Factory extendedViewFeatureFactory, ThirdPersonCameraFeature.Factory thirdPersonCameraFeatureFactory, XPlaneHid.Factory xplaneFactory, IProcessEventSource processEventSource, IInstalledApplicationsRepository installedApplicationsRepository, IStatisticsRecorder statisticsRecorder, ILogger logger, ITrackerStatusAdapter trackerStatusAdapter, IApplicationActivationTracker applicationActivationTracker, IApplicationUninstallRegistry uninstallRegistry, AbreVinci.Embryo.App.IStateSubject<State> stateSubject, AbreVinci.Embryo.App.IMessageDispatcher<Next.Core.Message> messageDispatcher, string title, int algoliaId, string gameVersion)
+            : base(processEventSource, installedApplicationsRepository, statisticsRecorder, logger, title, algoliaId, trackerStatusAdapter, applicationActivationTracker, uninstallRegistry, stateSubject, messageDispatcher)
         {
             _activeProcessIds = new List<int>();
 
