@@ -165,14 +165,14 @@ namespace Tobii.GameHub.Domain.Utils
             // Only single-item adds and removes are handled one by one; moves, replaces, resets
             // and batches rebuild the whole view.
             if (e.Action == NotifyCollectionChangedAction.Add && e.NewItems?.Count == 1 &&
-                e.NewItems[0] is TItem item)
+                e.NewItems[0] is TItem addedItem)
             {
-                HandleItemAdded(item, e.NewStartingIndex);
+                HandleItemAdded(addedItem, e.NewStartingIndex);
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove && e.OldItems?.Count == 1 &&
-                     e.OldItems[0] is TItem item2)
+                     e.OldItems[0] is TItem removedItem)
             {
-                HandleItemRemoved(item2, e.OldStartingIndex);
+                HandleItemRemoved(removedItem, e.OldStartingIndex);
             }
             // Could optimize for add/remove in case of MaxCount = 0... but why would you do that?
             else
