@@ -31,18 +31,18 @@ namespace Tobii.GameHub.Domain.UnityFeatures
             // Starts from default(T) and not the current block, so enabling or disabling also
             // resets any other fields in T. The boxed copy lets reflection write the field on a
             // value type.
-            object obj = default(T);
-            this._enabledField.SetValue(obj, true);
-            this._rootProperty.SetValue(this.Settings, (T)obj);
+            object boxedBlock = default(T);
+            this._enabledField.SetValue(boxedBlock, true);
+            this._rootProperty.SetValue(this.Settings, (T)boxedBlock);
 
             this.OnCommitted();
         }
 
         public override void Disable()
         {
-            object obj = default(T);
-            this._enabledField.SetValue(obj, false);
-            this._rootProperty.SetValue(this.Settings, (T)obj);
+            object boxedBlock = default(T);
+            this._enabledField.SetValue(boxedBlock, false);
+            this._rootProperty.SetValue(this.Settings, (T)boxedBlock);
 
             this.OnCommitted();
         }
