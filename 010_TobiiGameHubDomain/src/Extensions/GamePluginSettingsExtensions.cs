@@ -22,18 +22,18 @@ namespace Tobii.GameHub.Domain.Extensions
             ILogger logger)
         {
             JToken value = null;
-            var str = data as string;
+            var featureName = data as string;
             // An entry is either a bare name or an object whose first property names the feature
             // and carries its value.
-            if (str == null)
+            if (featureName == null)
             {
                 var first = (data as JObject)?.Properties().FirstOrDefault();
                 if (first == null) return null;
-                str = first.Name;
+                featureName = first.Name;
                 value = first.Value;
             }
 
-            switch (str)
+            switch (featureName)
             {
                 // Both spellings are accepted so existing files keep working whichever casing they
                 // use.
