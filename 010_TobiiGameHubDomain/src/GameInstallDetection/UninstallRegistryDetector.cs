@@ -24,12 +24,12 @@ namespace Tobii.GameHub.Domain.GameInstallDetection
         {
             var games = new Dictionary<string, IInstalledApplicationInformation>();
 
-            var igrkLocalMachineX86 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-            var neutralSubKeyX86 = igrkLocalMachineX86.OpenSubKey(WindowsUninstallRegistryKeyPath);
+            var localMachineX86 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+            var neutralSubKeyX86 = localMachineX86.OpenSubKey(WindowsUninstallRegistryKeyPath);
             PopulateListFromRegistry(neutralSubKeyX86, games);
 
-            var igrkLocalMachineX64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-            var neutralSubKeyX64 = igrkLocalMachineX64.OpenSubKey(WindowsUninstallRegistryKeyPath);
+            var localMachineX64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+            var neutralSubKeyX64 = localMachineX64.OpenSubKey(WindowsUninstallRegistryKeyPath);
             // Entries present in both views share one dictionary, so an identical display name
             // merges and collects paths from each view.
             PopulateListFromRegistry(neutralSubKeyX64, games);
