@@ -39,12 +39,12 @@ namespace Tobii.GameHub.Domain.HidApis
             // Read before overwriting so DisposeManagedResources can restore it; null when the
             // value or key does not exist yet.
             _previousRegistryValue = Registry.GetValue(_registryKeyName, _registryValueName, null) as string;
-            var gameHubMainFolder = gameHubPaths.FreeTrackDirectoryPath;
+            var freeTrackDirectoryPath = gameHubPaths.FreeTrackDirectoryPath;
             // A registry failure is only logged, so the shared memory is still created and games
             // that open the block by name can read poses.
             try
             {
-                Registry.SetValue(_registryKeyName, _registryValueName, gameHubMainFolder);
+                Registry.SetValue(_registryKeyName, _registryValueName, freeTrackDirectoryPath);
             }
             catch (Exception ex)
             {
