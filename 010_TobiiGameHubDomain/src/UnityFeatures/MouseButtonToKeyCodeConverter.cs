@@ -24,15 +24,15 @@ namespace Tobii.GameHub.Domain.UnityFeatures
             (mouseButton: MouseButton.XButton2, unityKeyCode: KeyCode.Mouse4),
         };
 
-        private static readonly Dictionary<MouseButton, KeyCode> LookupA = Mappings.ToDictionary(t => t.mouseButton, t => t.unityKeyCode);
-        private static readonly Dictionary<KeyCode, MouseButton> LookupB = Mappings.ToDictionary(t => t.unityKeyCode, t => t.mouseButton);
+        private static readonly Dictionary<MouseButton, KeyCode> KeyCodeByButton = Mappings.ToDictionary(t => t.mouseButton, t => t.unityKeyCode);
+        private static readonly Dictionary<KeyCode, MouseButton> ButtonByKeyCode = Mappings.ToDictionary(t => t.unityKeyCode, t => t.mouseButton);
 
         /// <summary>
         /// Returns KeyCode.None for any button not in the table.
         /// </summary>
         public static KeyCode GetKeyCode(MouseButton button)
         {
-            if (LookupA.TryGetValue(button, out var key))
+            if (KeyCodeByButton.TryGetValue(button, out var key))
             {
                 return key;
             }
@@ -46,7 +46,7 @@ namespace Tobii.GameHub.Domain.UnityFeatures
         /// </summary>
         public static MouseButton GetButton(KeyCode code)
         {
-            if (LookupB.TryGetValue(code, out var button))
+            if (ButtonByKeyCode.TryGetValue(code, out var button))
             {
                 return button;
             }
