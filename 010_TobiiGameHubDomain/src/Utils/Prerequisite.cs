@@ -24,15 +24,15 @@ namespace Tobii.GameHub.Domain.Utils
                             {
                                 using (RegistryKey vcDependency5 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Classes\Installer\Dependencies\{f65db027-aff3-4070-886a-0d87064aabb1}"))
                                 {
-                                    using (var fx64 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x64"))
+                                    using (var runtimeKeyX64 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x64"))
                                     {
-                                        using (var fx86 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x86"))
+                                        using (var runtimeKeyX86 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\VisualStudio\12.0\VC\Runtimes\x86"))
                                         {
                                             // All dependencies are installed implies that VCRedist x86 is correctly installed
-                                            var installed2015_1 =
-                                                (fx64 != null && (fx64.GetValue("Installed") as int?) == 1) &&
-                                                (fx86 != null && (fx86.GetValue("Installed") as int?) == 1);
-                                            if (installed2015_1) return true;
+                                            var bothRuntimesInstalled =
+                                                (runtimeKeyX64 != null && (runtimeKeyX64.GetValue("Installed") as int?) == 1) &&
+                                                (runtimeKeyX86 != null && (runtimeKeyX86.GetValue("Installed") as int?) == 1);
+                                            if (bothRuntimesInstalled) return true;
 
                                             // Either group alone is not enough; at least one key
                                             // from each group must exist.
