@@ -78,21 +78,21 @@ namespace Tobii.Branding.Controls.CanvasSlider
 
             // Shifts the angle by whole turns to try to land it inside the min..max range; for a
             // range of 0..270, minus 45 becomes 315, which is still outside, so it falls through.
-            double i = degrees;
-            while(i < minDegreesAbsolute)
+            double shiftedDegrees = degrees;
+            while(shiftedDegrees < minDegreesAbsolute)
             {
-                i += 360;
+                shiftedDegrees += 360;
             }
-            while(i > maxDegreesAbsolute)
+            while(shiftedDegrees > maxDegreesAbsolute)
             {
-                i -= 360;
+                shiftedDegrees -= 360;
             }
 
-            if(i >= minDegreesAbsolute && i <= maxDegreesAbsolute)
+            if(shiftedDegrees >= minDegreesAbsolute && shiftedDegrees <= maxDegreesAbsolute)
             {
                 // A zero slope maps every angle to value 0, which the clamp then keeps within
                 // range.
-                return MathExt.Clamp(DegreesPerValueUnit != 0 ? (i - ZeroValueDegrees)/DegreesPerValueUnit : 0, minValue, maxValue);
+                return MathExt.Clamp(DegreesPerValueUnit != 0 ? (shiftedDegrees - ZeroValueDegrees)/DegreesPerValueUnit : 0, minValue, maxValue);
             }
 
             // On outside of arc, calculate minimum distance from either end and return the value for that point
