@@ -245,7 +245,7 @@ namespace Tobii.Branding.ThemesExtensions
                 {
                     // Text is bound back to this same text box's NumericValue, updated on lost
                     // focus so partial input is not parsed on every keystroke.
-                    Binding b = new Binding
+                    Binding binding = new Binding
                     {
                         Source = tb,
                         Path = new PropertyPath (NumericValueProperty),
@@ -255,7 +255,7 @@ namespace Tobii.Branding.ThemesExtensions
                         UpdateSourceTrigger = UpdateSourceTrigger.LostFocus,
                     };
 
-                    BindingOperations.SetBinding (tb, TextBox.TextProperty, b);
+                    BindingOperations.SetBinding (tb, TextBox.TextProperty, binding);
                     tb.SetValue (IsNumericValueBoundProperty, true);
                 }
                 else if (e.NewValue == null && !string.IsNullOrEmpty (tb.Text)) // value -> null
@@ -291,7 +291,7 @@ namespace Tobii.Branding.ThemesExtensions
             {
                 if ((bool) tb.GetValue (IsNumericValueBoundProperty))
                 {
-                    Binding b = new Binding
+                    Binding binding = new Binding
                     {
                         Source = tb,
                         Path = new PropertyPath (NumericValueProperty),
@@ -301,7 +301,7 @@ namespace Tobii.Branding.ThemesExtensions
                         UpdateSourceTrigger = UpdateSourceTrigger.LostFocus,
                     };
 
-                    BindingOperations.SetBinding (tb, TextBox.TextProperty, b);
+                    BindingOperations.SetBinding (tb, TextBox.TextProperty, binding);
                 }
             }
         }
