@@ -23,8 +23,8 @@ namespace Tobii.GameHub.Games.SupportedApplications
     {
         private readonly List<int> _activeProcessIds;
 
-        public XPlaneBase(ExtendedViewFeature.Factory extendedViewFeatureFactory, ThirdPersonCameraFeature.Factory thirdPersonCameraFeatureFactory, XPlaneHid.Factory xplaneFactory, IProcessEventSource processEventSource, IInstalledApplicationsRepository installedApplicationsRepository, IStatisticsRecorder statisticsRecorder, ILogger logger, ITrackerStatusAdapter trackerStatusAdapter, IApplicationActivationTracker applicationActivationTracker, IApplicationUninstallRegistry uninstallRegistry, AbreVinci.Embryo.App.IStateSubject<State> stateSubject, AbreVinci.Embryo.App.IMessageDispatcher<Next.Core.Message> messageDispatcher, string processName, int algoliaId, string gameVersion)
-            : base(processEventSource, installedApplicationsRepository, statisticsRecorder, logger, processName, algoliaId, trackerStatusAdapter, applicationActivationTracker, uninstallRegistry, stateSubject, messageDispatcher)
+        public XPlaneBase(ExtendedViewFeature.Factory extendedViewFeatureFactory, ThirdPersonCameraFeature.Factory thirdPersonCameraFeatureFactory, XPlaneHid.Factory xplaneFactory, IProcessEventSource processEventSource, IInstalledApplicationsRepository installedApplicationsRepository, IStatisticsRecorder statisticsRecorder, ILogger logger, ITrackerStatusAdapter trackerStatusAdapter, IApplicationActivationTracker applicationActivationTracker, IApplicationUninstallRegistry uninstallRegistry, AbreVinci.Embryo.App.IStateSubject<State> stateSubject, AbreVinci.Embryo.App.IMessageDispatcher<Next.Core.Message> messageDispatcher, string title, int algoliaId, string gameVersion)
+            : base(processEventSource, installedApplicationsRepository, statisticsRecorder, logger, title, algoliaId, trackerStatusAdapter, applicationActivationTracker, uninstallRegistry, stateSubject, messageDispatcher)
         {
             _activeProcessIds = new List<int>();
 
@@ -91,8 +91,7 @@ namespace Tobii.GameHub.Games.SupportedApplications
             // xplane\TobiiPlugin\64\win.xpl, as the other shipped files do.
             var directoryName = AppDomain.CurrentDomain.BaseDirectory;
 
-            var pluginSourcePath = Path.Combine(directoryName, "xplane", "TobiiPlugin", "64", "win.xpl");
-            return pluginSourcePath;
+            return Path.Combine(directoryName, "xplane", "TobiiPlugin", "64", "win.xpl");
         }
 
         private string GetPluginTargetPath()
@@ -104,8 +103,7 @@ namespace Tobii.GameHub.Games.SupportedApplications
                 return null;
             }
 
-            var pluginTargetPath = Path.Combine(InstallDirectoryPaths[0], "Resources", "plugins", "TobiiPlugin", "64", "win.xpl");
-            return pluginTargetPath;
+            return Path.Combine(InstallDirectoryPaths[0], "Resources", "plugins", "TobiiPlugin", "64", "win.xpl");
         }
     }
 }
