@@ -112,8 +112,7 @@ namespace Tobii.GameHub
             // The fractions are cut off by the int casts; even partial overlap with any working
             // area counts as visible.
             var windowRect = new System.Drawing.Rectangle((int)windowSize.Left, (int)windowSize.Top, (int)windowSize.Width, (int)windowSize.Height);
-            var monitor = System.Windows.Forms.Screen.AllScreens.Any(s => s.WorkingArea.IntersectsWith(windowRect));
-            return monitor;
+            return System.Windows.Forms.Screen.AllScreens.Any(s => s.WorkingArea.IntersectsWith(windowRect));
         }
 
     }
