@@ -62,12 +62,12 @@ namespace Tobii.GameHub.Behaviors
             if ((bool) e.NewValue)
             {
                 // No adorner layer above the element means no highlight is drawn.
-                var adornerLayer = AdornerLayer.GetAdornerLayer((Visual) target);
+                var adornerLayer = AdornerLayer.GetAdornerLayer(target);
                 adornerLayer?.Add(new NotImplAdorner(target));
             }
             else
             {
-                var adornerLayer = AdornerLayer.GetAdornerLayer((Visual) target);
+                var adornerLayer = AdornerLayer.GetAdornerLayer(target);
 
                 if (adornerLayer is null)
                     return;
