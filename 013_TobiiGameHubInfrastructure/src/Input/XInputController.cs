@@ -335,11 +335,11 @@ namespace Tobii.GameHub.Infrastructure.Input
         /// </summary>
         private static bool ValueChanged(float prev, float cur, float changeDetectionResolution)
         {
-            var prevLargerThan0 = prev != 0;
-            var curLargerThan0 = cur != 0;
+            var prevIsNonZero = prev != 0;
+            var curIsNonZero = cur != 0;
             
             // If previous is on or off while cur is not or vice versa
-            if (prevLargerThan0 ^ curLargerThan0)
+            if (prevIsNonZero ^ curIsNonZero)
                 return true;
             
             if (changeDetectionResolution > float.Epsilon)
