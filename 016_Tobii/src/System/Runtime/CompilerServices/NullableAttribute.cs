@@ -8,17 +8,17 @@ namespace System.Runtime.CompilerServices
         /// <summary>
         /// A single flag is stored as a one-element array.
         /// </summary>
-        public NullableAttribute(Byte t)
+        public NullableAttribute(Byte flag)
         {
-            NullableFlags = new Byte[] { t };
+            NullableFlags = new Byte[] { flag };
         }
 
         /// <summary>
         /// The given array is stored as passed, without a copy.
         /// </summary>
-        public NullableAttribute(Byte[] t)
+        public NullableAttribute(Byte[] flags)
         {
-            NullableFlags = t;
+            NullableFlags = flags;
         }
     }
 }

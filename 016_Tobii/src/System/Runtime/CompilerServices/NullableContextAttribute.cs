@@ -8,9 +8,9 @@ namespace System.Runtime.CompilerServices
         /// <summary>
         /// Stores the default nullability flag for the annotated scope.
         /// </summary>
-        public NullableContextAttribute(Byte t)
+        public NullableContextAttribute(Byte flag)
         {
-            Flag = t;
+            Flag = flag;
         }
     }
 }
