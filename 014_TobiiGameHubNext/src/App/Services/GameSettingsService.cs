@@ -129,12 +129,12 @@ namespace Tobii.GameHub.Next.App.Services
                 {
                     try
                     {
-                        var gameSettings = JsonConvert.DeserializeObject<GameSettingsProfile>(
+                        var profile = JsonConvert.DeserializeObject<GameSettingsProfile>(
                             await profileFile.ReadAllTextAsync(Encoding.UTF8), ContractResolver.SerializerSettings);
 
-                        if (gameSettings != null)
+                        if (profile != null)
                         {
-                            allProfiles.Add(gameSettings);
+                            allProfiles.Add(profile);
                         }
                     }
                     catch
