@@ -42,8 +42,7 @@ namespace Tobii.Oem.Gaming.Common
                 runningProcessesCopy = _runningProcesses.ToArray();
             }
 
-            var exists = runningProcessesCopy.Any(process => process.Name.Equals(processName, StringComparison.OrdinalIgnoreCase));
-            return exists;
+            return runningProcessesCopy.Any(process => process.Name.Equals(processName, StringComparison.OrdinalIgnoreCase));
         }
 
         protected override void ThreadLoopProcedure()

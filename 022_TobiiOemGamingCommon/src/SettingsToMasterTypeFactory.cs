@@ -39,8 +39,7 @@ namespace Tobii.Oem.Gaming.Common
             parameters.AddRange(additionalDependencies);
 
             // Returns null when the resolved type does not derive from TMasterBaseType.
-            var masterObject = _container.Resolve(masterType, parameters) as TMasterBaseType;
-            return masterObject;
+            return _container.Resolve(masterType, parameters) as TMasterBaseType;
         }
     }
 

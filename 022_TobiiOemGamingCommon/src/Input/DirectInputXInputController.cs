@@ -343,8 +343,7 @@ namespace Tobii.Oem.Gaming.Common.Input
             // or below centre gives 0.
             a -= 32767.5f * 1;
             if (a < 0) { a = 0.0f; }
-            float leftTrigger = a / 32767.5f;
-            return leftTrigger;
+            return a / 32767.5f;
         }
 
         private static float GetRightTriggerPositionNormalized(JoystickState state)
@@ -353,8 +352,7 @@ namespace Tobii.Oem.Gaming.Common.Input
             // Only the lower half of Z counts for the right trigger. Z 0 gives 1, and any Z at or
             // above centre gives 0, so pulling both triggers equally cancels out.
             if (a > 32767.5f) { a = 32767.5f; }
-            float rightTrigger = ((32767.5f - a) / 32767.5f);
-            return rightTrigger;
+            return ((32767.5f - a) / 32767.5f);
         }
     }
 }
