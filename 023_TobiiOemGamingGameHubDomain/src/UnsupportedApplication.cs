@@ -159,8 +159,7 @@ namespace Tobii.Oem.Gaming.GameHub.Domain
             // when the DirectoryInfo was created.
             directory.Refresh();
 
-            var isExecutableCorrect = directory.Exists;
-            return isExecutableCorrect;
+            return directory.Exists;
         }
 
         public async Task LoadSettingsAsync()
