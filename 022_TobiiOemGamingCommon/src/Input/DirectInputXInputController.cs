@@ -154,7 +154,7 @@ namespace Tobii.Oem.Gaming.Common.Input
                 var pressedButtons = new List<XInputControllerButton>();
                 // Loops over enum values cast from 0 to count-1, so this assumes the enum values
                 // are contiguous from zero.
-                var numberOfButtons = (int)Enum.GetValues(typeof(XInputControllerButton)).Length;
+                var numberOfButtons = Enum.GetValues(typeof(XInputControllerButton)).Length;
                 for (int i = 0; i < numberOfButtons; i++)
                 {
                     var button = (XInputControllerButton)i;

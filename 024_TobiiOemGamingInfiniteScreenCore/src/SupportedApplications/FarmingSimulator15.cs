@@ -300,7 +300,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
             if (vjoyInfiniteScreenFeature.IsNotNull())
             {
                 // The vJoy device's position among the DirectInput joysticks, counted from zero.
-                var directInputJoystickIndex = (int)vjoyInfiniteScreenFeature.FindDirectInputJoystickVJoyIndex();
+                var directInputJoystickIndex = vjoyInfiniteScreenFeature.FindDirectInputJoystickVJoyIndex();
                 if (File.Exists(InputBindingConfigFilePath))
                 {
                     var xml = XDocument.Load(InputBindingConfigFilePath);

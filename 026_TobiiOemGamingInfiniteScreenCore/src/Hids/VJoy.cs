@@ -272,7 +272,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.Hids
 
 		private static DoubleValueRange GetHidAxisRange(HidUsage axis, uint deviceNumber)
 		{
-			return new DoubleValueRange((double)VJoyInterfaceWrap.VJoyDeviceAxisMin(deviceNumber, axis), VJoyInterfaceWrap.VJoyDeviceAxisMax(deviceNumber, axis));
+			return new DoubleValueRange(VJoyInterfaceWrap.VJoyDeviceAxisMin(deviceNumber, axis), VJoyInterfaceWrap.VJoyDeviceAxisMax(deviceNumber, axis));
 		}
 
 		private static uint GetNewDeviceNumber()
