@@ -359,10 +359,10 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
             await _installedApplicationsRepository.InitializeAsync();
 
             var updatedGames = 0;
-            foreach (var g in SupportedApplications.AllGames)
+            foreach (var game in SupportedApplications.AllGames)
             {
                 // The count covers only games whose install information changed in this scan.
-                if (g.TryRefreshInstallLocationInformation())
+                if (game.TryRefreshInstallLocationInformation())
                 {
                     updatedGames++;
                 }

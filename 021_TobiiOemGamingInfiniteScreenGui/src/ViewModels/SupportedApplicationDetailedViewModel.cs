@@ -203,9 +203,9 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.ViewModels
         {
             get
             {
-                var s = Game.PrerequisiteStatus;
+                var prerequisiteStatus = Game.PrerequisiteStatus;
 
-                switch (s)
+                switch (prerequisiteStatus)
                 {
                     case PrerequisiteStatus.MissingPrerequisites:
                         return Properties.Resources.ThisGameNeedsVjoyToBeInstalled;
