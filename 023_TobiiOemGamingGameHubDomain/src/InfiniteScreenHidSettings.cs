@@ -423,9 +423,9 @@ namespace Tobii.Oem.Gaming.GameHub.Domain
                 // Reflection returns the DataContract name ("HidMapperSettings") and falls back to
                 // the class name only if the attribute is removed.
                 var type = typeof(InfiniteScreenHidSettings);
-                foreach (var o in type.GetCustomAttributes(true))
+                foreach (var attribute in type.GetCustomAttributes(true))
                 {
-                    var dataContract = o as DataContractAttribute;
+                    var dataContract = attribute as DataContractAttribute;
                     if (ObjectExtensions.IsNotNull(dataContract))
                     {
                         return dataContract.Name;

@@ -91,29 +91,29 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Features
 
         private KeyboardMappingFeature CreateOrUpdateKeyboardMappingFeature(JToken value, string id)
         {
-            var f = _keyboardMapping ?? (_keyboardMapping = new KeyboardMappingFeature(_settings));
+            var keyboardMappingFeature = _keyboardMapping ?? (_keyboardMapping = new KeyboardMappingFeature(_settings));
 
             if (value != null)
             {
                 // The token must convert to int, or Value<int> throws.
-                f.Add(id, value.Value<int>());
+                keyboardMappingFeature.Add(id, value.Value<int>());
             }
             else
             {
                 // When no value is given, Add stores -1, which clears the key to unassigned.
-                f.Add(id);
+                keyboardMappingFeature.Add(id);
             }
 
-            return f;
+            return keyboardMappingFeature;
         }
 
         private IFeature CeateOrUpdateMiscFeature(string id)
         {
-            var f = _misc ?? (_misc = new MiscFeature(_settings));
+            var miscFeature = _misc ?? (_misc = new MiscFeature(_settings));
 
-            f.Add(id);
+            miscFeature.Add(id);
 
-            return f;
+            return miscFeature;
         }
     }
 }

@@ -82,9 +82,9 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity
             {
                 foreach (var name in ProcessNames)
                 {
-                    foreach (var p in Process.GetProcessesByName(name))
+                    foreach (var runningProcess in Process.GetProcessesByName(name))
                     {
-                        _gamePluginInvoker.InvokeLauncherFor(new ProcessInfo(p.Id, p.ProcessName));
+                        _gamePluginInvoker.InvokeLauncherFor(new ProcessInfo(runningProcess.Id, runningProcess.ProcessName));
                     }
                 }
             }

@@ -71,11 +71,11 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity
 
                 if (ver >= OldSettingsFile.LowestCompatibleVersion)
                 {
-                    var v = JsonConvert.DeserializeObject<OldSettingsFile>(rawJson);
+                    var oldSettingsFile = JsonConvert.DeserializeObject<OldSettingsFile>(rawJson);
                     return new SettingsFile()
                     {
-                        GameExecutablePath = v.GameExecutablePath,
-                        Settings = v.Settings
+                        GameExecutablePath = oldSettingsFile.GameExecutablePath,
+                        Settings = oldSettingsFile.Settings
                     };
                 }
 
@@ -86,11 +86,11 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity
 
         private Version ReadFileVersion(string rawJson)
         {
-            var v = JsonConvert.DeserializeObject<JustVersionSettingsFile>(rawJson);
+            var versionFile = JsonConvert.DeserializeObject<JustVersionSettingsFile>(rawJson);
 
             // A missing or malformed version becomes 0.0, so such files are read as the old
             // format.
-            if (!Version.TryParse(v.Version, out var ver))
+            if (!Version.TryParse(versionFile.Version, out var ver))
             {
                 ver = new Version();
             }
