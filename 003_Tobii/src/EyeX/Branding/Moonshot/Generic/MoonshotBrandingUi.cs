@@ -20,14 +20,12 @@ namespace Tobii.EyeX.Branding.Moonshot.Generic
             var assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
             // Order matters for lookup: later dictionaries win on duplicate keys, so EyeXConfig
             // overrides Images, which overrides Style.
-            var skinStyles = new List<ResourceDictionary>
+            return new List<ResourceDictionary>
             {
                 new ResourceDictionary() { Source = new Uri("/" + assemblyName + ";component/Style.xaml", UriKind.RelativeOrAbsolute) },
                 new ResourceDictionary() { Source = new Uri("/" + assemblyName + ";component/Images.xaml", UriKind.RelativeOrAbsolute) },
                 new ResourceDictionary() { Source = new Uri("/" + assemblyName + ";component/EyeXConfig.xaml", UriKind.RelativeOrAbsolute) },
             };
-
-            return skinStyles;
         }
     }
 }

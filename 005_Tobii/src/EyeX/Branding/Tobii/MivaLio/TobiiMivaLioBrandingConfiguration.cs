@@ -16,7 +16,7 @@ namespace Tobii.EyeX.Branding.Tobii.MivaLio
         {
             // Keys are setting names taken as given; values are the lowercase strings "false", not
             // booleans, so any new entry should use the same form.
-            var config = new[]
+            return new[]
             {
                 new KeyValuePair<string, string>("_presence_dimscreen_enabled", "false"),
                 new KeyValuePair<string, string>("_presence_turnoffdisplay_enabled", "false"),
@@ -34,7 +34,6 @@ namespace Tobii.EyeX.Branding.Tobii.MivaLio
                 new KeyValuePair<string, string>("_logs_transmitlogging", "false"),
                 new KeyValuePair<string, string>("_statistics_transmitusagedata", "false"),
             };
-            return config;
         }
 
         public BrandableFeature[] GetAvailableFeatures()
