@@ -210,19 +210,19 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
 
             // Exactly one map must be named "vJoy Device{guid}"; none or several throw and the
             // file is not saved.
-            XElement vJoySimControlsMapElement1 =
+            XElement vJoyDeviceMapElement =
                 vJoySimControlsMapElements.Single(vJoySimControlsMapElement => vJoySimControlsMapElement.Element("Name").Value.Equals("vJoy Device{" + vJoyDeviceGuidString + "}", StringComparison.OrdinalIgnoreCase));
 
             // The Rx axis (index 3) drives view heading and the Ry axis (index 4) drives view
             // pitch.
-            vJoySimControlsMapElement1.Add(XElement.Parse(@"<Axis>
+            vJoyDeviceMapElement.Add(XElement.Parse(@"<Axis>
 									<AxName>RxAxis</AxName>
 									<Index>3</Index>
 									<AxEvent>AXIS_PAN_HEADING</AxEvent>
 									<AxScale>127</AxScale>
 									<AxNull>0</AxNull>
 								</Axis>"));
-            vJoySimControlsMapElement1.Add(XElement.Parse(@"<Axis>
+            vJoyDeviceMapElement.Add(XElement.Parse(@"<Axis>
 									<AxName>RyAxis</AxName>
 									<Index>4</Index>
 									<AxEvent>AXIS_PAN_PITCH</AxEvent>
