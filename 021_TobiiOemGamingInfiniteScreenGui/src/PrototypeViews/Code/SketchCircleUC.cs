@@ -62,7 +62,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.PrototypeViews.Code
                 points.Add(p);
             }
 
-            var g = new PathGeometry();
+            var geometry = new PathGeometry();
 
             //Now draw the wiggled line between each of the points
             for (var i = 0; i < points.Count; ++i)
@@ -81,9 +81,9 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.PrototypeViews.Code
                     p1 = new Point(points[i].X , points[i].Y);
                     p2 = new Point(points[i + 1].X, points[i + 1].Y);
                 }
-                DrawSegment(p1, p2, g);
+                DrawSegment(p1, p2, geometry);
             }
-            DrawPath.Data = g;
+            DrawPath.Data = geometry;
 
             return base.ArrangeOverride(arrangeBounds);
         }   

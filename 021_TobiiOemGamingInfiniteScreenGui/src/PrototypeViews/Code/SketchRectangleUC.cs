@@ -95,7 +95,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.PrototypeViews.Code
                     // the bounds, and both sizes are clamped at 0.
                     var rectangleBounds = new Rect(StrokeWidth / 2, StrokeWidth / 2, extraTrim, height);
 
-                    var g = new PathGeometry();
+                    var geometry = new PathGeometry();
 
                     //implicit corner coordinates
                     Point p0 = new Point(rectangleBounds.Left, rectangleBounds.Top);
@@ -104,23 +104,23 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Gui.PrototypeViews.Code
                     Point p10 = new Point(rectangleBounds.Left, rectangleBounds.Top + height);
 
                     //Draw wiggle paths along the rectangle edges
-                    DrawSegment(p0, p1, g);
-                    DrawSegment(p1, p11, g);
-                    DrawSegment(p11, p10, g);
-                    DrawSegment(p10, p0, g);
+                    DrawSegment(p0, p1, geometry);
+                    DrawSegment(p1, p11, geometry);
+                    DrawSegment(p11, p10, geometry);
+                    DrawSegment(p10, p0, geometry);
 
                     //draw wiggle profiles at each corner (if requested)
                     var extLength = ExtensionLength + ExtensionVariance;
                     // Each call passes a corner followed by its two neighbouring corners.
                     if (extLength > 0)
                     {
-                        DrawExtensions(p0, p10, p1, g);
-                        DrawExtensions(p1, p0, p11, g);
-                        DrawExtensions(p11, p1, p10, g);
-                        DrawExtensions(p10, p11, p0, g);
+                        DrawExtensions(p0, p10, p1, geometry);
+                        DrawExtensions(p1, p0, p11, geometry);
+                        DrawExtensions(p11, p1, p10, geometry);
+                        DrawExtensions(p10, p11, p0, geometry);
                     }
 
-                    DrawPath.Data = g;
+                    DrawPath.Data = geometry;
                 }
                 else //wiggle any shape
                 {
