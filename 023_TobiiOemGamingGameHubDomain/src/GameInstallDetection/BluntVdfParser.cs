@@ -28,16 +28,16 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.GameInstallDetection
                 rawText = await reader.ReadToEndAsync();
             }
 
-            var dict = new List<KeyValuePair<string, string>>();
+            var pairs = new List<KeyValuePair<string, string>>();
             foreach (string row in rawText.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] splitted = row.Split(new[] { '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
                 // Lines with a single field, such as section names or braces, are dropped.
                 if (splitted.Length > 1)
-                    dict.Add(new KeyValuePair<string, string>(splitted[0].Trim(new[] { '"' }), splitted[1].Trim(new[] { '"' })));
+                    pairs.Add(new KeyValuePair<string, string>(splitted[0].Trim(new[] { '"' }), splitted[1].Trim(new[] { '"' })));
             }
 
-            return dict;
+            return pairs;
         }
     }
 }

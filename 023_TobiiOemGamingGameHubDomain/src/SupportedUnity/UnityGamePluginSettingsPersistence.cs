@@ -43,8 +43,8 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity
             using (var file = File.Open(fullPath, FileMode.Create, FileAccess.Write))
             using (var writer = new StreamWriter(file))
             {
-                var str = JsonConvert.SerializeObject(settings, Formatting.Indented);
-                await writer.WriteAsync(str);
+                var json = JsonConvert.SerializeObject(settings, Formatting.Indented);
+                await writer.WriteAsync(json);
             }
         }
 
