@@ -49,11 +49,11 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.ElevatedExecution
 
         public static bool RunElevatedExecution(string action, string args)
         {
-            var process = Assembly.GetExecutingAssembly().Location;
+            var executablePath = Assembly.GetExecutingAssembly().Location;
             var startInfo = new ProcessStartInfo
                 {
                     Verb = "runas",
-                    FileName = process,
+                    FileName = executablePath,
                     Arguments = action + " " + args,
                     CreateNoWindow = true,
                     // Hide command prompt
