@@ -86,11 +86,11 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
         {
             var sourcePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HeadTracker.dll");
             var gameBinDirectory = Path.Combine(installLocation, "bin");
-            var desitinationPath = Path.Combine(gameBinDirectory, "HeadTracker.dll");
+            var destinationPath = Path.Combine(gameBinDirectory, "HeadTracker.dll");
 
             // Matching content needs no copy, which avoids an elevation prompt on every location
             // change.
-            if (File.Exists(desitinationPath) && ComputeFileHash(desitinationPath).SequenceEqual(ComputeFileHash(sourcePath)))
+            if (File.Exists(destinationPath) && ComputeFileHash(destinationPath).SequenceEqual(ComputeFileHash(sourcePath)))
             {
                 return;
             }
@@ -99,12 +99,12 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
             {
                 // Only the first replaced plugin is kept as .bak; later ones are overwritten, not
                 // backed up.
-                if (File.Exists(desitinationPath) && !File.Exists(desitinationPath + ".bak"))
+                if (File.Exists(destinationPath) && !File.Exists(destinationPath + ".bak"))
                 {
-                    File.Move(desitinationPath, desitinationPath + ".bak");
+                    File.Move(destinationPath, destinationPath + ".bak");
                 }
 
-                File.Copy(sourcePath, desitinationPath, true);
+                File.Copy(sourcePath, destinationPath, true);
             }
             catch (UnauthorizedAccessException)
             {
@@ -112,7 +112,7 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
                 // never thrown.
                 Task.Run(() =>
                 {
-                    if (!ElevatedExecutionRunner.RunElevatedExecution("dcs", "\"" + sourcePath + "\" \"" + desitinationPath + "\""))
+                    if (!ElevatedExecutionRunner.RunElevatedExecution("dcs", "\"" + sourcePath + "\" \"" + destinationPath + "\""))
                     {
                         var exception = new SupportedApplicationConfigurationException($"Could not copy '{"HeadTracker.dll"}' into '{Title}' game folder through elevated execution.");
                         this.LogError(exception.Message); 

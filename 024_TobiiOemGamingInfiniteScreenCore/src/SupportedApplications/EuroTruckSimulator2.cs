@@ -297,17 +297,17 @@ namespace Tobii.Oem.Gaming.InfiniteScreen.Core.SupportedApplications
         {
             // Replaces any current binding made of lowercase letters, digits and dots, including
             // an empty one. Inputs not present in the file are not added.
-            var aimlr = new Regex("input " + inputName + " `[a-z\\.0-9]*`");
-            config = aimlr.Replace(config, "input " + inputName + " `" + deviceName + "`");
+            var inputRegex = new Regex("input " + inputName + " `[a-z\\.0-9]*`");
+            config = inputRegex.Replace(config, "input " + inputName + " `" + deviceName + "`");
             return config;
         }
 
         private static string SetConstant(string config, string constantName, float value)
         {
-            var newLrSensRegex = new Regex("constant " + constantName + " [0-9\\.]*");
+            var constantRegex = new Regex("constant " + constantName + " [0-9\\.]*");
             // Every value made of digits and dots that follows the constant name is replaced, so
             // 0.5 becomes 0 for a value of 0f.
-            config = newLrSensRegex.Replace(config, "constant " + constantName + " " + value);
+            config = constantRegex.Replace(config, "constant " + constantName + " " + value);
             return config;
         }
     }
