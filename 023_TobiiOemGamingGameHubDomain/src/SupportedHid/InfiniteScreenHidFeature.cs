@@ -436,14 +436,14 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedHid
                         var gazePointNormalized = new Vector2(InputHid.GazeX.SignedNormalizedValue * aspectRatioCorrectionFactor,
                             InputHid.GazeY.SignedNormalizedValue);
 
-                        var tempLength = gazePointNormalized.Length();
+                        var gazePointLength = gazePointNormalized.Length();
                         // A zero vector cannot be normalized, so a centred gaze gives no direction
                         // and no movement.
-                        var normalizedGazePoint = tempLength > 0 ? Vector2.Normalize(gazePointNormalized) : Vector2.Zero;
+                        var normalizedGazePoint = gazePointLength > 0 ? Vector2.Normalize(gazePointNormalized) : Vector2.Zero;
                         // Hard-locked mode maps the gaze offset directly to a position, with no
                         // time term. The factor 2 lets the gradient output reach the full signed
                         // range.
-                        normalizedGazePoint *= Settings.GazeViewSensitivityGradient.GetValue(tempLength) * 2;
+                        normalizedGazePoint *= Settings.GazeViewSensitivityGradient.GetValue(gazePointLength) * 2;
                         normalizedGazePoint.Y *= Settings.InvertYAxis ? -1 : 1;
 
                         OutputHid.Yaw.SignedNormalizedValue = normalizedGazePoint.X * deadZoneDeaccelerationFactor;
@@ -456,12 +456,12 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedHid
                         var gazePointNormalized = new Vector2((InputHid.GazeX.SignedNormalizedValue - _gazeViewYaw.SignedNormalizedValue) * aspectRatioCorrectionFactor,
                             InputHid.GazeY.SignedNormalizedValue - _gazeViewPitch.SignedNormalizedValue);
 
-                        var tempLength = gazePointNormalized.Length();
-                        var normalizedGazePoint = tempLength > 0 ? Vector2.Normalize(gazePointNormalized) : Vector2.Zero;
+                        var gazePointLength = gazePointNormalized.Length();
+                        var normalizedGazePoint = gazePointLength > 0 ? Vector2.Normalize(gazePointNormalized) : Vector2.Zero;
                         // Elastic mode steers by the gaze offset from the current view centre, so
                         // movement slows as the view catches up with the gaze. Multiplying by the
                         // frame time makes speed independent of loop rate.
-                        normalizedGazePoint *= Settings.GazeViewSensitivityGradient.GetValue(tempLength) *
+                        normalizedGazePoint *= Settings.GazeViewSensitivityGradient.GetValue(gazePointLength) *
                                                timeDelta.TotalSeconds;
 
                         _gazeViewYaw.SignedNormalizedValue += normalizedGazePoint.X / yawRangeScaleFactor *
@@ -483,9 +483,9 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.SupportedHid
                         var gazePointNormalized = new Vector2(InputHid.GazeX.SignedNormalizedValue * aspectRatioCorrectionFactor,
                             InputHid.GazeY.SignedNormalizedValue);
 
-                        var tempLength = gazePointNormalized.Length();
-                        var normalizedGazePoint = tempLength > 0 ? Vector2.Normalize(gazePointNormalized) : Vector2.Zero;
-                        normalizedGazePoint *= Settings.GazeViewSensitivityGradient.GetValue(tempLength) *
+                        var gazePointLength = gazePointNormalized.Length();
+                        var normalizedGazePoint = gazePointLength > 0 ? Vector2.Normalize(gazePointNormalized) : Vector2.Zero;
+                        normalizedGazePoint *= Settings.GazeViewSensitivityGradient.GetValue(gazePointLength) *
                                                timeDelta.TotalSeconds;
 
                         _gazeViewYaw.SignedNormalizedValue += normalizedGazePoint.X / yawRangeScaleFactor *
