@@ -81,7 +81,7 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Features
                 case nameof(MiscSettings.CrosshairEnabled):
                 case nameof(MiscSettings.GazeAwareEnabled):
                 case nameof(MiscSettings.LockOnTargetEnabled):
-                    return CeateOrUpdateMiscFeature(id);
+                    return CreateOrUpdateMiscFeature(id);
                 case "Dwell":
                     return new DwellFeature(_settings);
                 default:
@@ -107,7 +107,7 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Features
             return keyboardMappingFeature;
         }
 
-        private IFeature CeateOrUpdateMiscFeature(string id)
+        private IFeature CreateOrUpdateMiscFeature(string id)
         {
             var miscFeature = _misc ?? (_misc = new MiscFeature(_settings));
 
