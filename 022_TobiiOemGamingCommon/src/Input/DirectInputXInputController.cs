@@ -154,7 +154,7 @@ namespace Tobii.Oem.Gaming.Common.Input
                 var pressedButtons = new List<XInputControllerButton>();
                 // Loops over enum values cast from 0 to count-1, so this assumes the enum values
                 // are contiguous from zero.
-                var numberOfButtons = (int)Enum.GetValues(typeof(XInputControllerButton)).Length;
+                var numberOfButtons = Enum.GetValues(typeof(XInputControllerButton)).Length;
                 for (int i = 0; i < numberOfButtons; i++)
                 {
                     var button = (XInputControllerButton)i;
@@ -343,8 +343,7 @@ namespace Tobii.Oem.Gaming.Common.Input
             // or below centre gives 0.
             a -= 32767.5f * 1;
             if (a < 0) { a = 0.0f; }
-            float leftTrigger = a / 32767.5f;
-            return leftTrigger;
+            return a / 32767.5f;
         }
 
         private static float GetRightTriggerPositionNormalized(JoystickState state)
@@ -353,8 +352,7 @@ namespace Tobii.Oem.Gaming.Common.Input
             // Only the lower half of Z counts for the right trigger. Z 0 gives 1, and any Z at or
             // above centre gives 0, so pulling both triggers equally cancels out.
             if (a > 32767.5f) { a = 32767.5f; }
-            float rightTrigger = ((32767.5f - a) / 32767.5f);
-            return rightTrigger;
+            return ((32767.5f - a) / 32767.5f);
         }
     }
 }
