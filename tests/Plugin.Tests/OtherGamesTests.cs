@@ -36,6 +36,18 @@ namespace EyeTrackingPlugin.Tests
             return player.AddComponent<Player>();
         }
 
+        /// <summary>The shooter: the player with its camera on the stage, and a weapon with the player's scripts.</summary>
+        private static WeaponScript ShooterWeapon()
+        {
+            var move = new GameObject("Player").AddComponent<PlayerMoveScript>();
+            move.cameraObject = NewCamera("Camera", Vector3.zero, Quaternion.identity).gameObject;
+            (StageScript.Instance = new GameObject("Stage").AddComponent<StageScript>()).PlayerMove = move;
+            var weapon = move.CurrentWeapon = move.gameObject.AddComponent<WeaponScript>();
+            weapon.SetPrivateField("playerMoveScript", move);
+            weapon.SetPrivateField("playerLogicScript", move.gameObject.AddComponent<PlayerLogicScript>());
+            return weapon;
+        }
+
         [Test]
         public void ExtendedView_turns_the_camera_and_the_crosshair_shows_the_aim()
         {
@@ -98,14 +110,10 @@ namespace EyeTrackingPlugin.Tests
         [Test]
         public void FireAtGaze_of_the_shooter_fires_toward_the_gaze_and_labels_follow_its_view()
         {
-            var move = new GameObject("Player").AddComponent<PlayerMoveScript>();
-            move.cameraObject = NewCamera("Camera", Vector3.zero, Quaternion.identity).gameObject;
-            (StageScript.Instance = new GameObject("Stage").AddComponent<StageScript>()).PlayerMove = move;
-            var weapon = move.CurrentWeapon = move.gameObject.AddComponent<WeaponScript>();
+            var weapon = ShooterWeapon();
+            var move = StageScript.Instance.PlayerMove;
             var attack = move.gameObject.AddComponent<AttackBehaviour>();
-            var logic = move.gameObject.AddComponent<PlayerLogicScript>();
-            foreach (var (field, value) in new (string, object)[] { ("attackBehaviour", attack), ("playerMoveScript", move), ("playerLogicScript", logic) })
-                typeof(WeaponScript).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(weapon, value);
+            weapon.SetPrivateField("attackBehaviour", attack);
             var label = new GameObject("Label").AddComponent<UIFollowTarget>();
             var drawn = new GameObject("Recorder").AddComponent<Drawn>().View;
             Start(Program.AllOn());
@@ -213,15 +221,12 @@ namespace EyeTrackingPlugin.Tests
         [Test]
         public void FireAtGaze_of_the_shooter_fires_the_alternate_attack_on_alternate_fire()
         {
-            var move = new GameObject("Player").AddComponent<PlayerMoveScript>();
-            move.cameraObject = NewCamera("Camera", Vector3.zero, Quaternion.identity).gameObject;
-            (StageScript.Instance = new GameObject("Stage").AddComponent<StageScript>()).PlayerMove = move;
-            var weapon = move.CurrentWeapon = move.gameObject.AddComponent<WeaponScript>();
+            var weapon = ShooterWeapon();
+            var move = StageScript.Instance.PlayerMove;
             var primary = move.gameObject.AddComponent<AttackBehaviour>();
             var alternate = move.gameObject.AddComponent<AttackBehaviour>();
-            foreach (var (field, value) in new (string, object)[] { ("attackBehaviour", primary), ("alternateAttackBehaviour", alternate),
-                         ("playerMoveScript", move), ("playerLogicScript", move.gameObject.AddComponent<PlayerLogicScript>()) })
-                typeof(WeaponScript).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(weapon, value);
+            weapon.SetPrivateField("attackBehaviour", primary);
+            weapon.SetPrivateField("alternateAttackBehaviour", alternate);
             Start(Program.AllOn());
             Gaze(0.9f, 0.5f);
             Frames(5);
