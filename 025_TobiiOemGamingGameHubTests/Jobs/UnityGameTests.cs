@@ -8,6 +8,7 @@ using Autofac;
 using NUnit.Framework;
 using Tobii.Oem.Gaming.Common;
 using Tobii.Oem.Gaming.GameHub.Core.UnityGamePlugins.Settings;
+using Tobii.Oem.Gaming.GameHub.Domain.Features;
 using Tobii.Oem.Gaming.GameHub.Domain.Interfaces;
 using Tobii.Oem.Gaming.GameHub.Domain.SupportedUnity;
 
@@ -55,6 +56,15 @@ namespace Tobii.Oem.Gaming.GameHub.Tests
                 Assert.That(ReadSettings("AdventureGame").CleanUi.Enabled, Is.False);
                 Assert.That(ReadSettings("AdventureGame").ExtendedView.Enabled, Is.False);
             }
+        }
+
+        [Test]
+        public void TheMiscSettingsSavedForAGameAreAppliedBackIncludingGazeAware()
+        {
+            var saved = new MiscFeature(new GamePluginSettings()) { GazeAwareEnabled = true, CrosshairEnabled = true };
+            var loaded = new MiscFeature(new GamePluginSettings());
+            loaded.UpdateFeatureSettings(saved.FeatureSettingsAsDictionary());
+            Assert.That(loaded.GazeAwareEnabled && loaded.CrosshairEnabled, Is.True);
         }
 
         private static GamePluginSettings ReadSettings(string name)

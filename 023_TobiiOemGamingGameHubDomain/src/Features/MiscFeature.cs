@@ -104,26 +104,26 @@ namespace Tobii.Oem.Gaming.GameHub.Domain.Features
             }
         }
 
-        /// <summary>
-        /// GazeAwareEnabled is absent from both this dictionary and UpdateFeatureSettings, so it is
-        /// not carried through them.
-        /// </summary>
         public override Dictionary<string, object> FeatureSettingsAsDictionary()
         {
             return new Dictionary<string, object>
             {
                 ["ClickTime"] = ClickTime,
                 ["CrosshairEnabled"] = CrosshairEnabled,
+                ["GazeAwareEnabled"] = GazeAwareEnabled,
                 ["LockOnTargetEnabled"] = LockOnTargetEnabled,
             };
         }
 
         public override void UpdateFeatureSettings(Dictionary<string, object> settings)
         {
-            // All three keys are required, holding a boxed double for ClickTime and boxed bools
-            // for the other two, and each assignment raises Committed.
+            // ClickTime, CrosshairEnabled and LockOnTargetEnabled are required, holding a boxed
+            // double for ClickTime and boxed bools for the others, and each assignment raises
+            // Committed. GazeAwareEnabled is missing from files saved before it was exported.
             ClickTime = (double)settings["ClickTime"];
             CrosshairEnabled = (bool)settings["CrosshairEnabled"];
+            if (settings.TryGetValue("GazeAwareEnabled", out var gazeAwareEnabled))
+                GazeAwareEnabled = (bool)gazeAwareEnabled;
             LockOnTargetEnabled = (bool)settings["LockOnTargetEnabled"];
         }
     }

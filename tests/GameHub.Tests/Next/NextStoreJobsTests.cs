@@ -2,10 +2,12 @@ using System;
 using System.Collections.Immutable;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Newtonsoft.Json.Linq;
 using NUnit.Framework;
 using Tobii.GameHub.Next.Core;
 using Tobii.GameHub.Next.Core.Model;
+using Tobii.GameHub.Next.Infrastructure.FileSystem.InMemory;
 using static Tobii.GameHub.Tests.Next.NextHarness;
 
 namespace Tobii.GameHub.Tests.Next
@@ -84,6 +86,15 @@ namespace Tobii.GameHub.Tests.Next
             Assert.That(profile.FeatureSettings[FeatureId.ExtendedView].IsEnabled, Is.False);
             Assert.That(profile.Hotkey.Activator, Is.EqualTo(new HotkeyComponent.Keyboard(KeyboardKey.A)));
             Assert.That(profile.Hotkey.Modifiers, Is.EqualTo(new[] { new HotkeyComponent.Keyboard(KeyboardKey.LeftControl) }));
+        }
+
+        [Test]
+        public void AFileAMigrationWroteInMemoryReadsBackAsAStream()
+        {
+            var file = new InMemoryFileSystem().AccessFile(@"C:\Settings\5.settings.json");
+            file.WriteAllTextAsync("{}", Encoding.UTF8).Wait();
+            using var reader = new StreamReader(file.GetFile().CreateReadStream());
+            Assert.That(reader.ReadToEnd(), Is.EqualTo("{}"));
         }
 
         [Test]

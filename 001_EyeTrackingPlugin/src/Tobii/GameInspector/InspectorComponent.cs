@@ -200,14 +200,14 @@ namespace Tobii.GameInspector
                         {
                             if (canWrite)
                             {
-                                if (DrawObject(property.PropertyType.Name, ref valueObj))
+                                if (DrawObject(property.PropertyType.Name, ref valueObj, property.Name))
                                 {
                                     property.SetValue(_component, valueObj, null);
                                 }
                             }
                             else
                             {
-                                DrawObject(property.PropertyType.Name, ref valueObj);
+                                DrawObject(property.PropertyType.Name, ref valueObj, property.Name);
                             }
                         }
                     }
@@ -297,7 +297,7 @@ namespace Tobii.GameInspector
                         }
                         else
                         {
-                            if (DrawObject(field.FieldType.Name, ref valueObj) & writable)
+                            if (DrawObject(field.FieldType.Name, ref valueObj, field.Name) & writable)
                             {
                                 field.SetValue(_component, valueObj);
                             }
@@ -384,8 +384,9 @@ namespace Tobii.GameInspector
         /// </summary>
         /// <param name="typeName">The type of the object</param>
         /// <param name="valueObj">The object</param>
+        /// <param name="fieldName">Name of the field or property containing the object.</param>
         /// <returns>Returns true if any field of the object has changed.</returns>
-        private bool DrawObject(string typeName, ref object valueObj)
+        private bool DrawObject(string typeName, ref object valueObj, string fieldName = null)
         {
             // ToString is taken before the switch, so valueObj must not be null when this method
             // is called. Both callers check for that.
@@ -865,10 +866,10 @@ namespace Tobii.GameInspector
                 default:
                     if (valueObj.GetType().IsEnum)
                     {
-                        // The popup is keyed by the enum value's hash, which is its underlying
-                        // number. Enum fields that hold the same number share one popup state.
-                        var hash = valueObj.GetHashCode();
-                        var key = hash.ToString();
+                        // The popup is keyed by the member's name. List elements have none and
+                        // are keyed by the value's hash, its underlying number, so elements that
+                        // hold the same number share one popup state.
+                        var key = fieldName ?? valueObj.GetHashCode().ToString();
                         var stringvalues = Enum.GetNames(valueObj.GetType());
                         var objValues = System.Enum.GetValues(valueObj.GetType());
 

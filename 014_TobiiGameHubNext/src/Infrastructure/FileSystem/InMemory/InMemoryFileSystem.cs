@@ -228,10 +228,20 @@ namespace Tobii.GameHub.Next.Infrastructure.FileSystem.InMemory
             public Stream CreateReadStream()
             {
                 // Copy the byte stream since we'll store them for when they are asked for again (otherwise the
-                // cache will be broken)
+                // cache will be broken). A file written with bytes or text is read from those, and
+                // one added without content reads as empty.
                 var copy = new MemoryStream();
-                _inMemoryFileSystem._streamFileContents[Path].Position = 0;
-                _inMemoryFileSystem._streamFileContents[Path].CopyTo(copy);
+                if (_inMemoryFileSystem._streamFileContents.TryGetValue(Path, out var stream))
+                {
+                    stream.Position = 0;
+                    stream.CopyTo(copy);
+                }
+                else if (_inMemoryFileSystem._binaryFileContents.TryGetValue(Path, out var bytes))
+                    copy.Write(bytes, 0, bytes.Length);
+                else if (_inMemoryFileSystem._textFileContents.TryGetValue(Path, out var text))
+                    copy.Write(Encoding.UTF8.GetBytes(text), 0, Encoding.UTF8.GetByteCount(text));
+                else if (!Exists)
+                    throw new FileNotFoundException(null, Path);
                 copy.Position = 0;
                 return copy;
             }
