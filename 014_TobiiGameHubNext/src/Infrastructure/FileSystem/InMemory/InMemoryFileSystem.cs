@@ -239,7 +239,10 @@ namespace Tobii.GameHub.Next.Infrastructure.FileSystem.InMemory
                 else if (_inMemoryFileSystem._binaryFileContents.TryGetValue(Path, out var bytes))
                     copy.Write(bytes, 0, bytes.Length);
                 else if (_inMemoryFileSystem._textFileContents.TryGetValue(Path, out var text))
-                    copy.Write(Encoding.UTF8.GetBytes(text), 0, Encoding.UTF8.GetByteCount(text));
+                {
+                    var textBytes = Encoding.UTF8.GetBytes(text);
+                    copy.Write(textBytes, 0, textBytes.Length);
+                }
                 else if (!Exists)
                     throw new FileNotFoundException(null, Path);
                 copy.Position = 0;
